@@ -1,0 +1,10 @@
+using Microsoft.Practices.Prism.Events;
+
+namespace talnenia.Infrastructure
+{
+    public interface IWindowsDialogs
+    {
+        string OpenFolderDialog(IEventAggregator eventAggregator, string path);
+        string OpenFile(IEventAggregator eventAggregator, string fileName);
+    }
+}

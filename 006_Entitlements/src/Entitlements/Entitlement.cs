@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+
+namespace talnenia.EntitlementDefinitions.Entitlements
+{
+    public class Entitlement : IEqualityComparer<Entitlement>
+    {
+        public Entitlement()
+        {
+
+        }
+
+        public Entitlement(EntitlementValue entitlementValue)
+        {
+            EntitlementFeatureType entitlementType;
+            if (Enum.TryParse<EntitlementFeatureType>(entitlementValue.Key, out entitlementType))
+            {
+                FeatureID = entitlementType;
+                Value = entitlementValue.Data;
+            }
+        }
+
+        public EntitlementFeatureType FeatureID { get; set; }
+        public object Value { get; set; }
+
+        public int GetHashCode(Entitlement obj)
+        {
+            return (int)obj.FeatureID;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        public int GetHashCode(object obj)
+        {
+            return GetHashCode(obj as Entitlement);
+        }
+
+        public override bool Equals(object other)
+        {
+            return Equals(other as Entitlement);
+        }
+
+        public bool Equals(Entitlement other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+            bool featureIDRet = this.FeatureID == other.FeatureID;
+            return featureIDRet && (bool)this.Value == (bool)other.Value;
+        }
+
+        public bool Equals(Entitlement x, Entitlement y)
+        {
+            return x.Equals(y);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+#pragma warning disable 648
+
+namespace talnenia.EntitlementDefinitions.Entitlements
+{
+    public enum EntitlementErrorCode
+    {
+        NoKeyForEmail = 1,
+        NoKeyExistsForProduct = 2,
+        InstallCountExceeded = 3,
+        InvalidRequest = 4,
+        InternetOff = 5,
+        ExpiredKey = 6,
+        ServiceDown = 7,
+        KeyProductMismatch = 8,
+        EmailNotFound = 9,
+        ActivationKeyInvalid = 10,
+        EmailValidationFailed = 11,
+        RequestActivationKey = 12,
+        GenericError = 1000,
+    }
+}

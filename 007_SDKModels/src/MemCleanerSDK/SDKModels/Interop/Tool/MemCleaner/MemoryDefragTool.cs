@@ -1,0 +1,20 @@
+using talnenia.SDK.Interop;
+using talnenia.Common.Interop;
+
+
+
+
+namespace talnenia.SDKModels
+{
+    public class MemoryDefragTool : ToolModelBase
+    {
+        public MemoryDefragTool(string profileName = "deep") : base(ToolEnum.MemoryDefragTool, profileName) { }
+
+
+
+    }
+
+
+
+
+}

@@ -1,0 +1,15 @@
+namespace talnenia.SDKModels
+{
+    public class SystemClutterItem : BaseProblemItem
+    {
+        #region Properties
+
+        public string Location { get; private set; }
+        #endregion
+
+        public SystemClutterItem(dynamic item, ToolResultModelBase parent)
+            : base(item, parent)
+        {            
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Microsoft.Practices.Prism.MefExtensions.Modularity;
+using Microsoft.Practices.Prism.Modularity;
+using System.ComponentModel.Composition;
+using talnenia.SDKModels;
+using talnenia.Common.EventArguments;
+
+namespace SM.SystemShield
+{
+    //inherits from the IModule interface
+    [ModuleExport(typeof(SystemShieldModule))]
+    public class SystemShieldModule : IModule
+    {
+
+        [ImportingConstructor]
+        public SystemShieldModule()
+        {
+        }
+
+        public void Initialize()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace talnenia.Controller
+{
+    public class ControllerLogging
+    {
+        public void Log(string message, LogCategory category, LogPriority priority)
+        {
+            talnenia.Common.CommonUtil.Log(message, "","");
+            
+        }
+    }
+}

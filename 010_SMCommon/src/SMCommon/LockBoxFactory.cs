@@ -1,0 +1,10 @@
+using System.Management;
+using talnenia.Common;
+using talnenia.EntitlementDefinitions;
+
+namespace talnenia.Controller
+{
+	public class LockBoxFactoryA: LockBoxFactory
+	{
+	}
+}

@@ -1,0 +1,30 @@
+using System.ComponentModel.Composition;
+using System.Windows.Controls;
+using Microsoft.Practices.Prism.Regions;
+
+namespace SM.LiveBoost
+{
+    [Export("LiveBoostMenu")]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    [ViewSortHint("200")]
+    public partial class LiveBoostMenu : UserControl
+    {
+        public LiveBoostMenu()
+        {
+            this.InitializeComponent();
+        }
+
+        [Import]
+        private LiveBoostMenuViewModel ViewModel
+        {
+            get
+            {
+                return base.DataContext as LiveBoostMenuViewModel;
+            }
+            set
+            {
+                base.DataContext = value;
+            }
+        }
+    }
+}

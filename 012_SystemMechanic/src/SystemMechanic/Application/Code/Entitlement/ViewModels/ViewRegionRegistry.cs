@@ -1,0 +1,7 @@
+namespace SystemMechanic
+{
+    public interface IViewRegionRegistration
+    {
+        string RegionName { get; }
+    }
+}

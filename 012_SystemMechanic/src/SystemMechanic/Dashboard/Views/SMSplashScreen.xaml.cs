@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace SystemMechanic.Dashboard
+{
+	public partial class SMSplashScreen : Window
+	{
+		public SMSplashScreen()
+		{
+			this.InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace SystemMechanic.Tools
+{
+	internal enum OptimizationTool
+	{
+		DiskDefrag,
+		ProgramAccelerator
+	}
+}
