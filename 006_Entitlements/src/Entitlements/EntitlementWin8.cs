@@ -4,6 +4,7 @@ namespace talnenia.EntitlementDefinitions.Entitlements
 {
     public enum EntitlementErrorCode
     {
+        None = 0,
         NoKeyForEmail = 1,
         NoKeyExistsForProduct = 2,
         InstallCountExceeded = 3,
@@ -17,5 +18,29 @@ namespace talnenia.EntitlementDefinitions.Entitlements
         EmailValidationFailed = 11,
         RequestActivationKey = 12,
         GenericError = 1000,
+
+        // codes of the newer licence server
+        EmptyResponse = 1001,
+        KeyAlreadyUsed = 1002,
+        SubscriptionExpired = 1003,
+        NoSubscriptionToRenew = 1004,
+        EndProductKeyReached = 1005,
+        SubscriptionAlreadyActivated = 1006,
+        SubscriptionNotValidForCurrentStore = 1007,
+        InvalidProductKey = 1008,
+        InternalServerError = 1009,
+        IncompleteArguments = 1010,
+        InvalidActivationKey = 1011,
+        EmailAddressMismatch = 1012,
+        ActivationServiceDown = 1013,
+        DRMClosed = 1014,
+        ValidationErrorNone = 1100,
+        ValidationErrorActivationKeyNotEntitled = 1101,
+        ValidationErrorUnknownUserIdKey = 1102,
+        ValidationErrorRefundedSerial = 1103,
+        ValidationErrorInvalidSerial = 1104,
+        ValidationErrorInValidEntitlements = 1105,
+        ValidationErrorReachedResellMax = 1106,
+        ValidationErrorUnknownSerial = 1107,
     }
 }
