@@ -4,7 +4,7 @@ namespace talnenia.Infrastructure
 {
     public interface IWindowsDialogs
     {
-        string OpenFolderDialog(IEventAggregator eventAggregator, string path);
-        string OpenFile(IEventAggregator eventAggregator, string fileName);
+        string OpenFolderDialog(IEventAggregator eventAggregator, string path = null);
+        string OpenFile(IEventAggregator eventAggregator, string fileName = null);
     }
 }
