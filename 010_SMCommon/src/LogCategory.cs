@@ -13,6 +13,9 @@ namespace talnenia.Controller
 		// Token: 0x04004F95 RID: 20373
 		Info,
 		// Token: 0x04004F96 RID: 20374
-		Warn
+		Warn,
+		Information = Info,
+		Error = Exception,
+		Verbose = Debug
 	}
 }

@@ -12,6 +12,11 @@ namespace talnenia.Controller
 		// Token: 0x04004FB0 RID: 20400
 		Red,
 		// Token: 0x04004FB1 RID: 20401
-		Expired
+		Expired,
+		Yellow = Orange,
+		SecondOrange = Orange,
+		FirstRed = Red,
+		SecondRed = 4,
+		PostTrial = Expired
 	}
 }

@@ -980,14 +980,111 @@ namespace talnenia.Common
         }
         #endregion
 
+        #region Application
+
+        /// <summary>
+        /// Set at start when this is the first run of the application.
+        /// </summary>
+        public static bool IsFirstTimeUse { get; set; }
+
+        /// <summary>
+        /// The first run is the one before any user setting was saved.
+        /// </summary>
+        public static bool IsFirstRun()
+        {
+            return !File.Exists(Path.Combine(AppProperties.Instance.AppDataFolder, talnenia.Controller.ControllerConstants.SettingsDatabaseName));
+        }
+
+        /// <summary>
+        /// Determines whether an ActiveCare instance is running; claims the instance when none is.
+        /// </summary>
+        public static bool IsACAppRunning()
+        {
+            return IsAppRunning(CommonConstants.ApplicationGuid + "-ActiveCare");
+        }
+
+        /// <summary>
+        /// Product version of the running program.
+        /// </summary>
+        public static string GetCurrentProductVersion()
+        {
+            Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
+            return assembly.GetName().Version.ToString();
+        }
+
+        /// <summary>
+        /// Sends a message to the running System Mechanic, or starts it with the message as argument.
+        /// </summary>
+        public static void OpenSMApp(string message)
+        {
+            Mutex running;
+            if (Mutex.TryOpenExisting(CommonConstants.ApplicationGuid, out running))
+            {
+                running.Close();
+                ResponseToPipeRequest(message);
+            }
+            else
+            {
+                ExecuteProcess(Path.Combine(SMCommon.SMConstants.AppLocation, TalneniaFolderPaths.SystemMechanicExecutableName), message, false);
+            }
+        }
+
+        public static class DB
+        {
+            /// <summary>
+            /// Windows machine id (HKLM\SOFTWARE\Microsoft\Cryptography MachineGuid), or the machine name.
+            /// </summary>
+            public static string MachineGUID
+            {
+                get
+                {
+                    try
+                    {
+                        using (RegistryKey localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+                        using (RegistryKey key = localKey.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography"))
+                        {
+                            string guid = key?.GetValue("MachineGuid") as string;
+                            if (!string.IsNullOrEmpty(guid))
+                            {
+                                return guid;
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Log(GetCurrentMethodName(), ex);
+                    }
+                    return Environment.MachineName;
+                }
+            }
+        }
+
+        #endregion
+
         #region Browsers Methods
+
+        public static bool IsBrowserRunning(WebBrowsers browser)
+        {
+            string processName;
+            switch (browser)
+            {
+                case WebBrowsers.Chrome: processName = "chrome"; break;
+                case WebBrowsers.FireFox: processName = "firefox"; break;
+                case WebBrowsers.Opera: processName = "opera"; break;
+                case WebBrowsers.Safari: processName = "safari"; break;
+                case WebBrowsers.MicrosoftEdge: processName = "msedge"; break;
+                case WebBrowsers.IExplore: processName = "iexplore"; break;
+                default: return false;
+            }
+            return Process.GetProcessesByName(processName).Length > 0;
+        }
 
         public static void StartBrowserProcess(string url, WebBrowsers webBrowser = WebBrowsers.All)
         {
             try
             {
                 WebBrowsers browser = webBrowser;
-                if (webBrowser == WebBrowsers.Unknown || webBrowser == WebBrowsers.ByePassBrowser)
+                if (webBrowser == WebBrowsers.Unknown || webBrowser == WebBrowsers.ByePassBrowser || webBrowser == WebBrowsers.Default || webBrowser == WebBrowsers.All)
                 {
                     Process.Start(url);
                     return;

@@ -82,6 +82,12 @@ namespace talnenia.Common
         /// </summary>
         public static string PGInstallerSetup_URL = "";
 
+        /// <summary>
+        /// The telemetry upload URL and the version of its format.
+        /// </summary>
+        public static string Telemetry_URL = "http://svc.vendor.example/__svc/sbv/Telemetry.ashx";
+        public static string TelemetryProtocolVersion = "1";
+
     }
     #endregion Constants
 }

@@ -37,6 +37,41 @@ namespace talnenia.Common
         public static string NU_version = "1.0.0.0";
         private static string MELBETIX_Version = "2.2.0.0";
 
+        // System Mechanic (SMUD) product of the entitlement server: application id in lower case, as products are compared.
+        public static string SMUD_ApplicationId = "0f1e2d3c-4b5a-4968-8776-a5b4c3d2e1f0";
+        public static string SMUDProductId = "7A6B5C4D-3E2F-4A1B-9C8D-7E6F5A4B3C2D";
+        public static string SMUD_Version = SMX_Version;
+
+        public enum ComponentType
+        {
+            None,
+            Dashboard,
+            CleanMemory,
+            FixPCProblems,
+            ProtectPC,
+            SaveDiskSpace,
+            MakeInternetFaster,
+            TuneUpAndImprove,
+            AntiMalwareComponent,
+            SystemMechanicComponent,
+            DriverUpdaterComponent,
+            SystemShield,
+            SAR,
+            DRIVE_SCRUBBER,
+            ByePass,
+            DriveScrubber,
+            MalwareKiller,
+            PrivacyGuardian,
+            SearchRecover,
+            SystemMechanic
+        }
+
+        /// <summary>
+        /// The component the program was started for alone (command line), and the one selected at start.
+        /// </summary>
+        public static ComponentType StandaloneComponent = ComponentType.None;
+        public static ComponentType SelectedComponent = ComponentType.Dashboard;
+
         public static Dictionary<string, ApplicationInfo> ApplicationIdList = new Dictionary<string, ApplicationInfo>()
         {
             {

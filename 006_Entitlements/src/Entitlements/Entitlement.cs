@@ -23,6 +23,13 @@ namespace talnenia.EntitlementDefinitions.Entitlements
         public EntitlementFeatureType FeatureID { get; set; }
         public object Value { get; set; }
 
+        // The names the controller's entitlement list uses.
+        [Newtonsoft.Json.JsonIgnore]
+        public EntitlementFeatureType Key { get => FeatureID; set => FeatureID = value; }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public object Data { get => Value; set => Value = value; }
+
         public int GetHashCode(Entitlement obj)
         {
             return (int)obj.FeatureID;

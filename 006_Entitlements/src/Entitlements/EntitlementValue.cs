@@ -13,6 +13,10 @@ namespace talnenia.EntitlementDefinitions.Entitlements
             Key = key.ToString();
         }
 
+        public EntitlementValue(EntitlementFeatureType key, object data) : this((int)key, data)
+        {
+        }
+
         public string Key { get; set; }
         public object Data { get; set; }
     }

@@ -15,8 +15,6 @@ namespace SMCommon
 {
 	public abstract class BindableBase : INotifyPropertyChanged
 	{
-		protected AutomationController autoControlller;
-
 		private PropertyChangedEventHandler propertyChanged;
 
 		public event PropertyChangedEventHandler PropertyChanged
@@ -52,7 +50,6 @@ namespace SMCommon
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BindableBase()
 		{
-			AFADBNNFGIEMJAKJOKMJKAPFINHAKFPMJDMH.GILDHMPEPAMPHDJCMAAJNJHADJEFCPMEHEPD.CJFKNADIEDGLAHAEEFILIOLKPICOMEDLNBIE();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -65,6 +62,11 @@ namespace SMCommon
 			storage = value;
 			OnPropertyChanged(propertyName);
 			return true;
+		}
+
+		protected bool SetProperty<T>(ref T storage, T value, Expression<Func<T>> propertyExpression)
+		{
+			return SetProperty(ref storage, value, PropertySupport.ExtractPropertyName(propertyExpression));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -128,7 +130,6 @@ namespace SMCommon
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BindableProperty(T value, [CallerMemberName] string propertyName = "")
 		{
-			AFADBNNFGIEMJAKJOKMJKAPFINHAKFPMJDMH.GILDHMPEPAMPHDJCMAAJNJHADJEFCPMEHEPD.CJFKNADIEDGLAHAEEFILIOLKPICOMEDLNBIE();
 			storedValue = value;
 			Name = propertyName;
 		}
@@ -136,7 +137,6 @@ namespace SMCommon
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BindableProperty([CallerMemberName] string propertyName = "")
 		{
-			AFADBNNFGIEMJAKJOKMJKAPFINHAKFPMJDMH.GILDHMPEPAMPHDJCMAAJNJHADJEFCPMEHEPD.CJFKNADIEDGLAHAEEFILIOLKPICOMEDLNBIE();
 			storedValue = default(T);
 			Name = propertyName;
 		}

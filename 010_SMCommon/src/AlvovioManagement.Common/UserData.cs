@@ -6,18 +6,11 @@ using System.Net.NetworkInformation;
 using System.Runtime;
 using System.Security.Principal;
 using System.Threading;
-using talnenia.AntiVirus;
-using talnenia.BootTime;
 using talnenia.Common;
 using talnenia.Controller;
-using talnenia.MRK;
-using talnenia.ResourceUtil;
-using talnenia.ScheduledScan;
-using talnenia.SecuritySuite;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SMCommon.MRK;
 
 namespace talnenia.Common
 {
@@ -371,16 +364,19 @@ namespace talnenia.Common
 
         public string ProxyServerTxt
         {
+            get { return GetProperty(LC.Instance[ 3032], ""); }
             set { SetProperty(value, LC.Instance[ 3032] ); }
         }
 
         public string ProxyPortTxt
         {
+            get { return GetProperty(LC.Instance[ 3064], ""); }
             set { SetProperty(value, LC.Instance[ 3064] ); }
         }
 
         public string ProxyUserNameTxt
         {
+            get { return GetProperty(LC.Instance[ 3092], ""); }
             set { SetProperty(value, LC.Instance[ 3092] ); }
         }
 
@@ -391,6 +387,7 @@ namespace talnenia.Common
 
         public string SelectedTheme
         {
+            get { return GetProperty(LC.Instance[ 3176], ""); }
             set { SetProperty(value, LC.Instance[ 3176] ); ThemeChanged?.Invoke(this, value); }
         }
 
@@ -476,6 +473,12 @@ namespace talnenia.Common
         {
             get { return GetProperty(true, LC.Instance[ 3994] ); }
             set { SetProperty(value, LC.Instance[ 3994] ); }
+        }
+
+        public bool IsPrivacyGuardianAC
+        {
+            get { return GetProperty(true, "IsPrivacyGuardianAC"); }
+            set { SetProperty(value, "IsPrivacyGuardianAC"); }
         }
 
         public bool PGNotificationsEnabled

@@ -18,7 +18,6 @@ namespace SMCommon.Properties
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal Resources()
 		{
-			AFADBNNFGIEMJAKJOKMJKAPFINHAKFPMJDMH.GILDHMPEPAMPHDJCMAAJNJHADJEFCPMEHEPD.CJFKNADIEDGLAHAEEFILIOLKPICOMEDLNBIE();
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Advanced)]

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using talnenia.EntitlementDefinitions;
-using Ydcwin;
 
 
 namespace talnenia.Controller
@@ -17,7 +16,7 @@ namespace talnenia.Controller
 			string responseJson = "";
 
 			string encodedRequest = LockBoxFactoryV3.EncodeString(request.ToString());
-			responseJson = Utils.PostToURL("validate", encodedRequest, Properties.Settings.Default.EntitlementsUrl);
+			responseJson = Utils.PostToURL(Properties.Settings.Default.EntitlementsUrl.TrimEnd('/') + "/validate", encodedRequest, ControllerConstants.PostUrlRequest);
 
 			if (!String.IsNullOrEmpty(responseJson))
 			{
@@ -32,7 +31,7 @@ namespace talnenia.Controller
 			string responseJson = "";
 
 			string encodedRequest = LockBoxFactoryV3.EncodeString(request.ToString());
-			responseJson = Utils.PostToURL("activate", encodedRequest, Properties.Settings.Default.EntitlementsUrl);
+			responseJson = Utils.PostToURL(Properties.Settings.Default.EntitlementsUrl.TrimEnd('/') + "/activate", encodedRequest, ControllerConstants.PostUrlRequest);
 
 			if (!String.IsNullOrEmpty(responseJson))
 			{
@@ -47,7 +46,7 @@ namespace talnenia.Controller
 			string responseJson = "";
 
 			string encodedRequest = LockBoxFactoryV3.EncodeString(request.ToString());
-			responseJson = Utils.PostToURL("init", encodedRequest, Properties.Settings.Default.EntitlementsUrl);
+			responseJson = Utils.PostToURL(Properties.Settings.Default.EntitlementsUrl.TrimEnd('/') + "/init", encodedRequest, ControllerConstants.PostUrlRequest);
 
 			if (!String.IsNullOrEmpty(responseJson))
 			{
@@ -62,7 +61,7 @@ namespace talnenia.Controller
 			string responseJson = "";
 
 			string encodedRequest = LockBoxFactoryV3.EncodeString(request.ToString());
-			responseJson = Utils.PostToURL("activate/trial", encodedRequest, Properties.Settings.Default.EntitlementsUrl);
+			responseJson = Utils.PostToURL(Properties.Settings.Default.EntitlementsUrl.TrimEnd('/') + "/activate/trial", encodedRequest, ControllerConstants.PostUrlRequest);
 
 			if (!String.IsNullOrEmpty(responseJson))
 			{

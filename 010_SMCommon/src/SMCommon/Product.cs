@@ -9,26 +9,23 @@ namespace talnenia.Controller
 
     public class Product
     {
+        [JsonProperty("Name")]
         public string ProductName;
         public string ApplicationName;
-        [JsonIgnore]
+        [JsonProperty("Id")]
         public string ProductId;
-        [JsonIgnore]
         public string ECommId;
-        [JsonIgnore]
         public string ApplicationId;
-        [JsonIgnore]
         public string ProductVersion;
-        [JsonIgnore]
         public string BrandId;
         public string SerialNumber;
-        [JsonIgnore]
         public string BaseUpdateUrl;
-        [JsonIgnore]
+        [JsonProperty("Email")]
         public string EmailAddress;
         public DateTime ExpirationDate;
         public DateTime LastCheck;
         public int LastError;
+        [JsonProperty("IsSnValid")]
         public bool IsSNValid;
         public Entitlements Entitlements;
         public int Priority;
@@ -85,7 +82,7 @@ namespace talnenia.Controller
             }
             if (rawData.Entitlements is JArray)
             {
-                this.Entitlements = new Entitlements(typeof(JArray), rawData.Entitlements);
+                this.Entitlements = new Entitlements(rawData.Entitlements);
             }
             this.ThrottleId = rawData.ThrottleId ?? 0;
             this.SegmentId = rawData.SegmentId ?? 0;

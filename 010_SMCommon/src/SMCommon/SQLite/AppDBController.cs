@@ -52,6 +52,14 @@ namespace talnenia.Controller.SQLite
             return null;
         }
 
+        /// <summary>
+        /// Reads the entitlements again from the local cache.
+        /// </summary>
+        public void ReloadEntitlement()
+        {
+            EntitlementController.Initialize();
+        }
+
         public void SaveEntitlementData(object raw)
         {
             string databaseFile = Path.Combine(TalneniaFolderPaths.AppDataFolder, ControllerConstants.AppDatabaseName);

@@ -1,7 +1,6 @@
 using System.IO;
 using talnenia.Common;
 using talnenia.Controller;
-using talnenia.Common.Resources;
 
 namespace talnenia.Controller.TUDs
 {

@@ -50,6 +50,20 @@ namespace talnenia.Controller
         }
 
 
+        /// <summary>
+        /// The product of highest priority in which the component is not hidden; the first product when there is none.
+        /// </summary>
+        public Product GetProductForComponent(EntitlementFeatureType component)
+        {
+            Product best = null;
+            foreach (Product product in this)
+            {
+                if (product.GetFeatureValue<ComponentState>(component) != ComponentState.Hidden && (best == null || product.Priority > best.Priority))
+                    best = product;
+            }
+            return best ?? this[0];
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Product GetProduct(string AppID)
         {

@@ -1,5 +1,4 @@
 using talnenia.Common;
-using talnenia.Common.Settings;
 using talnenia.Controller.SQLite;
 using talnenia.EntitlementDefinitions.Entitlements;
 using Newtonsoft.Json.Linq;
@@ -8,22 +7,30 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 using talnenia.Resources.Resources;
 using System.ComponentModel;
 using Newtonsoft.Json;
-using talnenia.EntitlementDefinitions.Entitlements.ResponseData;
-using talnenia.Common.Settings.UserSettings;
-using System.Management.Instrumentation;
-using talnenia.Common.Settings.UserSettings.General;
-using talnenia.Common.Settings.ClientSetttings;
 using System.Data.SqlTypes;
 
 namespace talnenia.Controller
 {
-    public static class EntitlementController
+    public class EntitlementController
     {
         static EntitlementClient _entitlementClient;
+
+        static readonly Lazy<EntitlementController> _instance = new Lazy<EntitlementController>(() => new EntitlementController());
+
+        /// <summary>
+        /// The controller as ActiveBridge uses it: initialized from the local cache when first asked.
+        /// </summary>
+        public static EntitlementController Instance => _instance.Value;
+
+        EntitlementController()
+        {
+            Initialize();
+        }
 
         public static Product ActiveProduct;
         public static Products Products;
@@ -50,7 +57,7 @@ namespace talnenia.Controller
         #region Internal members
         static void InitializeEntitlementsFromResources()
         {
-            byte[] bytes = SMUDLib.SMUD_Resources.AppDB;
+            byte[] bytes = SMCommon.Properties.Resources.AppDB;
             AppDBController.Instance.SaveEntitlementData(bytes);
         }
 
@@ -66,7 +73,7 @@ namespace talnenia.Controller
                        index,
                        prod
                    }).
-                   Where((p) => p.prod.ApplicationId.ToLower() == ApplicationConstants.SMX_ApplicationId && p.prod.IsActivePaidVersion());
+                   Where((p) => p.prod.ApplicationId.ToLower() == ApplicationConstants.SMX_ApplicationId.ToString() && p.prod.IsActivePaidVersion());
 
             var b = Products.Select((prod, index) => new
                 {
@@ -158,12 +165,12 @@ namespace talnenia.Controller
         /// <summary>
         /// Product version, provided by ActiveBridge.
         /// </summary>
-        public static string ProductVersion => ActiveProduct.ProductVersion;
+        public static string ProductVersion => ActiveProduct?.ProductVersion ?? Utils.GetCurrentProductVersion();
 
         /// <summary>
         /// Language in xx-XX format
         /// </summary>
-        public static string Language => AppData.Language;
+        public static string Language => Settings.AppData.Language;
 
         /// <summary>
         /// User device or computer name.
@@ -352,7 +359,7 @@ namespace talnenia.Controller
         /// </summary>
         /// <param name="InitOnline">Set to true if initialize from entitlement server.</param>
         /// <returns>State of license.</returns>
-        public static bool Initialize(bool InitOnline)
+        public static bool Initialize(bool InitOnline = false)
         {
             bool res = InitLicense();
             if (InitOnline)
@@ -846,7 +853,7 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
             if (Current == null)
                 Current = Products.Where(s => s.ApplicationId.ToLower() == ApplicationConstants.SMUD_ApplicationId).FirstOrDefault();
             if (Current == null)
-                Current = Products.Where(s => s.ApplicationId.ToLower() == ApplicationConstants.SMX_ApplicationId).FirstOrDefault();
+                Current = Products.Where(s => s.ApplicationId.ToLower() == ApplicationConstants.SMX_ApplicationId.ToString()).FirstOrDefault();
             url = AppUrls.CommonUrl;
             var common = JObject.FromObject(new
             {
@@ -980,6 +987,85 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
         }
 
 
+        /// <summary>
+        /// Is the active product free.
+        /// </summary>
+        public static bool IsFreeProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsFree);
+
+        /// <summary>
+        /// Application id of the active product.
+        /// </summary>
+        public static Guid AppId
+        {
+            get
+            {
+                Guid id;
+                Guid.TryParse(ActiveProduct?.ApplicationId, out id);
+                return id;
+            }
+        }
+
+        public static string GetProductName(Guid AppID)
+        {
+            return GetProductName(AppID.ToString());
+        }
+
+        public static int GetFeatureInt(EntitlementFeatureType feature)
+        {
+            return GetFeatureValue<int>(feature);
+        }
+
+        public static string GetFeature(EntitlementFeatureType feature)
+        {
+            return GetFeatureValue<string>(feature);
+        }
+
+        /// <summary>
+        /// Brings the entitlements up to date: from the cache or the server, then validated online.
+        /// </summary>
+        public void AutoUpdateEntitlement()
+        {
+            if (Initialize(true) && IsAnyProductActivated())
+                ValidateLicense();
+        }
+
+        /// <summary>
+        /// Activates the serial number: returns it when the server accepted it, else the server's error code.
+        /// </summary>
+        public Task<string> CheckSerialNumber(string serial, string email)
+        {
+            return Task.Run(() =>
+            {
+                EntitlementErrorCode error = ActivateLicense(serial, email);
+                return error == EntitlementErrorCode.None ? serial : ((int)error).ToString();
+            });
+        }
+
+        /// <summary>
+        /// Removes the application's key under HKLM entinf and returns the applications still registered there.
+        /// </summary>
+        public string[] UnRegisterApplication(string executableName)
+        {
+            try
+            {
+                using (RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+                using (RegistryKey entinf = hklm.OpenSubKey(ApplicationConstants.EntitlementRootPath, true))
+                {
+                    ApplicationInfo info;
+                    if (entinf == null)
+                        return new string[0];
+                    if (ApplicationConstants.ApplicationIdList.TryGetValue(executableName.ToLower(), out info))
+                        entinf.DeleteSubKeyTree(info.AppFolderName, false);
+                    return entinf.GetSubKeyNames();
+                }
+            }
+            catch (Exception ex)
+            {
+                CommonUtil.Log(CommonUtil.GetCurrentMethodName(), ex);
+                return new string[0];
+            }
+        }
+
         public static T GetFeatureValue<T>(EntitlementFeatureType feature)
         {
             T value = default(T);
@@ -1095,12 +1181,12 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
             OfflineTrialExpired = false;
             if (error == EntitlementErrorCode.EmptyResponse || !CommonUtil.IsInternetAvailable())
             { //Init from cache
-                OfflineTrialExpired = !(Utils.IsDateWithinRange(AppData.EntitlementUpdateTime, EntitlementTimeToLive));
+                OfflineTrialExpired = !(Utils.IsDateWithinRange(Settings.AppData.EntitlementUpdateTime, EntitlementTimeToLive));
             }
             else
             {
-                AppData.ReloadData();
-                AppData.EntitlementUpdateTime = System.DateTime.Now;
+                Settings.AppData.ReloadData();
+                Settings.AppData.EntitlementUpdateTime = System.DateTime.Now;
             }
 
             SaveEntitlements();
@@ -1134,7 +1220,7 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
                 device = DeviceName
             });
             EntitlementErrorCode error = EntitlementErrorCode.None;
-            string result = _entitlementClient.CreateLicense(clientInfo);
+            string result = _entitlementClient.ActivateLicense(clientInfo);
 
             dynamic dycsResult = JsonConvert.DeserializeObject(result);
 
@@ -1184,16 +1270,16 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
             dynamic clientInfo = JObject.FromObject(new
             {
                 email,
-                ePID = ActiveProduct.ProductId,
-                appID = ActiveProduct.ApplicationId,
+                ePID = ProductId,
+                appID = ActiveProduct?.ApplicationId ?? ApplicationConstants.SMUD_ApplicationId,
                 mac = Utils.GetMACAddress(),
-                ecom = ActiveProduct.ECommId,
+                ecom = ECommId,
                 pversion = ProductVersion,
                 lang = Language,
                 device = DeviceName,
             });
             EntitlementErrorCode error = EntitlementErrorCode.None;
-            string result = _entitlementClient.CreateLicense(clientInfo);
+            string result = _entitlementClient.ActivateTrial(clientInfo);
             dynamic dycsResult = JsonConvert.DeserializeObject(result);
 
 
@@ -1278,6 +1364,7 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
                 {
                     EventHandler();
                 });
+                thread.IsBackground = true;
 
                 thread.Start();
             }

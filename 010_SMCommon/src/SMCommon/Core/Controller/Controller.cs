@@ -11,7 +11,6 @@ namespace talnenia.Controller
     using System.Timers;
 
     using talnenia.Common;
-    using talnenia.Entitlement;
     using talnenia.EntitlementDefinitions.Entitlements;
     using System.Reflection;
     using System.Security.Principal;
@@ -55,7 +54,7 @@ namespace talnenia.Controller
             }
         }
 
-        public static ControllerLogging Logger { [MethodImpl(MethodImplOptions.NoInlining)] private get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
+        public static ControllerLogging Logger { [MethodImpl(MethodImplOptions.NoInlining)] private get; [MethodImpl(MethodImplOptions.NoInlining)] set; } = new ControllerLogging();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Initialize(string applicationName, bool getEntitlement = false)
@@ -188,6 +187,14 @@ namespace talnenia.Controller
             CommonUtil.ExecuteProcess(SmartInstaller, args, false, 5);
         }
 
+        /// <summary>
+        /// Stops the SystemShield tray program.
+        /// </summary>
+        public void StopSystemShieldTray()
+        {
+            CommonUtil.KillProcess(SMCommon.SMConstants.SSTrayAppProcessName);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartAnApp(string executable, string param, bool waitToFinish = false)
         {
@@ -293,6 +300,15 @@ namespace talnenia.Controller
         public static string StartupOptimizerToolID = "741";
         public static string MalwareKillerToolID = "639";
 
+        // Keys of the user settings table
+        public static string ActivationErrorCode = "ActivationErrorCode";
+        public static string AVDefsUpdateTime = "AVDefsUpdateTime";
+        public static string Language = "Language";
+        public static string OldLanguage = "OldLanguage";
+        public static string MACAddress = "MACAddress";
+
+        public static string UserDBFileName = "UserDB.xml";
+
     }
 
     public static class ControllerTables
@@ -301,6 +317,11 @@ namespace talnenia.Controller
         public static string HomePageTable = "HomePageTable";
         public static string UserDataTable = "UserData";
         public static string HistoryTable = "History";
+        public static string UserSettingsTable = "UserSettingsTable";
+        public static string JunkFilePatternsTable = "JunkFilePatterns";
+        public static string ExclusionTable = "Exclusion";
+        public static string RegistrySafetyNet = "RegistrySafetyNet";
+        public static string StartupOptimizerKeepOnTable = "StartupOptimizerKeepOnTable";
     }
 
     public class WebRequestParam

@@ -45,22 +45,22 @@ namespace talnenia.Controller
 
                     try
                     {
-                        data = Convert.ToBoolean((string) ((JValue) entitlementArray));
+                        data = Convert.ToBoolean((string) ((JValue) ((JToken) entitlementArray)["Value"]));
                     }
                     catch
                     {
                         try
                         {
-                            data = Convert.ToInt32((string) ((JValue) entitlementArray));
+                            data = Convert.ToInt32((string) ((JValue) ((JToken) entitlementArray)["Value"]));
                         }
                         catch
                         {
-                            data = (string) ((JValue) entitlementArray);
+                            data = (string) ((JValue) ((JToken) entitlementArray)["Value"]);
                         }
                     }
 
                     var entitlementValue = new EntitlementValue((EntitlementFeatureType) (int)
-                                                                    ((JValue) entitlementArray), data);
+                                                                    ((JValue) ((JToken) entitlementArray)["FeatureID"]), data);
                     Add(new Entitlement(entitlementValue));
                 }
             }

@@ -1,0 +1,193 @@
+using System.Globalization;
+using System.Resources;
+
+namespace talnenia.Resources.Resources
+{
+    /// <summary>
+    /// The user interface texts shared by the programs (Resources.resx; {0}.. are the callers' arguments).
+    /// </summary>
+    public class Resources
+    {
+        private static ResourceManager resourceMan;
+
+        public static ResourceManager ResourceManager =>
+            resourceMan ?? (resourceMan = new ResourceManager("talnenia.Resources.Resources.Resources", typeof(Resources).Assembly));
+
+        /// <summary>
+        /// The culture the texts are read in; null for the thread's UI culture.
+        /// </summary>
+        public static CultureInfo Culture { get; set; }
+
+        public static string AcceleratedFilesDisplayTemplate => ResourceManager.GetString("AcceleratedFilesDisplayTemplate", Culture);
+        public static string Activation_Key_not_found_Please_try_again => ResourceManager.GetString("Activation_Key_not_found_Please_try_again", Culture);
+        public static string ActiveCare_Recommendation => ResourceManager.GetString("ActiveCare_Recommendation", Culture);
+        public static string An_internet_connection_required => ResourceManager.GetString("An_internet_connection_required", Culture);
+        public static string Analyzing_now_with_elipses => ResourceManager.GetString("Analyzing_now_with_elipses", Culture);
+        public static string Capital_OFF => ResourceManager.GetString("Capital_OFF", Culture);
+        public static string Capital_ON => ResourceManager.GetString("Capital_ON", Culture);
+        public static string Cat_UnnecessaryDangerous => ResourceManager.GetString("Cat_UnnecessaryDangerous", Culture);
+        public static string Cat_UserChoiceUnknow => ResourceManager.GetString("Cat_UserChoiceUnknow", Culture);
+        public static string Change => ResourceManager.GetString("Change", Culture);
+        public static string Chrome => ResourceManager.GetString("Chrome", Culture);
+        public static string Click_to_add_time_now => ResourceManager.GetString("Click_to_add_time_now", Culture);
+        public static string Community_Choice => ResourceManager.GetString("Community_Choice", Culture);
+        public static string DataDefragmentedFilesDisplayNoDefreg => ResourceManager.GetString("DataDefragmentedFilesDisplayNoDefreg", Culture);
+        public static string DefragmentedFilesDisplayNoDefreg => ResourceManager.GetString("DefragmentedFilesDisplayNoDefreg", Culture);
+        public static string DefragmentedFilesDisplayTemplate => ResourceManager.GetString("DefragmentedFilesDisplayTemplate", Culture);
+        public static string Discovered_by => ResourceManager.GetString("Discovered_by", Culture);
+        public static string DontShowToolAgain => ResourceManager.GetString("DontShowToolAgain", Culture);
+        public static string Downloading_MalwareKiller_Installer => ResourceManager.GetString("Downloading_MalwareKiller_Installer", Culture);
+        public static string Downloading_PrivacyGuardian_Installer => ResourceManager.GetString("Downloading_PrivacyGuardian_Installer", Culture);
+        public static string Downloading_SystemMechanic_Installer => ResourceManager.GetString("Downloading_SystemMechanic_Installer", Culture);
+        public static string E_mail_not_found_error => ResourceManager.GetString("E_mail_not_found_error", Culture);
+        public static string Edge => ResourceManager.GetString("Edge", Culture);
+        public static string Enter_Activation_Key => ResourceManager.GetString("Enter_Activation_Key", Culture);
+        public static string Enter_e_mail_address => ResourceManager.GetString("Enter_e_mail_address", Culture);
+        public static string Error_four_customer_care_suggestion => ResourceManager.GetString("Error_four_customer_care_suggestion", Culture);
+        public static string Error_four_with_colon => ResourceManager.GetString("Error_four_with_colon", Culture);
+        public static string Error_nine_customer_care_suggestion => ResourceManager.GetString("Error_nine_customer_care_suggestion", Culture);
+        public static string Error_nine_with_colon => ResourceManager.GetString("Error_nine_with_colon", Culture);
+        public static string Error_one_customer_care_suggestion => ResourceManager.GetString("Error_one_customer_care_suggestion", Culture);
+        public static string Error_one_with_colon => ResourceManager.GetString("Error_one_with_colon", Culture);
+        public static string Error_seven_customer_care_suggestion => ResourceManager.GetString("Error_seven_customer_care_suggestion", Culture);
+        public static string Error_seven_msg => ResourceManager.GetString("Error_seven_msg", Culture);
+        public static string Error_seven_with_colon => ResourceManager.GetString("Error_seven_with_colon", Culture);
+        public static string Error_six_customer_care_suggestion => ResourceManager.GetString("Error_six_customer_care_suggestion", Culture);
+        public static string Error_six_msg => ResourceManager.GetString("Error_six_msg", Culture);
+        public static string Error_six_with_colon => ResourceManager.GetString("Error_six_with_colon", Culture);
+        public static string Error_three_customer_care_suggestion => ResourceManager.GetString("Error_three_customer_care_suggestion", Culture);
+        public static string Error_three_with_colon => ResourceManager.GetString("Error_three_with_colon", Culture);
+        public static string Error_two_customer_care_suggestion => ResourceManager.GetString("Error_two_customer_care_suggestion", Culture);
+        public static string Error_two_with_colon => ResourceManager.GetString("Error_two_with_colon", Culture);
+        public static string Estimated_privacy_score => ResourceManager.GetString("Estimated_privacy_score", Culture);
+        public static string Expert_view_all_items => ResourceManager.GetString("Expert_view_all_items", Culture);
+        public static string Expired => ResourceManager.GetString("Expired", Culture);
+        public static string Expires => ResourceManager.GetString("Expires", Culture);
+        public static string Firefox => ResourceManager.GetString("Firefox", Culture);
+        public static string FreeProduct => ResourceManager.GetString("FreeProduct", Culture);
+        public static string GeneralProperty_Disable => ResourceManager.GetString("GeneralProperty_Disable", Culture);
+        public static string GeneralProperty_Enable => ResourceManager.GetString("GeneralProperty_Enable", Culture);
+        public static string History_Template_AVDefs_updated => ResourceManager.GetString("History_Template_AVDefs_updated", Culture);
+        public static string History_Template_App_updated => ResourceManager.GetString("History_Template_App_updated", Culture);
+        public static string History_Template_Broken_Internet_Connection => ResourceManager.GetString("History_Template_Broken_Internet_Connection", Culture);
+        public static string History_Template_Disk_Defragmentor => ResourceManager.GetString("History_Template_Disk_Defragmentor", Culture);
+        public static string History_Template_Entitlement_Updated => ResourceManager.GetString("History_Template_Entitlement_Updated", Culture);
+        public static string History_Template_Internet_Removed => ResourceManager.GetString("History_Template_Internet_Removed", Culture);
+        public static string History_Template_MK_Installed => ResourceManager.GetString("History_Template_MK_Installed", Culture);
+        public static string History_Template_Memory_Mechanic => ResourceManager.GetString("History_Template_Memory_Mechanic", Culture);
+        public static string History_Template_NetBooster_optimized => ResourceManager.GetString("History_Template_NetBooster_optimized", Culture);
+        public static string History_Template_PG_Installed => ResourceManager.GetString("History_Template_PG_Installed", Culture);
+        public static string History_Template_Registry_repair => ResourceManager.GetString("History_Template_Registry_repair", Culture);
+        public static string History_Template_SM_Installed => ResourceManager.GetString("History_Template_SM_Installed", Culture);
+        public static string History_Template_Security_Opt_repair => ResourceManager.GetString("History_Template_Security_Opt_repair", Culture);
+        public static string History_Template_Startup_Opt_Unnecessary_off => ResourceManager.GetString("History_Template_Startup_Opt_Unnecessary_off", Culture);
+        public static string History_Template_TUDs_updated => ResourceManager.GetString("History_Template_TUDs_updated", Culture);
+        public static string History_Template_Windows_Removed => ResourceManager.GetString("History_Template_Windows_Removed", Culture);
+        public static string ImpactHigh => ResourceManager.GetString("ImpactHigh", Culture);
+        public static string ImpactLow => ResourceManager.GetString("ImpactLow", Culture);
+        public static string ImpactMedium => ResourceManager.GetString("ImpactMedium", Culture);
+        public static string ImpactNoImpactDisabled => ResourceManager.GetString("ImpactNoImpactDisabled", Culture);
+        public static string ImpactNotApplicable => ResourceManager.GetString("ImpactNotApplicable", Culture);
+        public static string ImpactVeryHigh => ResourceManager.GetString("ImpactVeryHigh", Culture);
+        public static string ImpactVeryLow => ResourceManager.GetString("ImpactVeryLow", Culture);
+        public static string Importance => ResourceManager.GetString("Importance", Culture);
+        public static string Internet_Explorer => ResourceManager.GetString("Internet_Explorer", Culture);
+        public static string Invalid_email_msg => ResourceManager.GetString("Invalid_email_msg", Culture);
+        public static string Issues => ResourceManager.GetString("Issues", Culture);
+        public static string LB_MPS_CurrentlyInactive => ResourceManager.GetString("LB_MPS_CurrentlyInactive", Culture);
+        public static string Last_analyzed_days_ago => ResourceManager.GetString("Last_analyzed_days_ago", Culture);
+        public static string Last_analyzed_hours_ago => ResourceManager.GetString("Last_analyzed_hours_ago", Culture);
+        public static string Last_analyzed_minutes_ago => ResourceManager.GetString("Last_analyzed_minutes_ago", Culture);
+        public static string Last_analyzed_seconds_ago => ResourceManager.GetString("Last_analyzed_seconds_ago", Culture);
+        public static string Lowercase_issues => ResourceManager.GetString("Lowercase_issues", Culture);
+        public static string Manual => ResourceManager.GetString("Manual", Culture);
+        public static string Missing_File_Info_Header => ResourceManager.GetString("Missing_File_Info_Header", Culture);
+        public static string Name => ResourceManager.GetString("Name", Culture);
+        public static string Ongoing => ResourceManager.GetString("Ongoing", Culture);
+        public static string Opera => ResourceManager.GetString("Opera", Culture);
+        public static string OptiCore_Recommendation => ResourceManager.GetString("OptiCore_Recommendation", Culture);
+        public static string OptionsPage => ResourceManager.GetString("OptionsPage", Culture);
+        public static string Optmized => ResourceManager.GetString("Optmized", Culture);
+        public static string PA_DD_Template_File_fragmentation => ResourceManager.GetString("PA_DD_Template_File_fragmentation", Culture);
+        public static string PA_DD_Template_File_misalignment => ResourceManager.GetString("PA_DD_Template_File_misalignment", Culture);
+        public static string PGSettingsTitle => ResourceManager.GetString("PGSettingsTitle", Culture);
+        public static string Path => ResourceManager.GetString("Path", Culture);
+        public static string Please_connect_to_internet_and_try_again => ResourceManager.GetString("Please_connect_to_internet_and_try_again", Culture);
+        public static string Please_enter_a_valid_e_mail_address_and_try_again => ResourceManager.GetString("Please_enter_a_valid_e_mail_address_and_try_again", Culture);
+        public static string Privacy_Guardian => ResourceManager.GetString("Privacy_Guardian", Culture);
+        public static string Product_License_Error => ResourceManager.GetString("Product_License_Error", Culture);
+        public static string Product_TrialVersion => ResourceManager.GetString("Product_TrialVersion", Culture);
+        public static string Quarantined => ResourceManager.GetString("Quarantined", Culture);
+        public static string RAMJet_Recommendation => ResourceManager.GetString("RAMJet_Recommendation", Culture);
+        public static string Re_Activate_Now_ForExpired => ResourceManager.GetString("Re_Activate_Now_ForExpired", Culture);
+        public static string Re_activate => ResourceManager.GetString("Re_activate", Culture);
+        public static string Re_activate_now => ResourceManager.GetString("Re_activate_now", Culture);
+        public static string Re_enter_e_mail_address => ResourceManager.GetString("Re_enter_e_mail_address", Culture);
+        public static string Reactivate_now_to_repair => ResourceManager.GetString("Reactivate_now_to_repair", Culture);
+        public static string Reboot_required_header => ResourceManager.GetString("Reboot_required_header", Culture);
+        public static string Reboot_required_message => ResourceManager.GetString("Reboot_required_message", Culture);
+        public static string Recommendation => ResourceManager.GetString("Recommendation", Culture);
+        public static string Recommendations => ResourceManager.GetString("Recommendations", Culture);
+        public static string RepairingNow => ResourceManager.GetString("RepairingNow", Culture);
+        public static string ResultsOutputText_PCCleanup => ResourceManager.GetString("ResultsOutputText_PCCleanup", Culture);
+        public static string ResultsOutputText_PCCleanupRepaired => ResourceManager.GetString("ResultsOutputText_PCCleanupRepaired", Culture);
+        public static string SS_Action_Blocked => ResourceManager.GetString("SS_Action_Blocked", Culture);
+        public static string SS_Action_Deleted => ResourceManager.GetString("SS_Action_Deleted", Culture);
+        public static string SS_Action_Disinfect_Quarantine => ResourceManager.GetString("SS_Action_Disinfect_Quarantine", Culture);
+        public static string SS_Action_Disinfected => ResourceManager.GetString("SS_Action_Disinfected", Culture);
+        public static string SS_Action_Failed => ResourceManager.GetString("SS_Action_Failed", Culture);
+        public static string SS_Action_ProcessQuarantine => ResourceManager.GetString("SS_Action_ProcessQuarantine", Culture);
+        public static string SS_Action_Quarantined => ResourceManager.GetString("SS_Action_Quarantined", Culture);
+        public static string SS_Action_Restored => ResourceManager.GetString("SS_Action_Restored", Culture);
+        public static string SS_RealTimeProtection => ResourceManager.GetString("SS_RealTimeProtection", Culture);
+        public static string Scan => ResourceManager.GetString("Scan", Culture);
+        public static string Scheduled => ResourceManager.GetString("Scheduled", Culture);
+        public static string SerialNumberValidation_SM_has_been_activated => ResourceManager.GetString("SerialNumberValidation_SM_has_been_activated", Culture);
+        public static string SerialNumberValidation_To_enjoy_the_full_benefits => ResourceManager.GetString("SerialNumberValidation_To_enjoy_the_full_benefits", Culture);
+        public static string ServiceStatus => ResourceManager.GetString("ServiceStatus", Culture);
+        public static string Service_Expired => ResourceManager.GetString("Service_Expired", Culture);
+        public static string Smart_Updater_New_SM_updates_available => ResourceManager.GetString("Smart_Updater_New_SM_updates_available", Culture);
+        public static string Smart_Updater_SM_is_up_to_date => ResourceManager.GetString("Smart_Updater_SM_is_up_to_date", Culture);
+        public static string Smart_Updater_System_Mechanic_is_now_up_to_date => ResourceManager.GetString("Smart_Updater_System_Mechanic_is_now_up_to_date", Culture);
+        public static string Status => ResourceManager.GetString("Status", Culture);
+        public static string String_Template_HPT_No_issues_found => ResourceManager.GetString("String_Template_HPT_No_issues_found", Culture);
+        public static string String_Template_HPT_issues_found => ResourceManager.GetString("String_Template_HPT_issues_found", Culture);
+        public static string String_Template_HPT_potentially_unwanted_startup => ResourceManager.GetString("String_Template_HPT_potentially_unwanted_startup", Culture);
+        public static string String_Template_HPT_recommendations => ResourceManager.GetString("String_Template_HPT_recommendations", Culture);
+        public static string String_Template_HPT_unnecessary_dangerous_startup => ResourceManager.GetString("String_Template_HPT_unnecessary_dangerous_startup", Culture);
+        public static string This_Activation_Key_has_expired => ResourceManager.GetString("This_Activation_Key_has_expired", Culture);
+        public static string To_Activate_SM_please_enter_your => ResourceManager.GetString("To_Activate_SM_please_enter_your", Culture);
+        public static string Trial_expired => ResourceManager.GetString("Trial_expired", Culture);
+        public static string TxtWindowsFirewall_Disable => ResourceManager.GetString("TxtWindowsFirewall_Disable", Culture);
+        public static string TxtWindowsFirewall_Enable => ResourceManager.GetString("TxtWindowsFirewall_Enable", Culture);
+        public static string Txt_DetectedFwDescription_Text_Disabled => ResourceManager.GetString("Txt_DetectedFwDescription_Text_Disabled", Culture);
+        public static string Txt_DetectedFwDescription_Text_Domain => ResourceManager.GetString("Txt_DetectedFwDescription_Text_Domain", Culture);
+        public static string Txt_DetectedFwDescription_Text_Enabled => ResourceManager.GetString("Txt_DetectedFwDescription_Text_Enabled", Culture);
+        public static string Txt_DetectedFwDescription_Text_NotMonitored => ResourceManager.GetString("Txt_DetectedFwDescription_Text_NotMonitored", Culture);
+        public static string Txt_DetectedFw_Text_Disabled => ResourceManager.GetString("Txt_DetectedFw_Text_Disabled", Culture);
+        public static string Txt_DetectedFw_Text_Domain => ResourceManager.GetString("Txt_DetectedFw_Text_Domain", Culture);
+        public static string Txt_DetectedFw_Text_Enabled => ResourceManager.GetString("Txt_DetectedFw_Text_Enabled", Culture);
+        public static string Txt_WindowsFirewallMonitoring_Disable => ResourceManager.GetString("Txt_WindowsFirewallMonitoring_Disable", Culture);
+        public static string Txt_WindowsFirewallMonitoring_Enable => ResourceManager.GetString("Txt_WindowsFirewallMonitoring_Enable", Culture);
+        public static string Type => ResourceManager.GetString("Type", Culture);
+        public static string UnknownActivationError => ResourceManager.GetString("UnknownActivationError", Culture);
+        public static string Unknown_with_colon => ResourceManager.GetString("Unknown_with_colon", Culture);
+        public static string Update => ResourceManager.GetString("Update", Culture);
+        public static string Upgrade => ResourceManager.GetString("Upgrade", Culture);
+        public static string Upgrade_now => ResourceManager.GetString("Upgrade_now", Culture);
+        public static string WindowsUpdatedReboot_required_message => ResourceManager.GetString("WindowsUpdatedReboot_required_message", Culture);
+        public static string You_have_cleared_cookies_this_week => ResourceManager.GetString("You_have_cleared_cookies_this_week", Culture);
+        public static string activation_service_temporarily_down_wait_try_again => ResourceManager.GetString("activation_service_temporarily_down_wait_try_again", Culture);
+        public static string byepass => ResourceManager.GetString("byepass", Culture);
+        public static string close_before_cleared_from_browser => ResourceManager.GetString("close_before_cleared_from_browser", Culture);
+        public static string email_mismatched_msg => ResourceManager.GetString("email_mismatched_msg", Culture);
+        public static string issue => ResourceManager.GetString("issue", Culture);
+        public static string program => ResourceManager.GetString("program", Culture);
+        public static string programs => ResourceManager.GetString("programs", Culture);
+        public static string re_activate_your_service_msg => ResourceManager.GetString("re_activate_your_service_msg", Culture);
+        public static string trial_period_expired => ResourceManager.GetString("trial_period_expired", Culture);
+        public static string trial_will_expire_in_n_days => ResourceManager.GetString("trial_will_expire_in_n_days", Culture);
+        public static string trial_will_expire_in_one_day => ResourceManager.GetString("trial_will_expire_in_one_day", Culture);
+        public static string trial_will_expire_tommorow => ResourceManager.GetString("trial_will_expire_tommorow", Culture);
+    }
+}
