@@ -37,10 +37,19 @@ namespace talnenia.Controller.SQLite
 
         private static string DatabaseFile => Path.Combine(AppProperties.Instance.AppDataFolder, ControllerConstants.UserDBFileName);
 
+        private readonly LegacyUserData _userData = new LegacyUserData();
+
         /// <summary>
-        /// The name/value tables read by PrepareUserData.
+        /// The name/value tables of the store, as they are when asked.
         /// </summary>
-        public LegacyUserData UserData { get; } = new LegacyUserData();
+        public LegacyUserData UserData
+        {
+            get
+            {
+                _userData.StartupOptimizerKeepOnTable = ReadNameValues(ControllerTables.StartupOptimizerKeepOnTable);
+                return _userData;
+            }
+        }
 
         /// <summary>
         /// The history rows read by PrepareHistory, newest first; SaveHistory writes them back.
@@ -184,12 +193,12 @@ namespace talnenia.Controller.SQLite
         #region Prepared tables
 
         /// <summary>
-        /// Reads the user settings again and fills UserData's tables.
+        /// Reads the user settings again (other programs write them) and UserData's tables.
         /// </summary>
         public void PrepareUserData()
         {
             Settings.UserData.ReloadData();
-            UserData.StartupOptimizerKeepOnTable = ReadNameValues(ControllerTables.StartupOptimizerKeepOnTable);
+            _userData.StartupOptimizerKeepOnTable = ReadNameValues(ControllerTables.StartupOptimizerKeepOnTable);
         }
 
         public void PrepareHistory()
