@@ -1,7 +1,8 @@
 // Stand-in for the vendor's native tool engine: the tool object ToolManager.GetTool returns (ITool with its connection point
 // for IToolProgressSink). PerformAction runs synchronously: it calls the advised sinks (ActionBegin, ItemFound, UpdatePath,
-// ActionProgress, CustomData, ActionEnd), stops when a sink's QueryCancel says so, and sets Result to the JSON result the
-// tool models parse. It changes nothing on the machine: it reports and changes only the engine's own state.
+// ActionProgress, CustomData, ActionEnd; as through COM, a sink that throws only fails its own call), stops when a sink's
+// QueryCancel says so, and sets Result to the JSON result the tool models parse. It changes nothing on the machine: it
+// reports and changes only the engine's own state.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -184,7 +185,7 @@ namespace talnenia.SDK.Interop
         {
             int toolIndex = index++;
             string display = ToolEngineState.DisplayName(toolID);
-            sinks.ForEach(s => s.ActionBegin(toolIndex, level, toolID, (int)action, display));
+            Notify(s => s.ActionBegin(toolIndex, level, toolID, (int)action, display));
 
             var found = ToolEngineState.GetFound(toolID);
             var result = new JObject
@@ -237,8 +238,8 @@ namespace talnenia.SDK.Interop
 
             int error = canceled ? ERROR_CANCELLED : 0;
             result["error_code"] = error;
-            sinks.ForEach(s => s.ActionProgress(toolIndex, level, toolID, (int)action, 100, 100, display, 0));
-            sinks.ForEach(s => s.ActionEnd(toolIndex, level, toolID, (int)action, display, error));
+            Notify(s => s.ActionProgress(toolIndex, level, toolID, (int)action, 100, 100, display, 0));
+            Notify(s => s.ActionEnd(toolIndex, level, toolID, (int)action, display, error));
             return result;
         }
 
@@ -367,11 +368,11 @@ namespace talnenia.SDK.Interop
                 item = (JObject)item.DeepClone();
                 items.Add(item);
                 string path = ItemPath(toolID, item);
-                sinks.ForEach(s => s.UpdatePath(toolIndex, level, toolID, path));
-                sinks.ForEach(s => s.ItemFound(toolIndex, level, toolID, (int)action, itemID, path, 0));
+                Notify(s => s.UpdatePath(toolIndex, level, toolID, path));
+                Notify(s => s.ItemFound(toolIndex, level, toolID, (int)action, itemID, path, 0));
                 itemID++;
                 int percent = itemID * 100 / candidates.Count;
-                sinks.ForEach(s => s.ActionProgress(toolIndex, level, toolID, (int)action, percent, 100, path, 0));
+                Notify(s => s.ActionProgress(toolIndex, level, toolID, (int)action, percent, 100, path, 0));
             }
             return items;
         }
@@ -664,12 +665,12 @@ namespace talnenia.SDK.Interop
                         {
                             bitmap[i] = (char)1;
                             var update = new JObject { ["type"] = 2, ["index"] = i, ["value"] = 1 };
-                            sinks.ForEach(s => s.CustomData(0, 0, rootID, (int)action, CustomDataType.cdtJSON, update.ToString(Formatting.None)));
+                            Notify(s => s.CustomData(0, 0, rootID, (int)action, CustomDataType.cdtJSON, update.ToString(Formatting.None)));
                         }
                     }
                 }
                 var complete = new JObject { ["type"] = 3, ["bitmap"] = new string(bitmap) };
-                sinks.ForEach(s => s.CustomData(0, 0, rootID, (int)action, CustomDataType.cdtJSON, complete.ToString(Formatting.None)));
+                Notify(s => s.CustomData(0, 0, rootID, (int)action, CustomDataType.cdtJSON, complete.ToString(Formatting.None)));
                 drives.Add(drive.DeepClone());
             }
             return drives;
@@ -698,6 +699,29 @@ namespace talnenia.SDK.Interop
         #endregion
 
         /// <summary>
+        /// Calls each sink; as through COM, a sink's failure goes no further than its own call
+        /// </summary>
+        private void Notify(Action<IToolProgressSink> call)
+        {
+            foreach (var sink in sinks)
+            {
+                Ask(() => { call(sink); return true; });
+            }
+        }
+
+        private static bool Ask(Func<bool> call)
+        {
+            try
+            {
+                return call();
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Asks the sinks whether the running tool, or the tool the action was started on, is being canceled
         /// </summary>
         private bool QueryCancel(int toolIndex, int level, int toolID)
@@ -706,10 +730,10 @@ namespace talnenia.SDK.Interop
             {
                 foreach (var sink in sinks)
                 {
-                    if (sink.QueryCancel(toolIndex, level, toolID) || (toolID != rootID && sink.QueryCancel(0, 0, rootID)))
+                    if (Ask(() => sink.QueryCancel(toolIndex, level, toolID) || (toolID != rootID && sink.QueryCancel(0, 0, rootID))))
                     {
                         canceled = true;
-                        sink.ResetCancel(0, 0, rootID);
+                        Ask(() => { sink.ResetCancel(0, 0, rootID); return true; });
                     }
                 }
             }

@@ -118,9 +118,9 @@ namespace vsecapi
 
         internal static bool IsExcludedFolder(string folder, CVSESettings settings)
         {
-            string full = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar);
+            string full = Folder(folder);
             return new[] { VSEEngine.Folder, CVSEQuarantine.RootFolder }.Concat(Split(settings.ExcludedDirs))
-                .Any(d => string.Equals(full, Path.GetFullPath(d).TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase));
+                .Any(d => string.Equals(full, Folder(d), StringComparison.OrdinalIgnoreCase));
         }
 
         internal static bool IsExcludedFile(string file, CVSESettings settings)
@@ -128,8 +128,13 @@ namespace vsecapi
             string full = Path.GetFullPath(file);
             string extension = Path.GetExtension(file).TrimStart('.');
             return Split(settings.ExcludedFiles).Any(f => string.Equals(full, Path.GetFullPath(f), StringComparison.OrdinalIgnoreCase))
-                || Split(settings.ExcludedExtensions).Any(e => string.Equals(extension, e.TrimStart('*').TrimStart('.'), StringComparison.OrdinalIgnoreCase))
-                || Split(settings.ExcludedDirs).Any(d => full.StartsWith(Path.GetFullPath(d).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase));
+                || Split(settings.ExcludedExtensions).Any(e => string.Equals(extension, e.TrimStart('*', '.'), StringComparison.OrdinalIgnoreCase))
+                || Split(settings.ExcludedDirs).Any(d => full.StartsWith(Folder(d) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private static string Folder(string path)
+        {
+            return Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar);
         }
 
         private static IEnumerable<string> Split(string list)
