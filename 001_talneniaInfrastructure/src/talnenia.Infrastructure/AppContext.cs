@@ -4,6 +4,7 @@ using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using SMCommon;
 
 namespace talnenia.Infrastructure
 {
@@ -34,20 +35,28 @@ namespace talnenia.Infrastructure
         /// </summary>
         private static readonly Dictionary<Type, string> m_EventViews = new Dictionary<Type, string>
         {
-            { typeof(ActiveCareSelectedEvent), "AutomatedTasksView" },
-            { typeof(DriveScrubberWipeWizardSelectedEvent), "DriveScrubberWipeWizardControl" },
-            { typeof(OptionsSelectedEvent), "SMOptionsControl" },
+            { typeof(ActiveCareSelectedEvent), SMConstants.ActiveCareViewName },
+            { typeof(AntiMalwareProSelectedEvent), SMConstants.AntiMalwareProViewName },
+            { typeof(AntiMalwareReportSelectedEvent), SMConstants.AntiMalwareReportViewName },
+            { typeof(ByePassSelectedEvent), SMConstants.ByePassViewName },
+            { typeof(DriveScrubberWipeWizardSelectedEvent), SMConstants.DriveScrubberWipeWizardViewName },
+            { typeof(LBRealTimeSelectedEvent), SMConstants.LBRealTimeViewName },
+            { typeof(MalwareKillerScanSelectedEvent), SMConstants.MalwareKillerScanViewName },
+            { typeof(MalwareKillerSelectedEvent), SMConstants.MalwareKillerViewName },
+            { typeof(MemoryMechanicSelectedEvent), SMConstants.MemoryMechanicViewName },
+            { typeof(OptionsSelectedEvent), SMConstants.SMOptionsViewName },
             { typeof(OverviewSelectedEvent), "OverviewView" },
             { typeof(PrivacyGuardianBrowsersSelectedEvent), "PrivacyGuardianBrowsersView" },
-            { typeof(PrivacyGuardianDashboardSelectedEvent), "PrivacyGuardianDashboardView" },
+            { typeof(PrivacyGuardianDashboardSelectedEvent), SMConstants.PrivacyGuardianDashboardViewName },
             { typeof(PrivacyGuardianPrivateSearchSelectedEvent), "PrivacyGuardianPrivateSearchView" },
             { typeof(PrivacyGuardianReportsSelectedEvent), "PrivacyGuardianReportsView" },
             { typeof(PrivacyGuardianTracksSelectedEvent), "PrivacyGuardianTracksView" },
-            { typeof(PrivacyShieldSelectedEvent), "PrivacyShieldView" },
-            { typeof(ProgramAcceleratorSelectedEvent), "ProgramAcceleratorView" },
-            { typeof(SafetyNetSelectedEvent), "SafetyNetControl" },
-            { typeof(SearchRecoverySelectedEvent), "SearchAndRecoverWizardControl" },
-            { typeof(StartupOptimizerSelectedEvent), "StartupOptimizerView" },
+            { typeof(PrivacyShieldSelectedEvent), SMConstants.PrivacyShieldViewName },
+            { typeof(ProgramAcceleratorSelectedEvent), SMConstants.ProgramAcceleratorViewName },
+            { typeof(SafetyNetSelectedEvent), SMConstants.SafetyNetViewName },
+            { typeof(SearchRecoverySelectedEvent), SMConstants.SearchRecoverViewName },
+            { typeof(StartupOptimizerSelectedEvent), SMConstants.StartupOptimizerViewName },
+            { typeof(SystemShieldUpdateEvent), SMConstants.AntiMalwareProViewName },
         };
 
         private static readonly SharedContext m_SharedContext = new SharedContext();
