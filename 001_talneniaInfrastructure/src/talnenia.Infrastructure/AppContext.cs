@@ -202,6 +202,8 @@ namespace talnenia.Infrastructure
             if (m_Host != null)
             {
                 ShowInRegion(displayed);
+                // the regions the view holds (PG_Settings in the options view)
+                FillRegions();
             }
             m_Current = displayed;
             if (!displayed.IsFullView)

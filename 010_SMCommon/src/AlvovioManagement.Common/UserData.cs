@@ -382,6 +382,7 @@ namespace talnenia.Common
 
         public string ProxyPasswordTxt
         {
+            get { return GetProperty(LC.Instance[ 3128], ""); }
             set { SetProperty(value, LC.Instance[ 3128] ); }
         }
 

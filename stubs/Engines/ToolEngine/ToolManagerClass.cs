@@ -139,7 +139,7 @@ namespace talnenia.SDK.Interop
 
         private static readonly HashSet<string> ProfileNames = new HashSet<string>
         {
-            "Default", "default", "recommended", "deep", "quick", "wizard", "HomePage", "system_drive",
+            "Default", "default", "recommended", "deep", "quick", "wizard", "activecare", "HomePage", "system_drive",
             "ToolModel-StorageInfo", "ToolModel-DiskDefrag", "ToolModel-OptimizedDiskDefrag"
         };
 

@@ -102,7 +102,7 @@ namespace talnenia.SDKModels
         public override void StoreToolResult(String DBTable, String keyPrefix = "")
         {
             base.StoreToolResult(DBTable, "");
-            if (Controller.SQLite.UserDBController.Instance.SelectBoolValue(Controller.ControllerTables.UserSettingsTable, Controller.UserDataTableColumns.SaveUndo + talnenia.SDK.Interop.ToolEnum.RegistryCleaner) && Action == ActionEnum.Clean)
+            if (Common.Settings.UserData.SaveUndoRegisrtyTool && Action == ActionEnum.Clean)
             {
                 // Backup Registry
                 var index = 0;

@@ -139,7 +139,7 @@ namespace SM.SystemMechanic
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RestartNowButtonClicked()
         {
-            CommonUtil.StartShutDown("1");
+            CommonUtil.StartShutDown("/r /t 1");
         }
         #endregion
 

@@ -1,12 +1,14 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Regions;
+using talnenia.Infrastructure;
 
 namespace SM.LiveBoost
 {
     [Export("LiveBoostMenu")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ViewSortHint("200")]
+    [ViewExport(RegionName = "LiveBoostArea")]
     public partial class LiveBoostMenu : UserControl
     {
         public LiveBoostMenu()

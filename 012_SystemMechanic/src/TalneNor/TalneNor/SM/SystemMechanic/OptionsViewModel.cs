@@ -16,6 +16,7 @@ namespace SM.SystemMechanic
     using talnenia.Resources.Resources;
     using talnenia.SDK.Interop;
     using talnenia.SDKModels;
+    using AppContext = talnenia.Infrastructure.AppContext;
     [Export(typeof(OptionsViewModel)), PartCreationPolicy(CreationPolicy.Shared)]
     public class OptionsViewModel : NotificationObject
     {
@@ -61,6 +62,8 @@ namespace SM.SystemMechanic
                 PromptBeforeRepair = Settings.UserData.PromptBeforeRepair;
                 DisplaySummaryAfterRepair = Settings.UserData.DisplaySummaryAfterRepair;
                 SaveUndoRegistryRepairProblems = Settings.UserData.SaveUndoRegisrtyTool;
+                SaveUndoInternetSettings = Settings.UserData.SaveUndoNetBoosterTool;
+                SaveUndoSecurityVulnerabilities = Settings.UserData.SaveUndoSecurityTool;
                 ShowHintsAndTips = Settings.UserData.ShowHintsAndTips;
                 DisplayDesktopMessages = Settings.UserData.DisplayDesktopMessages;
                 InternetFilesDelete = Settings.UserData.InternetFilesDelete;
@@ -82,6 +85,7 @@ namespace SM.SystemMechanic
                 ProxyPortTxt = Settings.UserData.ProxyPortTxt;
                 ProxyRequiresAuthenticationChecked = Settings.UserData.ProxyRequiresAuthenticationChecked;
                 ProxyUserNameTxt = Settings.UserData.ProxyUserNameTxt;
+                ProxyPasswordTxt = Settings.UserData.ProxyPasswordTxt;
                 IsShowFreeTrialProductBarChecked = Settings.UserData.IsShowFreeTrialProductBarChecked;
             }
             catch (Exception)
@@ -1253,7 +1257,8 @@ namespace SM.SystemMechanic
             {
                 if (m_proxyPasswordTxt != value)
                 {
-                    if (value != AppConstants.DefaultPassword)
+                    // the box is emptied when it gets the focus: left empty, the saved password stays
+                    if (value != AppConstants.DefaultPassword && !string.IsNullOrEmpty(value))
                     {
                         Settings.UserData.ProxyPasswordTxt = value;
                     }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
 
-using SM.SystemMechanic.Active360;
 using System.ComponentModel.Composition;
 
 
