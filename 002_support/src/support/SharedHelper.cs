@@ -63,6 +63,10 @@ namespace Cyvavo.Shared
         public static Assembly AppResolveEventHandler(object sender, ResolveEventArgs args)
         {
             var path = ActiveCorePath;
+            if (args.Name.IndexOf(",") < 0)
+            {
+                return null;
+            }
 
             // Find the referenced assembly
             var asms = Assembly.GetExecutingAssembly().GetReferencedAssemblies();
@@ -82,7 +86,7 @@ namespace Cyvavo.Shared
             }
 
             // Load the assembly from the resulting path.
-            return Assembly.LoadFrom(path);
+            return System.IO.File.Exists(path) ? Assembly.LoadFrom(path) : null;
         }
     }
 

@@ -8,6 +8,7 @@ using talnenia.Controller.SQLite;
 using Microsoft.Win32;
 using SMCommon;
 using SM.SystemShield;
+using MELBETIX.ActiveBridge;
 
 namespace talnenia.SSDefs
 {
@@ -38,7 +39,10 @@ namespace talnenia.SSDefs
                     Directory.CreateDirectory(SystemShieldConstants.DefsFolder);
                 }
                 
-                UpdaterUtil.DownloadFile(BackendConstants.AVDefsURL, avIni);
+                if (!UpdaterUtil.DownloadFile(BackendConstants.AVDefsURL, avIni))
+                {
+                    throw new IOException("AVDefs ini not downloaded: " + BackendConstants.AVDefsURL);
+                }
 
                 if (File.Exists(avIni))
                 {
@@ -86,7 +90,10 @@ namespace talnenia.SSDefs
 
                             while (avDef != null)
                             {
-                                DownloadAVDefs(avDef, defUrl);
+                                if (!DownloadAVDefs(avDef, defUrl))
+                                {
+                                    throw new IOException("AVDefs file not downloaded: " + avDef.Name);
+                                }
 
                                 if (avDef.NextId.Equals("Current", StringComparison.OrdinalIgnoreCase))
                                 {
@@ -116,6 +123,11 @@ namespace talnenia.SSDefs
                             UpdateDatFiles(avIniReader, defUrl);
                         }
                     }
+                    else
+                    {
+                        CommonUtil.ResponseToPipeRequest(SMConstants.AVDefsFailedMessage);
+                        return false;
+                    }
                 }
                 catch (Exception ex1)
                 {
@@ -137,7 +149,10 @@ namespace talnenia.SSDefs
             if (DefList.Count <= 0)
             {
                 var avDef = ReadAVDefinition(avIniReader, "Current");
-                DownloadAVDefs(avDef, downloadPath);
+                if (!DownloadAVDefs(avDef, downloadPath))
+                {
+                    throw new IOException("AVDefs file not downloaded: " + avDef.Name);
+                }
             }
 
             if (DefList.Count > 0)
@@ -258,7 +273,14 @@ namespace talnenia.SSDefs
             }
 
             UpdaterUtil.Log("InstallAVEngine Status: " + message);
-            UpdateAVUpdateStatus(message);
+            if (BIsSuccess)
+            {
+                UpdateAVUpdateStatus(message);
+            }
+            else
+            {
+                CommonUtil.ResponseToPipeRequest(message);
+            }
             return BIsSuccess;
         }
 
@@ -455,17 +477,6 @@ namespace talnenia.SSDefs
             StopDownload();
         }
         #endregion
-    }
-
-    /// <summary>
-    /// Interaction logic for GearShort20x20px.xaml
-    /// </summary>
-    public partial class GearShort20x20px : System.Windows.Controls.UserControl
-    {
-        public GearShort20x20px()
-        {
-            InitializeComponent();
-        }
     }
 
     /// <summary>

@@ -883,6 +883,7 @@ namespace talnenia.Common
             catch (Exception ex)
             {
                 Log(executable, ex);
+                processErrorCode = -1;
             }
             return processErrorCode;
         }

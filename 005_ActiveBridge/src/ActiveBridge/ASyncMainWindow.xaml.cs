@@ -6,9 +6,6 @@ using System.Windows.Media.Effects;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using talnenia.Common;
-using talnenia.Controller.AbServerAPI.Interfaces;
-using talnenia.Entitlement;
-using ACScriptDemo1;
 using System.Timers;
 using talnenia.Resources.Resources;
 

@@ -8,7 +8,7 @@ using System.Windows.Media;
 using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using talnenia.Controller.Utils;
+using static talnenia.Controller.Utils;
 using talnenia.Resources.Resources;
 using Application = System.Windows.Application;
 using Color = System.Windows.Media.Color;
@@ -277,7 +277,7 @@ namespace MELBETIX.ActiveBridge
             try
             {
                 string dateTicks = DateTimeNow.Ticks.ToString();
-                UserDBController.Instance.InsertHistory(ControllerConstants.PrivacyGuardianToolId, Resources.History_Template_PG_Installed, "1", Resources.Update, dateTicks, Resources.Update);
+                UserDBController.Instance.InsertHistory(m_productParam.ProductToolId, m_productParam.HistoryTxt, "1", Resources.Update, dateTicks, Resources.Update);
 
                 CommonUtil.ResponseToPipeRequest(message);
             }

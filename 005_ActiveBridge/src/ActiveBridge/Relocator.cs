@@ -10,8 +10,7 @@ using System.Security.Principal;
 using talnenia;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using talnenia.Controller.Utils;
-using talnenia.Controller.Win32;
+using static talnenia.Controller.Utils;
 using talnenia.Resources.Resources;
 
 namespace MELBETIX.ActiveBridge

@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Threading;
 using talnenia.Controller;
-using talnenia.Framework;
-using talnenia.Framework.API;
 using talnenia.Resources.Resources;
 using talnenia.Common;
 using System.Net.NetworkInformation;
@@ -26,6 +24,7 @@ namespace MELBETIX.ActiveBridge
             InitializeComponent();
             if (ABridgeMode.ShowActivationScreen)
             {
+                MainControl.Content = new SerialNumberValidation();
                 MainControl.Visibility = Visibility.Visible;
                 AboutControl.Visibility = Visibility.Collapsed;
                 AboutControl2.Visibility = Visibility.Collapsed;
@@ -33,6 +32,7 @@ namespace MELBETIX.ActiveBridge
 
             if (ABridgeMode.ShowAboutScreen)
             {
+                AboutControl2.Content = new ABridgeAboutControl();
                 MainControl.Visibility = Visibility.Collapsed;
                 AboutControl.Visibility = Visibility.Collapsed;
                 AboutControl2.Visibility = Visibility.Visible;

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.Threading;
+using EntitlementErrorCode = talnenia.EntitlementDefinitions.Entitlements.EntitlementErrorCode;
 
 namespace MELBETIX.ActiveBridge
 {
@@ -18,81 +19,81 @@ namespace MELBETIX.ActiveBridge
             {
                 {0, new ErrorCodeDescription()
                     {
-                        Title = Resources.Unknown_with_colon, 
+                        Title = talnenia.Resources.Resources.Resources.Unknown_with_colon, 
                         Subtitle = "", 
-                        Description = string.Format(Resources.UnknownActivationError, AppProperties.Instance.ApplicationDisplayName)
+                        Description = string.Format(talnenia.Resources.Resources.Resources.UnknownActivationError, AppProperties.Instance.ApplicationDisplayName)
                     }
                 },
 
                 {1, new ErrorCodeDescription()
                     {
-                        Title = Resources.Error_one_with_colon, 
-                        Subtitle = Resources.An_internet_connection_required, 
-                        Description = Resources.Please_connect_to_internet_and_try_again
+                        Title = talnenia.Resources.Resources.Resources.Error_one_with_colon, 
+                        Subtitle = talnenia.Resources.Resources.Resources.An_internet_connection_required, 
+                        Description = talnenia.Resources.Resources.Resources.Please_connect_to_internet_and_try_again
                     }
                 },
 
                 {2, new ErrorCodeDescription()
                     {
-                        Title = Resources.Error_two_with_colon, 
-                        Subtitle = Resources.Activation_Key_not_found_Please_try_again, 
-                        Description = Resources.Error_two_customer_care_suggestion
+                        Title = talnenia.Resources.Resources.Resources.Error_two_with_colon, 
+                        Subtitle = talnenia.Resources.Resources.Resources.Activation_Key_not_found_Please_try_again, 
+                        Description = talnenia.Resources.Resources.Resources.Error_two_customer_care_suggestion
                     }
                 },
 
                 {3, new ErrorCodeDescription()
                     {
-                        Title = Resources.Error_three_with_colon, 
-                        Subtitle = Resources.This_Activation_Key_has_expired + " " + string.Format(Resources.re_activate_your_service_msg, AppProperties.Instance.ApplicationDisplayName), 
-                        Description = Resources.Error_three_customer_care_suggestion
+                        Title = talnenia.Resources.Resources.Resources.Error_three_with_colon, 
+                        Subtitle = talnenia.Resources.Resources.Resources.This_Activation_Key_has_expired + " " + string.Format(talnenia.Resources.Resources.Resources.re_activate_your_service_msg, AppProperties.Instance.ApplicationDisplayName), 
+                        Description = talnenia.Resources.Resources.Resources.Error_three_customer_care_suggestion
                     }
                 },
 
                 {4, new ErrorCodeDescription()
                     {
-                        Title = Resources.Error_four_with_colon, 
-                        Subtitle = Resources.activation_service_temporarily_down_wait_try_again, 
-                        Description = Resources.Error_four_customer_care_suggestion
+                        Title = talnenia.Resources.Resources.Resources.Error_four_with_colon, 
+                        Subtitle = talnenia.Resources.Resources.Resources.activation_service_temporarily_down_wait_try_again, 
+                        Description = talnenia.Resources.Resources.Resources.Error_four_customer_care_suggestion
                     }
                 },
 
 
                 {6, new ErrorCodeDescription()
                     {
-                        Title = Resources.Error_six_with_colon, 
-                        Subtitle = Resources.Error_six_msg, 
-                        Description = Resources.Error_six_customer_care_suggestion
+                        Title = talnenia.Resources.Resources.Resources.Error_six_with_colon, 
+                        Subtitle = talnenia.Resources.Resources.Resources.Error_six_msg, 
+                        Description = talnenia.Resources.Resources.Resources.Error_six_customer_care_suggestion
                     }
                 },
 
                 {7, new ErrorCodeDescription()
                     {
-                        Title = Resources.Error_seven_with_colon, 
-                        Subtitle = Resources.Error_seven_msg, 
-                        Description = Resources.Error_seven_customer_care_suggestion
+                        Title = talnenia.Resources.Resources.Resources.Error_seven_with_colon, 
+                        Subtitle = talnenia.Resources.Resources.Resources.Error_seven_msg, 
+                        Description = talnenia.Resources.Resources.Resources.Error_seven_customer_care_suggestion
                     }
                 },              
 
                 {9, new ErrorCodeDescription()
                     {
-                        Title = Resources.Error_nine_with_colon, 
-                        Subtitle = string.Format(Resources.E_mail_not_found_error, AppProperties.Instance.ApplicationDisplayName), 
-                        Description = Resources.Error_nine_customer_care_suggestion
+                        Title = talnenia.Resources.Resources.Resources.Error_nine_with_colon, 
+                        Subtitle = string.Format(talnenia.Resources.Resources.Resources.E_mail_not_found_error, AppProperties.Instance.ApplicationDisplayName), 
+                        Description = talnenia.Resources.Resources.Resources.Error_nine_customer_care_suggestion
                     }
                 },
 
 
                 {CommonConstants.EmailValidationFailed, new ErrorCodeDescription()
                     {
-                        Title = Resources.Invalid_email_msg, 
-                        Subtitle = Resources.Please_enter_a_valid_e_mail_address_and_try_again, 
+                        Title = talnenia.Resources.Resources.Resources.Invalid_email_msg, 
+                        Subtitle = talnenia.Resources.Resources.Resources.Please_enter_a_valid_e_mail_address_and_try_again, 
                         Description = ""
                     }
                 },
 
                 {CommonConstants.EmailMismatchErrorCode, new ErrorCodeDescription()
                     {
-                        Title = Resources.email_mismatched_msg, 
+                        Title = talnenia.Resources.Resources.Resources.email_mismatched_msg, 
                         Subtitle = "", 
                         Description = ""
                     }
@@ -115,17 +116,17 @@ namespace MELBETIX.ActiveBridge
 
             ShowInitialDialog();
             string appName = AppProperties.Instance.ApplicationDisplayName;
-            snMsg.Text = string.Format(Resources.SerialNumberValidation_To_enjoy_the_full_benefits, appName);
-            SNActivated.Text = string.Format(Resources.SerialNumberValidation_SM_has_been_activated, appName);
-            ShowEmailMsg.Text = string.Format(Resources.To_Activate_SM_please_enter_your, appName);
+            snMsg.Text = string.Format(talnenia.Resources.Resources.Resources.SerialNumberValidation_To_enjoy_the_full_benefits, appName);
+            SNActivated.Text = string.Format(talnenia.Resources.Resources.Resources.SerialNumberValidation_SM_has_been_activated, appName);
+            ShowEmailMsg.Text = string.Format(talnenia.Resources.Resources.Resources.To_Activate_SM_please_enter_your, appName);
 
             //text box defaults
-            SerialNumberRetailText.Text = Resources.Enter_Activation_Key;
-            EmailAddressRetail1.Text = Resources.Enter_e_mail_address;
-            EmailAddressRetail2.Text = Resources.Re_enter_e_mail_address;
+            SerialNumberRetailText.Text = talnenia.Resources.Resources.Resources.Enter_Activation_Key;
+            EmailAddressRetail1.Text = talnenia.Resources.Resources.Resources.Enter_e_mail_address;
+            EmailAddressRetail2.Text = talnenia.Resources.Resources.Resources.Re_enter_e_mail_address;
 
-            EmailAddress1.Text = Resources.Enter_e_mail_address;
-            EmailAddress2.Text = Resources.Re_enter_e_mail_address;
+            EmailAddress1.Text = talnenia.Resources.Resources.Resources.Enter_e_mail_address;
+            EmailAddress2.Text = talnenia.Resources.Resources.Resources.Re_enter_e_mail_address;
         }           
 
         private void CloseDialogButton_Click(object sender, RoutedEventArgs e)
@@ -320,7 +321,7 @@ namespace MELBETIX.ActiveBridge
             }
             else if (code == EntitlementErrorCode.SubscriptionExpired)
             {
-                newErrCode = 9;
+                newErrCode = 6;
             }
             else if (code == EntitlementErrorCode.NoSubscriptionToRenew)
             {
@@ -336,7 +337,7 @@ namespace MELBETIX.ActiveBridge
             }
             else if (code == EntitlementErrorCode.SubscriptionNotValidForCurrentStore)
             {
-                newErrCode = 1;
+                newErrCode = 2;
             }
             else if (code == EntitlementErrorCode.InvalidProductKey)
             {
@@ -350,17 +351,25 @@ namespace MELBETIX.ActiveBridge
             {
                 newErrCode = 2;
             }
-            else if (code == EntitlementErrorCode.ServiceDown)
+            else if (code == EntitlementErrorCode.ServiceDown || code == EntitlementErrorCode.EmptyResponse || code == EntitlementErrorCode.ActivationServiceDown)
             {
-                newErrCode = 9;
+                newErrCode = 7;
             }
             else if (code == EntitlementErrorCode.InvalidActivationKey)
             {
-                newErrCode = 4;
+                newErrCode = 2;
             }
             else if (code == EntitlementErrorCode.EmailAddressMismatch)
             {
-                newErrCode = 11;
+                newErrCode = CommonConstants.EmailMismatchErrorCode;
+            }
+            else if (code == EntitlementErrorCode.InternetOff)
+            {
+                newErrCode = 1;
+            }
+            else if (code == EntitlementErrorCode.NoKeyForEmail)
+            {
+                newErrCode = 9;
             }
 
             return newErrCode;
@@ -409,7 +418,7 @@ namespace MELBETIX.ActiveBridge
         {
             if (string.IsNullOrEmpty(EmailAddress1.Text))
             {
-                EmailAddress1.Text = Resources.Enter_e_mail_address;
+                EmailAddress1.Text = talnenia.Resources.Resources.Resources.Enter_e_mail_address;
             }
         }
 
@@ -417,7 +426,7 @@ namespace MELBETIX.ActiveBridge
         {
             if (string.IsNullOrEmpty(EmailAddress2.Text))
             {
-                EmailAddress2.Text = Resources.Re_enter_e_mail_address;
+                EmailAddress2.Text = talnenia.Resources.Resources.Resources.Re_enter_e_mail_address;
             }
         }
 
@@ -425,7 +434,7 @@ namespace MELBETIX.ActiveBridge
         {
             if (string.IsNullOrEmpty(EmailAddressRetail1.Text))
             {
-                EmailAddressRetail1.Text = Resources.Enter_e_mail_address;
+                EmailAddressRetail1.Text = talnenia.Resources.Resources.Resources.Enter_e_mail_address;
             }
         }
 
@@ -433,7 +442,7 @@ namespace MELBETIX.ActiveBridge
         {
             if (string.IsNullOrEmpty(EmailAddressRetail2.Text))
             {
-                EmailAddressRetail2.Text = Resources.Re_enter_e_mail_address;
+                EmailAddressRetail2.Text = talnenia.Resources.Resources.Resources.Re_enter_e_mail_address;
             }
         }
 
@@ -441,13 +450,13 @@ namespace MELBETIX.ActiveBridge
         {
             if (string.IsNullOrEmpty(SerialNumberRetailText.Text))
             {
-                SerialNumberRetailText.Text = Resources.Enter_Activation_Key;
+                SerialNumberRetailText.Text = talnenia.Resources.Resources.Resources.Enter_Activation_Key;
             }
         }
 
         private void Email1Text_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(EmailAddress1.Text) && EmailAddress1.Text.Equals(Resources.Enter_e_mail_address))
+            if (!string.IsNullOrEmpty(EmailAddress1.Text) && EmailAddress1.Text.Equals(talnenia.Resources.Resources.Resources.Enter_e_mail_address))
             {
                 EmailAddress1.Text = "";
             }
@@ -455,7 +464,7 @@ namespace MELBETIX.ActiveBridge
 
         private void Email2Text_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(EmailAddress2.Text) && EmailAddress2.Text.Equals(Resources.Re_enter_e_mail_address))
+            if (!string.IsNullOrEmpty(EmailAddress2.Text) && EmailAddress2.Text.Equals(talnenia.Resources.Resources.Resources.Re_enter_e_mail_address))
             {
                 EmailAddress2.Text = "";
             }
@@ -463,7 +472,7 @@ namespace MELBETIX.ActiveBridge
 
         private void EmailRetail1Text_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(EmailAddressRetail1.Text) && EmailAddressRetail1.Text.Equals(Resources.Enter_e_mail_address))
+            if (!string.IsNullOrEmpty(EmailAddressRetail1.Text) && EmailAddressRetail1.Text.Equals(talnenia.Resources.Resources.Resources.Enter_e_mail_address))
             {
                 EmailAddressRetail1.Text = "";
             }
@@ -471,7 +480,7 @@ namespace MELBETIX.ActiveBridge
 
         private void EmailRetail2Text_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(EmailAddressRetail2.Text) && EmailAddressRetail2.Text.Equals(Resources.Re_enter_e_mail_address))
+            if (!string.IsNullOrEmpty(EmailAddressRetail2.Text) && EmailAddressRetail2.Text.Equals(talnenia.Resources.Resources.Resources.Re_enter_e_mail_address))
             {
                 EmailAddressRetail2.Text = "";
             }
@@ -479,7 +488,7 @@ namespace MELBETIX.ActiveBridge
 
         private void SerialNumberText_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(SerialNumberRetailText.Text) && SerialNumberRetailText.Text.Equals(Resources.Enter_Activation_Key))
+            if (!string.IsNullOrEmpty(SerialNumberRetailText.Text) && SerialNumberRetailText.Text.Equals(talnenia.Resources.Resources.Resources.Enter_Activation_Key))
             {
                 SerialNumberRetailText.Text = "";
             }

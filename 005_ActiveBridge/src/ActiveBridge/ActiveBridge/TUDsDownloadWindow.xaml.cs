@@ -7,7 +7,6 @@ using System.ComponentModel;
 
 using talnenia.Common;
 using talnenia.Controller;
-using talnenia.Framework;
 using talnenia.Resources.Resources;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Threading;

@@ -6,14 +6,12 @@ using System.Net.Cache;
 using Microsoft.Win32;
 using System.Reflection;
 
-using talnenia.Framework;
 using talnenia.Resources.Resources;
 using talnenia.Common;
 using talnenia.Controller;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
-using talnenia.Security.Authenticode;
 
 namespace MELBETIX.ActiveBridge
 {
@@ -103,7 +101,7 @@ namespace MELBETIX.ActiveBridge
                         FileStream fileStream = new FileStream(updaterFile, FileMode.Open);
                         fileStream.Position = 0;
                         var fileSha256 = BitConverter.ToString(sha256.ComputeHash(fileStream)).Replace("-", string.Empty);
-                        if (fileSha256.Equals(iniSHA256))
+                        if (fileSha256.Equals(iniSHA256, StringComparison.OrdinalIgnoreCase))
                         {
                             validDownload = true;
                         }

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 
 using talnenia.Common;
 using talnenia.Controller;
-using talnenia.Framework;
 using talnenia.Resources.Resources;
 using talnenia.Controller.SQLite;
 using talnenia.Controller.TUDs;

@@ -401,6 +401,7 @@ namespace MELBETIX.ABController
             try
             {
                 Thread UpdateStartListner = new Thread(() => UpdateStartedHandler());
+                UpdateStartListner.IsBackground = true;
                 UpdateStartListner.Start();
             }
             catch (Exception ex)
@@ -423,6 +424,7 @@ namespace MELBETIX.ABController
             try
             {
                 Thread eventHandlingThread = new Thread(() => EventHandler());
+                eventHandlingThread.IsBackground = true;
                 eventHandlingThread.Start();
             }
             catch (Exception ex)

@@ -96,7 +96,10 @@ namespace MELBETIX.ABController
                 UserDBController.Instance.PrepareUserData();
 
                 int errCode = -1;
-                int.TryParse(UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, ControllerConstants.ActivationErrorCode), out errCode);
+                if (!int.TryParse(UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, ControllerConstants.ActivationErrorCode), out errCode))
+                {
+                    errCode = -1;
+                }
 
                 return errCode;
             }

@@ -11,13 +11,12 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.Xml.XPath;
 using System.Windows.Media.Animation;
 using talnenia.Controller.RequestHub;
-using Microsoft.Expression.Drawing;
 using talnenia.EntitlementDefinitions.Entitlements;
-using talnenia.NetworkException;
 using System.Diagnostics.CodeAnalysis;
 
 namespace MELBETIX.ActiveBridge
@@ -182,6 +181,13 @@ namespace MELBETIX.ActiveBridge
             Storyboard.SetTargetProperty(widthAnimation2, new PropertyPath(FrameworkElement.WidthProperty));
             Storyboard.SetTarget(widthAnimation2, HintsBrowser);
             ScaleBrowserRightToLeft.Children.Add(widthAnimation2);
+        }
+
+        private void HintsBrowser_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            // The content is shown now: it stays up for the whole display time.
+            Timer.Stop();
+            Timer.Start();
         }
 
         private void CloseApp()

@@ -107,7 +107,7 @@ namespace MELBETIX.ActiveBridge
 
                         SetLanguage();
 
-                        entitlementInstance.Initialize(isManualCheck || isCheckForUpdate);
+                        EntitlementController.Initialize(isManualCheck || isCheckForUpdate);
 
                         if (EntitlementController.IsServiceExpired)
                         {
