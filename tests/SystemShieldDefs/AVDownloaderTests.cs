@@ -70,7 +70,32 @@ namespace SystemMechanic.Tests.SystemShieldDefs
                 + ServeDefinition("Current", "full.dat", "VSEDAT 102\nfull\n", corrupt) + "def.Current.nextId=Current\n");
             int history = ActiveBridgeTests.HistoryCount(ControllerConstants.SystemShieldToolId);
 
-            string received;
+            bool result = false;
+            string received = ReceivePipeMessage(() => result = new AVDownloader().UpdateDefs());
+
+            Assert.Equal(updated, result);
+            Assert.Equal(message, received);
+            Assert.Equal(engineVersion, ReadEngineVersion());
+            Assert.Equal(served != "100", Directory.GetFiles(SystemShieldConstants.DefsFolder).Any(f => f.EndsWith(SystemShieldConstants.AVDefsIni)));
+            Assert.Equal(history + (updated ? 1 : 0), ActiveBridgeTests.HistoryCount(ControllerConstants.SystemShieldToolId));
+        }
+
+        [Fact]
+        public void EngineInstallDownloadsThePackageAndReportsTheInstallerResult()
+        {
+            VSEEngine.Uninstall();
+            ActiveBridgeTests.Serve(server, "ss/v2c/engine/" + (Environment.Is64BitProcess ? SystemShieldConstants.AVEnginex64MSI : SystemShieldConstants.AVEnginex86MSI), "engine package");
+            BackendConstants.AVEngineURL = baseUrl + "ss/v2c/engine/";
+            bool result = true;
+
+            // msiexec does not run here: the installer's failure is what gets reported.
+            Assert.Equal(SMConstants.AVInstallFailed, ReceivePipeMessage(() => result = new AVDownloader().InstallAVEngine()));
+            Assert.False(result);
+            Assert.Equal("engine package", File.ReadAllText(Path.Combine(SystemShieldConstants.DefsFolder, SystemShieldConstants.AVEngineMSI)));
+        }
+
+        private static string ReceivePipeMessage(Action job)
+        {
             using (NamedPipeServerStream pipe = new NamedPipeServerStream(CommonConstants.MessagingNamedPipe, PipeDirection.InOut))
             {
                 Task<string> listener = Task.Run(() =>
@@ -79,19 +104,10 @@ namespace SystemMechanic.Tests.SystemShieldDefs
                     byte[] buffer = new byte[256];
                     return Encoding.Unicode.GetString(buffer, 0, pipe.Read(buffer, 0, buffer.Length));
                 });
-
-                using (AVDownloader downloader = new AVDownloader())
-                {
-                    Assert.Equal(updated, downloader.UpdateDefs());
-                }
+                job();
                 Assert.True(listener.Wait(15000));
-                received = listener.Result;
+                return listener.Result;
             }
-
-            Assert.Equal(message, received);
-            Assert.Equal(engineVersion, ReadEngineVersion());
-            Assert.Equal(served != "100", Directory.GetFiles(SystemShieldConstants.DefsFolder).Any(f => f.EndsWith(SystemShieldConstants.AVDefsIni)));
-            Assert.Equal(history + (updated ? 1 : 0), ActiveBridgeTests.HistoryCount(ControllerConstants.SystemShieldToolId));
         }
 
         private static string ReadEngineVersion()

@@ -80,9 +80,9 @@ namespace talnenia.Common
         public static string talneniaUpdaterAppFile = "talneniaUpdater.exe";
 
         /// <summary>
-        /// Milliseconds the updater waits before it checks.
+        /// Milliseconds ActiveSync mode may run: its watchdog closes it then (downloads and installs included).
         /// </summary>
-        public static double UpdateWaitTime = 30000;
+        public static double UpdateWaitTime = 30 * 60 * 1000;
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ namespace MELBETIX.ActiveBridge
                 if (info != null)
                 {
                     SerialNumberText.Text = info.SerialNumber;
-                    ExpiryDateText.Text = info.ExpiryDate;
+                    ExpiryDateText.Text = string.IsNullOrEmpty(info.ExpiryDate) ? string.Empty : talnenia.Resources.Resources.Resources.Expires + " " + info.ExpiryDate;
                     TimeRemainingText.Text = info.TimeRemaining;
                     ServiceStatusText.Text = info.ServiceStatus;
                 }
