@@ -12,7 +12,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using talnenia.Resources.ResourcesAccess;
 
 
 namespace talnenia.SDKModels
@@ -97,7 +96,8 @@ namespace talnenia.SDKModels
                 {
                     if (instance == null)
                     {
-                        StartSDKProcess();
+                        if (File.Exists(SMConstants.TalneniaToolServiceExe))
+                            StartSDKProcess();
                         EventWaitHandle handle = new EventWaitHandle(
                             true, EventResetMode.ManualReset, _ToolManagerEventName);
                         handle.Set();
@@ -142,7 +142,8 @@ namespace talnenia.SDKModels
                     Interlocked.Decrement(ref refCount);
                     if (refCount == 0)
                     {
-                        Marshal.FinalReleaseComObject(ToolManager);
+                        if (Marshal.IsComObject(instance))
+                            Marshal.FinalReleaseComObject(ToolManager);
                         instance = null;
                     }
                 }
@@ -191,6 +192,35 @@ namespace talnenia.SDKModels
                 return new ToolResultModelBase(rawResult, null);
             }
             return model;
+        }
+
+        public static ToolModelBase GetToolModel(SDK.Interop.ToolEnum ToolID, String profileName)
+        {
+            switch (ToolID)
+            {
+                case SDK.Interop.ToolEnum.HomePage:          return new HomePageTool(profileName);
+                case SDK.Interop.ToolEnum.JunkCleaner:       return new JunkCleanerTool(profileName);
+                case SDK.Interop.ToolEnum.InternetCleaner:   return new InternetCleanerTool(profileName);
+                case SDK.Interop.ToolEnum.WindowsCleaner:    return new WindowsCleanerTool(profileName);
+                case SDK.Interop.ToolEnum.RegistryCleaner:   return new RegistryCleanerTool(profileName);
+                case SDK.Interop.ToolEnum.StartupOptimizer:  return new StartupOptimizerTool(profileName);
+                case SDK.Interop.ToolEnum.SecurityOptimizer: return new SecurityOptimizerTool(profileName);
+                case SDK.Interop.ToolEnum.SoftwareInventory: return new SoftwareInventoryTool(profileName);
+                case SDK.Interop.ToolEnum.DiskDefrag:        return new DiskDefragTool(profileName);
+                case SDK.Interop.ToolEnum.StorageInfo:       return new StorageInfoTool(profileName);
+                case SDK.Interop.ToolEnum.MemoryDefrag:      return new MemoryDefragTool(profileName);
+                case SDK.Interop.ToolEnum.NetBooster:        return new NetBoosterTool(profileName);
+                case SDK.Interop.ToolEnum.PrivacyShield:     return new PrivacyShieldTool(profileName);
+                case SDK.Interop.ToolEnum.DriveScrubber:     return new DriveScrubberTool(profileName);
+                case SDK.Interop.ToolEnum.SearchRecover:     return new SearchRecoverTool(profileName);
+                case SDK.Interop.ToolEnum.SecurityInfo:      return new SecurityInfoTool(profileName);
+                default:                                     return new ToolModelBase(ToolID, profileName);
+            }
+        }
+
+        public static ToolResultModelBase ConvertToToolResult(SDK.Interop.ToolEnum ToolID, String rawData)
+        {
+            return new ToolModelBase { ToolID = ToolID }.ConvertToToolResult(rawData);
         }
 
         private static void InitToolList()

@@ -125,6 +125,35 @@ namespace talnenia.SDKModels
   }
 
   /// <summary>
+  /// Profile names of the security info tool.
+  /// </summary>
+  public static class ToolName
+  {
+    /// <summary>
+    /// Profile for the firewall state.
+    /// </summary>
+    public const string Firewall = "firewall";
+  }
+
+  /// <summary>
+  /// The startup item category (the engine's "category" value).
+  /// </summary>
+  public enum TUDCategory
+  {
+    Unknown,
+    Safe,
+    SafeToRemove,
+    UnnecessaryDangerous,
+    UserChoiceUnknown,
+    Nonremovable,
+    Invalid,
+    Unsafe,
+    Unbootable,
+    Start_Failure,
+    Start_Slowdown
+  }
+
+  /// <summary>
   /// The registry problem type enum.
   /// </summary>
   public enum RegProblemType
@@ -203,7 +232,12 @@ namespace talnenia.SDKModels
     /// <summary>
     /// The subscription of the security protection has expired.
     /// </summary>
-    Expired = 3
+    Expired = 3,
+
+    /// <summary>
+    /// The security protection is on.
+    /// </summary>
+    Enabled = On
   }
 
   /// <summary>
@@ -229,7 +263,12 @@ namespace talnenia.SDKModels
     /// custom pattern it is possible to overwrite it
     /// by using random pattern.
     /// </summary>
-    twmCustomRandom
+    twmCustomRandom,
+
+    /// <summary>
+    /// Writes the Linux boot image to the drive (bootable USB).
+    /// </summary>
+    Linux
   }
 
   /// <summary>

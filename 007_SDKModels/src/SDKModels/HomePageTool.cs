@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using talnenia.SDK.Interop;
 using talnenia.Controller;
 using SMCommon;
-using ACController;
 
 namespace talnenia.SDKModels
 {

@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using talnenia.SDK.Interop;
 
 using talnenia.Controller;
-using ACController;
 
 namespace talnenia.SDKModels
 {
@@ -53,7 +52,7 @@ namespace talnenia.SDKModels
                         if (t.ErrorCode != 0)
                             t.ErrorCode = ErrorEnum.ERR_PARENT_TOOL;
 
-                        var homePageTool = Tools[t.ToolID];
+                        var homePageTool = tools[t.ToolID];
 
                         if (homePageTool == null)
                         {

@@ -1,4 +1,3 @@
-using talnenia.SDKModels.Utility;
 using talnenia.SDK.Interop;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using talnenia.SDKModels.Utility;
 using talnenia.SDK.Interop;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

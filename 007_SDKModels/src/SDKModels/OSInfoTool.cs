@@ -1,4 +1,3 @@
-using ACController;
 using talnenia.SDK.Interop;
 
 namespace talnenia.SDKModels

@@ -11,7 +11,7 @@ namespace talnenia.SDKModels
 	/// </summary>
 	public class SecurityOptimizerToolResult : ToolResultModelBase
 	{
-		public SecurityOptimizerToolResult(dynamic RawResult, ToolResultModelBase parent = null) : base(RawResult, parent) { }
+		public SecurityOptimizerToolResult(object RawResult, ToolResultModelBase parent = null) : base(RawResult, parent) { }
 
 		public override void DeserializeTools()
 		{
@@ -25,7 +25,7 @@ namespace talnenia.SDKModels
 
 	public class SecurityOptimizerSubToolResult : ToolResultModelBase
 	{
-		public SecurityOptimizerSubToolResult(dynamic RawResult, ToolResultModelBase parent = null) : base(RawResult, parent) { }
+		public SecurityOptimizerSubToolResult(object RawResult, ToolResultModelBase parent = null) : base(RawResult, parent) { }
 
 		public override void DeserializeItems()
 		{
@@ -47,7 +47,7 @@ namespace talnenia.SDKModels
 
 	public class SecurityOptimizerItem : BaseProblemItem
 	{
-		public SecurityOptimizerItem(dynamic item, ToolResultModelBase parent = null) : base(item, parent) { }
+		public SecurityOptimizerItem(object item, ToolResultModelBase parent = null) : base(item, parent) { }
 
 		public override void Deserialize()
 		{

@@ -140,7 +140,9 @@ namespace talnenia.SDKModels
             Name,
             CommunityChoice,
             Category ,
-            Status
+            Status,
+            Community_Choice = CommunityChoice,
+            Importance = Category
         } ;
         private List<NameValueColumns> keepOnList;
         private List<TCategory> categories;
@@ -182,7 +184,7 @@ namespace talnenia.SDKModels
                     return Items.SortData(ItemsList, a => a.Category);
 
                 case SortOrder.CommunityChoice:
-                    return Items.SortData(ItemsList, a => a.CommunityChoice);
+                    return Items.SortData(ItemsList, a => int.Parse(a.CommunityChoice.TrimEnd('%')));
 
             }
             return Items.SortData(ItemsList, a => a.DisplayName);
@@ -231,7 +233,7 @@ namespace talnenia.SDKModels
 
                     if (p.Items != null)
                     {
-                        foreach (var item in p.Items)
+                        foreach (StartupItemBase item in p.Items)
                         {
                             AllItems.Items.Add(item);
                             switch (item.Category)

@@ -8,7 +8,7 @@ namespace talnenia.SDKModels
 {
 	public class SystemRestoreToolResult : ToolResultModelBase
 	{
-		public SystemRestoreToolResult(dynamic RawResult) : base(RawResult) { }
+		public SystemRestoreToolResult(object RawResult) : base(RawResult) { }
 
 		public override void DeserializeItems()
 		{
@@ -28,7 +28,7 @@ namespace talnenia.SDKModels
 		public int? EventType { get; private set; }
 		public int? RestorePointType { get; private set; }
 		public DateTime CreationTime { get; private set; }
-		public RestorePointItem(dynamic item, ToolResultModelBase parent) : base(item, parent) { }
+		public RestorePointItem(object item, ToolResultModelBase parent) : base(item, parent) { }
 		public override void Deserialize()
 		{
 			base.Deserialize();

@@ -12,7 +12,7 @@ namespace talnenia.SDKModels
         public bool IsSafariRunning { get; set; } = false;
         public bool IsOperaRunning { get; set; } = false;
 
-        public InternetCleanerToolResult(dynamic RawResult, ToolResultModelBase parent = null) : base(RawResult, parent)
+        public InternetCleanerToolResult(object RawResult, ToolResultModelBase parent = null) : base(RawResult, parent)
         {
         }
 
@@ -45,6 +45,30 @@ namespace talnenia.SDKModels
 
             if (RawData.opera_running is Newtonsoft.Json.Linq.JValue)
                 IsOperaRunning = RawData.opera_running;
+        }
+    }
+
+    /// <summary>
+    /// InternetCleaner sub tool result: the items found, less the excluded ones
+    /// </summary>
+    public class InternetCleanerSubToolResult : ToolResultModelBase
+    {
+        public InternetCleanerSubToolResult(object RawResult, ToolResultModelBase parent = null) : base(RawResult, parent)
+        {
+        }
+
+        public override void DeserializeItems()
+        {
+            base.DeserializeItems();
+            if (RawData.items is Newtonsoft.Json.Linq.JArray)
+            {
+                foreach (var raw in RawData.items)
+                {
+                    var item = new InternetCleanerItem(raw, this);
+                    if (InternetCleanerTool.ExcludedItems.Contains(item.DisplayName) == false)
+                        Items.Add(item);
+                }
+            }
         }
     }
 }

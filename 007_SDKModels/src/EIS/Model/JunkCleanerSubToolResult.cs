@@ -3,14 +3,10 @@ using System.ComponentModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using EISModels.Message;
 
 using talnenia.SDK.Interop;
 
-using talnenia.ACControl;
 
-using talnenia.ACResources;
-using EISModels.Product;
 namespace talnenia.SDKModels
 {
     /// <summary>

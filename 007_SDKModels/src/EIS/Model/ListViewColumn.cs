@@ -1,5 +1,4 @@
 using System.Runtime.Remoting.Messaging;
-using talnenia.GUI.GUIModels;
 using System.Collections.ObjectModel;
 
 namespace talnenia.SDKModels {

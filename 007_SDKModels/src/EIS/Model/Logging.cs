@@ -47,6 +47,11 @@ namespace talnenia.SDKModels
             return 0;
         }
 
+        public static int Log(string message, Exception ex)
+        {
+            return Log(message, ex, Category.Exception, Priority.Low);
+        }
+
         public static int Log(string message, Exception ex, Category category, Priority priority, bool isSilent = true)
         {
             if (Logger == null)

@@ -72,6 +72,7 @@ namespace talnenia.SDKModels
             this.ItemID = itemID;
             this.Path = path;
             this.ErrorCode = error;
+            this.Skip = skip;
         }
     }
 }

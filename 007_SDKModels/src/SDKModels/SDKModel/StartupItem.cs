@@ -1,6 +1,5 @@
 using talnenia.Common;
 using talnenia.SDK.Interop;
-using talnenia.SDKModels.SafeUndo;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Logging;
 using Newtonsoft.Json.Linq;

@@ -25,7 +25,7 @@ namespace talnenia.SDKModels
             if (smart_mode != null)
                 json["smart_screen"] = smart_mode.ToString();
             if (disable_wudo != null)
-                json["disable_wudo"] = !disable_wudo;
+                json["disable_wudo"] = disable_wudo;
             return (PrivacyShieldToolResult)PerformAction(action, json.ToString(), SaveResult);
         }
         

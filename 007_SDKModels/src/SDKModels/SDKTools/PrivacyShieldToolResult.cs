@@ -38,6 +38,8 @@ namespace talnenia.SDKModels
         public bool? telemetry_enabled { get; private set; }
         public bool? wifisense_enabled { get; private set; }
         public bool? wudo_enabled { get; private set; }
+        public bool? location_enabled { get; private set; }
+        public bool? feedback_enabled { get; private set; }
 
         public PrivacyShieldToolResult(object RawResult, ToolResultModelBase parent = null)
             : base(RawResult, parent)
@@ -58,6 +60,8 @@ namespace talnenia.SDKModels
             telemetry_enabled = RawData.telemetry_enabled;
             wifisense_enabled = RawData.wifisense_enabled;
             wudo_enabled = RawData.wudo_enabled;
+            location_enabled = RawData.location_enabled;
+            feedback_enabled = RawData.feedback_enabled;
            
         }
       

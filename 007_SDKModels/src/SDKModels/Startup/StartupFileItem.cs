@@ -1,5 +1,3 @@
-using ACController;
-using ACResources.Models;
 using Microsoft.Practices.Prism.Logging;
 using Newtonsoft.Json.Linq;
 

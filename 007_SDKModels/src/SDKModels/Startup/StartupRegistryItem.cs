@@ -1,4 +1,3 @@
-using ACController;
 using Microsoft.Practices.Prism.Logging;
 using Newtonsoft.Json.Linq;
 using System;
@@ -47,7 +46,7 @@ namespace talnenia.SDKModels
             }
             catch (Exception ex)
             {
-                Logging.Log(talnenia.Common.CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
+                Logging.Log(talnenia.Common.CommonUtil.GetCurrentMethodName(), ex, Microsoft.Practices.Prism.Logging.Category.Exception, Priority.Low, true);
             }
         }
     }

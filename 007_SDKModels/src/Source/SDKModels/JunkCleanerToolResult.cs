@@ -3,11 +3,6 @@ using talnenia.SDK.Interop;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Dynamic;
-using Microsoft.Practices.Prism.Mvvm;
-using talnenia.Logger;
-using talnenia.Resources.Localization;
-using ACController;
-using ACCommon;
 
 namespace talnenia.SDKModels
 {

@@ -5,9 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using talnenia.Common;
-using talnenia.Common.DataGrid;
 using talnenia.SDK.Interop;
-using talnenia.SMCommon;
 
 namespace talnenia.SDKModels
 {
@@ -24,7 +22,7 @@ namespace talnenia.SDKModels
         {
             get
             {
-                return (from c in from ToolResultModelBase x in this where x.IsSelected != false select x select c.SpaceOccupied).Sum();
+                return (from c in from ToolResultModelBase x in this where x.IsSelected != false select x select c.SizeSelected).Sum();
             }
         }
 

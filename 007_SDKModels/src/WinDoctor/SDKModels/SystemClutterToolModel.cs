@@ -1,9 +1,6 @@
 using talnenia.Controller;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
-using talnenia.EventCommands;
-using talnenia.SDKResults;
-using talnenia.ScanRules;
 using Newtonsoft.Json.Linq;
 
 namespace talnenia.SDKModels

@@ -45,7 +45,7 @@ namespace talnenia.SDKModels
             }
             catch (Exception e)
             {
-                Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception, Priority.Low, true);
+                Logging.Log(CommonUtil.GetCurrentMethodName(), e, Microsoft.Practices.Prism.Logging.Category.Exception, Priority.Low, true);
             }
         }
     }

@@ -13,6 +13,7 @@ namespace talnenia.SDKModels
         /// <param name="profileName">Name of the current profile.</param>
 		public ConnectionRepairTool(string profileName) : base(ToolEnum.ConnectionRepair)
 		{
+			ProfileName = profileName;
 		}
 
     }

@@ -1,5 +1,5 @@
 using talnenia.SDK.Interop;
-using talnenia.SMCommon;
+using SMCommon;
 
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;
@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Threading;
 
 namespace talnenia.SDKModels {
-	public delegate void ToolResultSelectionHandler(BaseProblemItem item, bool value);
 
 
 	public class BaseProblemItem : BindableBase {

@@ -1,4 +1,3 @@
-using Microsoft.Practices.Prism.Mvvm;
 using talnenia.SDK;
 using System.Windows;
 using System.Windows.Controls;

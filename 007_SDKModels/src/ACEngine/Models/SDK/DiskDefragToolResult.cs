@@ -1,5 +1,4 @@
 using talnenia.Controller;
-using Microsoft.Practices.Prism.Mvvm;
 using System.Windows;
 using System.Windows.Controls;
 

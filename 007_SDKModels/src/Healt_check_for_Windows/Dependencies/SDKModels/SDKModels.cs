@@ -1,10 +1,24 @@
-using talnenia.ACResources;
+using talnenia.SDK.Interop;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
-using System.Utility;
 
 namespace talnenia.SDKModels
 {
+	public class SecurityInfoTool : ToolModelBase
+	{
+		public SecurityInfoTool(string profileName = "recommended") : base(ToolEnum.SecurityInfo, profileName) { }
+
+		public SecurityInfoToolResult EnableWindowsFirewall()
+		{
+			return (SecurityInfoToolResult)PerformAction(ActionEnum.Enable);
+		}
+
+		public SecurityInfoToolResult DisableWindowsFirewall()
+		{
+			return (SecurityInfoToolResult)PerformAction(ActionEnum.Disable);
+		}
+	}
+
 	public class SecurityInfoToolResult : ToolResultModelBase
 	{
 		public bool? WindowsFwEnabled            { get; set; }

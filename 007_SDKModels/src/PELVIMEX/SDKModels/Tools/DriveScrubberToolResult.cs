@@ -36,7 +36,7 @@ namespace talnenia.SDKModels
             get; set;
         }
 
-        public DriveScrubberToolResult(dynamic RawResult, ToolResultModelBase parent = null)
+        public DriveScrubberToolResult(object RawResult, ToolResultModelBase parent = null)
         : base(RawResult, parent)
         {
         }

@@ -7,7 +7,7 @@ namespace talnenia.SDKModels
         public string Location { get; private set; }
         #endregion
 
-        public SystemClutterItem(dynamic item, ToolResultModelBase parent)
+        public SystemClutterItem(object item, ToolResultModelBase parent)
             : base(item, parent)
         {            
         }

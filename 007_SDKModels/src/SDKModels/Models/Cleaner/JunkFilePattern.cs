@@ -1,5 +1,3 @@
-using talnenia.ACCommon;
-using talnenia.ACResources;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;
 

@@ -35,7 +35,7 @@ namespace talnenia.SDKModels
 
         #region Constructors
 
-        public SoftwareInventoryToolResult(dynamic RawResult, ToolResultModelBase parent = null)
+        public SoftwareInventoryToolResult(object RawResult, ToolResultModelBase parent = null)
             : base(RawResult, parent)
         {
 
@@ -65,7 +65,7 @@ namespace talnenia.SDKModels
                     return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.InstallDate);
 
                 case SortOrder.Size:
-                    return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.EstimatedSizeString);
+                    return Items.SortData<SoftwareInventoryItem, long?>(ItemsList, (a) => a.EstimatedSize);
 
                 case SortOrder.Version:
                     return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.Version);

@@ -1,5 +1,3 @@
-using ActiveController;
-using ACContext;
 using talnenia.Controller.SQLite;
 using talnenia.SDK.Interop;
 using Microsoft.Practices.Prism;
@@ -11,8 +9,6 @@ using System.Collections.Generic;
 using System.Dynamic; 
 using System.Linq;
 using System.Linq.Expressions; 
-using Language = ACResources.TranslationResources;
-using ACCommon.Language;
 
 
 namespace talnenia.SDKModels
@@ -137,7 +133,7 @@ namespace talnenia.SDKModels
 		{ 
 			get
 			{
-				return Items.Where(x => x.IsSelected == null || x.IsSelected == true).Select(x=>x.ItemsSelected).Sum();
+				return Items.Where(x => x.IsSelected == null || x.IsSelected == true).Select(x=>x.ItemsSelected).Sum() + Tools.ItemsSelected;
 			}
 		}
 
@@ -156,7 +152,7 @@ namespace talnenia.SDKModels
 
 		#endregion
 		#region Constructors & DeSerialization
-		public ToolResultModelBase(object RawResult, ToolResultModelBase parent) : base(RawResult, parent)
+		public ToolResultModelBase(object RawResult, ToolResultModelBase parent = null) : base(RawResult, parent)
 		{
 			 
 		}

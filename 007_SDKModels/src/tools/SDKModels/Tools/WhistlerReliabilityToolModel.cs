@@ -24,13 +24,13 @@ namespace talnenia.SDKModels
         {
             base.Deserialize();
 
-            if (RawData is JObject)
+            if (!(RawData is JObject))
             {
                 return;
             }
 
-            reliability_events = new ReliabilityItemList(typeof(ReliabilityItem), RawData.reliability_events);
-            stability_index_values = new StabilityIndexValueList(typeof(StabilityIndexValue), RawData.stability_index_values);
+            reliability_events = new ReliabilityItemList(RawData.reliability_events);
+            stability_index_values = new StabilityIndexValueList(RawData.stability_index_values);
         }
     }
 }

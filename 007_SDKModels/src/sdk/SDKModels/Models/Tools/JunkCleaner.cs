@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
 using talnenia.SDK.Interop;
-using Microsoft.Practices.Prism.Mvvm;
 using Newtonsoft.Json.Linq;
 
 namespace talnenia.SDKModels

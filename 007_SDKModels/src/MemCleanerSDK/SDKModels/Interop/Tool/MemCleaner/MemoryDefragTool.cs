@@ -1,5 +1,4 @@
 using talnenia.SDK.Interop;
-using talnenia.Common.Interop;
 
 
 

@@ -21,7 +21,7 @@ namespace talnenia.SDKModels
         {
             get
             {
-                if (Action == Interop.ActionEnum.Clean)
+                if (Action == ActionEnum.Clean)
                     return RecoveredMemoryFmt;
 
                 return base.ItemsCount.ToString();

@@ -17,11 +17,8 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Data;
 
-using AC.Utilities;
-using AC;
 using System.Windows;
 
-using ToolKit.Interop;
 
 
 namespace talnenia.SDKModels
@@ -216,6 +213,9 @@ namespace talnenia.SDKModels
 
             // Verb
             Verb = rawConfig.verb;
+
+            FlatToolList = new Dictionary<int, ToolModelBase> { { (int)ToolID, this } };
+            ToolCancelCommand = new DelegateCommand(CancelAction);
         }
         /// <summary>
         /// Constructor for top level ToolModel. Reads json config and gets tool properties.
@@ -269,6 +269,12 @@ namespace talnenia.SDKModels
             if (FlatToolList == null)
                 FlatToolList = new Dictionary<int, ToolModelBase>();
             FlatToolList.Add((int)ToolID, this);
+            ToolCancelCommand = new DelegateCommand(
+                () =>
+                {
+                    IsToolCanceling = true;
+                    this.ProgressText = "Canceling...";
+                });
 
             if (RawConfig["profiles"] == null) return;
 
@@ -299,16 +305,17 @@ namespace talnenia.SDKModels
                         try
                         {
                             var tool_config_id = (ToolEnum)tool_item.tool_id;
+                            string subProfileName = profileName;
                             if (tool_item.profile is JValue)
                             {
-                                profileName = (string)tool_item.profile;
+                                subProfileName = (string)tool_item.profile;
                             }
 
                             ToolModelBase tool_config;
                             if (this.ToolID == ToolEnum.TOOL_JUNK_CLEANER)
                                 tool_config = new JunkCleanerSubTool(tool_item, FlatToolList, this, ((bool)tool_item.selected ? (isSelected ?? true) : false));
                             else
-                                tool_config = new ToolModelBase(tool_config_id, profileName, FlatToolList, this, ((bool)tool_item.selected ? (isSelected ?? true) : false));
+                                tool_config = new ToolModelBase(tool_config_id, subProfileName, FlatToolList, this, ((bool)tool_item.selected ? (isSelected ?? true) : false));
                             if (tool_item.progress is JValue)
                                 tool_config.ShowProgress = tool_item.progress;
 
@@ -323,14 +330,20 @@ namespace talnenia.SDKModels
                         Tools = null;
                 }
             }
-            ToolCancelCommand = new DelegateCommand(
-                () =>
-                {
-                    IsToolCanceling = true;
-                    this.ProgressText = "Canceling...";
-                });
 
 
+        }
+
+        /// <summary>
+        /// Asks the running action of this tool and of its sub tools to stop (QueryCancel reads the flag).
+        /// </summary>
+        public void CancelAction()
+        {
+            foreach (ToolModelBase tool in FlatToolList.Values)
+            {
+                tool.IsToolCanceling = true;
+            }
+            this.ProgressText = "Canceling...";
         }
 
         internal virtual dynamic GetSelectedTools()
@@ -451,7 +464,10 @@ namespace talnenia.SDKModels
                         toolResult.RecordHistory(historyType);
                     }
                     cp.Unadvise(cookie);
-                    Marshal.ReleaseComObject(cp); Marshal.ReleaseComObject(cpContainer); Marshal.ReleaseComObject(tool);
+                    if (Marshal.IsComObject(tool))
+                    {
+                        Marshal.ReleaseComObject(cp); Marshal.ReleaseComObject(cpContainer); Marshal.ReleaseComObject(tool);
+                    }
                 }
             }
 
