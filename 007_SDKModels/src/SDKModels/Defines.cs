@@ -136,6 +136,15 @@ namespace talnenia.SDKModels
   }
 
   /// <summary>
+  /// The direction in which a result list is sorted.
+  /// </summary>
+  public enum SortDirection
+  {
+    Ascending,
+    Descending
+  }
+
+  /// <summary>
   /// The startup item category (the engine's "category" value).
   /// </summary>
   public enum TUDCategory

@@ -335,14 +335,11 @@ namespace talnenia.SDKModels
         }
 
         /// <summary>
-        /// Asks the running action of this tool and of its sub tools to stop (QueryCancel reads the flag).
+        /// Asks the running action to stop, as ToolCancelCommand does (QueryCancel reads the flag).
         /// </summary>
         public void CancelAction()
         {
-            foreach (ToolModelBase tool in FlatToolList.Values)
-            {
-                tool.IsToolCanceling = true;
-            }
+            IsToolCanceling = true;
             this.ProgressText = "Canceling...";
         }
 
