@@ -17,6 +17,8 @@ namespace talnenia.SDKModels
         }
         #endregion
 
+        public DateTime SavedTime => TimeStamp;
+
         public int GetHomePageRepairCredit(int toolId)
         {
             return Tools[(ToolEnum)toolId]?.RepairCredit ?? 0;

@@ -35,6 +35,20 @@ namespace talnenia.SDKModels
         }
 
         /// <summary>
+        /// Sets whether the tools show their progress.
+        /// </summary>
+        public bool ShowProgress
+        {
+            set
+            {
+                foreach (var item in this.Items)
+                {
+                    item.ShowProgress = value;
+                }
+            }
+        }
+
+        /// <summary>
         /// Gets or sets the is selected.
         /// </summary>
         /// <value>

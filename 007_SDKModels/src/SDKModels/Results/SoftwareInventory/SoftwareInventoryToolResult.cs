@@ -62,7 +62,7 @@ namespace talnenia.SDKModels
                     return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.Publisher);
 
                 case SortOrder.InstallDate:
-                    return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.InstallDate);
+                    return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => (string)a.RawData.install_date);
 
                 case SortOrder.Size:
                     return Items.SortData<SoftwareInventoryItem, long?>(ItemsList, (a) => a.EstimatedSize);
