@@ -227,6 +227,10 @@ namespace talnenia.SDK.Interop
             }
 
             result["items"] = items;
+            if (param["volume"] != null)
+            {
+                result["volume"] = param["volume"];
+            }
             if (tools.Count > 0)
             {
                 result["tools"] = tools;
@@ -270,7 +274,7 @@ namespace talnenia.SDK.Interop
             if (held == null)
             {
                 held = new JArray();
-                found["items"] = held;
+                if (held.Parent == null) found["items"] = held;
             }
             var undo = ToolEngineState.GetUndo(toolID);
             var requested = (selection?["items"] as JArray)?.OfType<JObject>()
@@ -343,7 +347,7 @@ namespace talnenia.SDK.Interop
                     {
                         var incinerated = found["incinerated"] as JArray ?? new JArray();
                         incinerated.Add(item["file"].DeepClone());
-                        found["incinerated"] = incinerated;
+                        if (incinerated.Parent == null) found["incinerated"] = incinerated;
                         return item;
                     };
                     break;
@@ -540,7 +544,7 @@ namespace talnenia.SDK.Interop
             {
                 // the Windows firewall: SecurityProductState On = 0, Off = 1
                 var firewalls = found["firewall"] as JArray ?? new JArray();
-                found["firewall"] = firewalls;
+                if (firewalls.Parent == null) found["firewall"] = firewalls;
                 var windows = firewalls.OfType<JObject>().FirstOrDefault(f => (bool?)f["is_windows_fw"] == true);
                 if (windows == null)
                 {
@@ -596,13 +600,13 @@ namespace talnenia.SDK.Interop
         private void TuneNetwork(JObject found)
         {
             var tcp = found["tcp_parameters"] as JObject ?? new JObject();
-            found["tcp_parameters"] = tcp;
+            if (tcp.Parent == null) found["tcp_parameters"] = tcp;
             var current = tcp["current"] as JObject ?? new JObject();
             var requested = param["tcp_properties"] as JObject;
             if ((bool?)param["repair_dns"] == true)
             {
                 var dns = found["dns_parameters"] as JObject ?? new JObject();
-                found["dns_parameters"] = dns;
+                if (dns.Parent == null) found["dns_parameters"] = dns;
                 var server = dns["DNS_Server"] as JObject ?? new JObject();
                 dns["DNS_Server"] = server;
                 if (server["original"] == null)
@@ -654,7 +658,7 @@ namespace talnenia.SDK.Interop
                 {
                     drive["defragmented_files"] = ((long?)drive["defragmented_files"] ?? 0) + ((long?)drive["fragmented_files"] ?? 0);
                     drive["defragmented_folders"] = ((long?)drive["defragmented_folders"] ?? 0) + ((long?)drive["fragmented_folders"] ?? 0);
-                    drive["defragmented_files_size"] = ((long?)drive["defragmented_files_size"] ?? 0) + ((long?)drive["fragmented_files_size"] ?? 0);
+                    drive["total_defragmented_files_size"] = ((long?)drive["total_defragmented_files_size"] ?? 0) + ((long?)drive["fragmented_files_size"] ?? 0);
                     drive["fragmented_files"] = 0;
                     drive["fragmented_folders"] = 0;
                     drive["fragmented_files_size"] = 0;
