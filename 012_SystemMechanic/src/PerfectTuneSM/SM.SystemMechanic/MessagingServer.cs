@@ -26,36 +26,17 @@ namespace SM.SystemMechanic
         /// </summary>
         public void StartServer(Action<string> handler)
         {
-            while (true)
+            NamedPipeServerStream pipeServer = CreatePipeServer();
+            while (pipeServer != null)
             {
-                NamedPipeServerStream pipeServer;
-                lock (_sync)
-                {
-                    if (_closed)
-                    {
-                        return;
-                    }
-
-                    try
-                    {
-                        pipeServer = _pipeServer = new NamedPipeServerStream(CommonConstants.MessagingNamedPipe, PipeDirection.InOut, 1);
-                    }
-                    catch (Exception e)
-                    {
-                        // another instance serves the pipe
-                        Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception, Priority.Low, true);
-                        return;
-                    }
-                }
-
+                string message = string.Empty;
+                NamedPipeServerStream nextPipeServer = null;
                 try
                 {
                     pipeServer.WaitForConnection();
-                    string message = ReadMessage(pipeServer);
-                    if (!_closed && message.Length > 0)
-                    {
-                        handler(message);
-                    }
+                    // the next client connects to a new instance while this one is read
+                    nextPipeServer = CreatePipeServer();
+                    message = ReadMessage(pipeServer);
                 }
                 catch (Exception e)
                 {
@@ -63,12 +44,45 @@ namespace SM.SystemMechanic
                 }
                 finally
                 {
-                    lock (_sync)
+                    pipeServer.Dispose();
+                }
+
+                pipeServer = nextPipeServer ?? CreatePipeServer();
+                if (!_closed && message.Length > 0)
+                {
+                    try
                     {
-                        _pipeServer = null;
-                        pipeServer.Dispose();
+                        handler(message);
+                    }
+                    catch (Exception e)
+                    {
+                        Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception, Priority.Low, true);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// A new instance of the pipe waiting for a client; null once the server is closed, or when the pipe can't be
+        /// served.
+        /// </summary>
+        private NamedPipeServerStream CreatePipeServer()
+        {
+            lock (_sync)
+            {
+                _pipeServer = null;
+                if (!_closed)
+                {
+                    try
+                    {
+                        _pipeServer = new NamedPipeServerStream(CommonConstants.MessagingNamedPipe, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
+                    }
+                    catch (Exception e)
+                    {
+                        Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception, Priority.Low, true);
+                    }
+                }
+                return _pipeServer;
             }
         }
 
