@@ -41,7 +41,7 @@ namespace SM.SystemShield
                     {
                         if (value)
                         {
-                            protection.ScanningMode = tagActiveProtectionScanningMode.eScanningModeDatabaseQuarantineClean;
+                            protection.ScanningMode = talnenia.Infrastructure.SystemShieldUtil.GetScanningMode();
                         }
                         else
                         {

@@ -1,7 +1,6 @@
 using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using talnenia.Delegates;
 using Microsoft.Practices.Prism.Logging;
 using SM.SystemShield;
 using SMCommon;
@@ -19,6 +18,12 @@ namespace talnenia.Infrastructure
         private const string Windows = "Windows";
 
         public static string ListOfConflictingAVs { get; set; }
+
+        /// <summary>
+        /// Raised when InstallAVEngine / UnInstallAVEngine have run the engine installer
+        /// </summary>
+        public static event Action SystemShieldInstalled;
+        public static event Action SystemShieldUninstalled;
 
         static SystemShieldUtil()
         {
@@ -186,6 +191,10 @@ namespace talnenia.Infrastructure
                 }).ContinueWith(task =>
                 {
                     StartSystemShieldTray();
+                    if (IsAVInstalled())
+                    {
+                        SystemShieldInstalled?.Invoke();
+                    }
                 });
             }
             else
@@ -202,6 +211,7 @@ namespace talnenia.Infrastructure
                 {
                     StopSystemShieldTray();
                     CommonUtil.ExecuteProcess(Path.Combine(SMConstants.AppLocation, SMConstants.SystemShieldDefsExecutableName), SMConstants.UnInstallAVEngine, false, 5);
+                    SystemShieldUninstalled?.Invoke();
                 }
                 catch (Exception ex)
                 {
@@ -212,7 +222,7 @@ namespace talnenia.Infrastructure
 
         public static void UpdateSSStatus(bool updated)
         {
-            Process.Start(Path.Combine(SMConstants.AppLocation, TaskSchedulerConstants.SSActionExecutableName), "/updated");
+            Process.Start(Path.Combine(SMConstants.AppLocation, TaskSchedulerConstants.SSActionExecutableName), updated ? "/updated" : "/defexpired");
         }
 
         public static void StartSystemShieldTray()
@@ -222,6 +232,23 @@ namespace talnenia.Infrastructure
                 Process.Start(Path.Combine(SMConstants.AppLocation, TaskSchedulerConstants.SSActionExecutableName));
             }
             catch { }
+        }
+
+        /// <summary>
+        /// Starts the tray (SS actions) program as the signed-in user, not with this process's elevation:
+        /// the shell starts it
+        /// </summary>
+        public static void StartSSActionsProcessInUserContext()
+        {
+            try
+            {
+                Process.Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "explorer.exe"),
+                    "\"" + Path.Combine(SMConstants.AppLocation, TaskSchedulerConstants.SSActionExecutableName) + "\"");
+            }
+            catch (Exception ex)
+            {
+                CommonUtil.Log(CommonUtil.GetCurrentMethodName(), ex);
+            }
         }
 
         public static void StopSystemShieldTray()

@@ -2,7 +2,6 @@ using Microsoft.Practices.Prism.MefExtensions.Modularity;
 using Microsoft.Practices.Prism.Modularity;
 using System.ComponentModel.Composition;
 using talnenia.SDKModels;
-using talnenia.Common.EventArguments;
 
 namespace SM.SystemShield
 {

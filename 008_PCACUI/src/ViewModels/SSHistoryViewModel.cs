@@ -7,7 +7,6 @@ using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
 using talnenia.Infrastructure;
-using talnenia.Infrastructure.ViewModels;
 using talnenia.Resources.Resources;
 using talnenia.SDKModels;
 using Microsoft.Practices.Prism.Commands;

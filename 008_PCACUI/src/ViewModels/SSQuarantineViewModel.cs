@@ -9,7 +9,6 @@ using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
 using talnenia.Infrastructure;
-using talnenia.Infrastructure.ViewModels;
 using talnenia.Resources.Resources;
 using talnenia.SDKModels;
 using Microsoft.Practices.Prism.Commands;
@@ -131,7 +130,8 @@ namespace SM.SystemShield.ViewModels
             set
             {
                 // check for user confirmation here.
-                ConfirmAction((QuarantineActions)value);
+                if (value >= 0)
+                    ConfirmAction((QuarantineActions)value);
                 actionSelectedIndex = -1;
                 RaisePropertyChanged(() => ActionSelectedIndex);
             }

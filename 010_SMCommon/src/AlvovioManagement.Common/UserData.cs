@@ -446,6 +446,12 @@ namespace talnenia.Common
             set { SetProperty(value, LC.Instance[ 3772] ); }
         }
 
+        public int SSFourthActionComboBoxIdx
+        {
+            get { return GetProperty(3, "SSFourthActionComboBoxIdx"); }
+            set { SetProperty(value, "SSFourthActionComboBoxIdx"); }
+        }
+
         public int SSCheckForUpdatesIdx
         {
             get { return GetProperty(2, LC.Instance[ 3824] ); }

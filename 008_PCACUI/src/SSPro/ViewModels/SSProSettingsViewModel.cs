@@ -241,6 +241,7 @@ namespace SM.SystemShield.ViewModels
         {
             try
             {
+                activeProt?.Dispose();
                 activeProt = new ActiveProtection();
                 activeProt.Init(null, OnSettingsChange);
 
@@ -294,9 +295,9 @@ namespace SM.SystemShield.ViewModels
                 SSIgnoreRemoteTemplatesIsChecked = activeProt.IgnoreRemoteTemplate;
                 SSScanPackedExecutablesIsChecked = activeProt.ScanPacked;
 
-                SSFoldersExcluded = new ObservableCollection<string>(activeProt.ExcludedFolder);
-                SSFilesExcluded = new ObservableCollection<string>(activeProt.ExcludedFile);
-                FileExtensions = new ObservableCollection<string>(activeProt.ExcludedExt);
+                SSFoldersExcluded = new ObservableCollection<string>(activeProt.ExcludedFolder ?? new List<string>());
+                SSFilesExcluded = new ObservableCollection<string>(activeProt.ExcludedFile ?? new List<string>());
+                FileExtensions = new ObservableCollection<string>(activeProt.ExcludedExt ?? new List<string>());
             }
             catch (Exception Ex)
             {

@@ -1,4 +1,3 @@
-using SM.SystemShield.Commands;
 using SM.SystemShield.ViewModels;
 using System.ComponentModel.Composition;
 using System.Windows;

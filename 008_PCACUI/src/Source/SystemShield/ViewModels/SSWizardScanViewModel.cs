@@ -1,7 +1,7 @@
 using talnenia.Common;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using talnenia.Controller.Utils;
+using static talnenia.Controller.Utils;
 using talnenia.Infrastructure;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;

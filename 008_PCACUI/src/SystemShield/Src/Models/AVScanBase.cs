@@ -4,6 +4,7 @@ using talnenia.Controller.SQLite;
 using talnenia.Resources.Resources;
 using Microsoft.Practices.Prism.Logging;
 using SMCommon;
+using SM.SystemShield.ViewModels;
 using System;
 using vsecapi;
 
@@ -117,20 +118,20 @@ namespace SM.SystemShield
 			string StringId = "";
 			switch (action)
             {
-                case 0:
+                case 3:
                     StringId = (Resources.SS_Action_Quarantined);
                     if (isActiveProtection)
                     {
                         StringId = (Resources.SS_Action_Blocked);
                     }
                     break;
-                case 1:
+                case 0:
                     StringId = (Resources.SS_Action_Disinfect_Quarantine);
                     break;
                 case 2:
                     StringId = (Resources.SS_Action_Deleted);
                     break;
-                case 3:
+                case 1:
                     StringId = (Resources.SS_Action_Disinfected);
                     break;
                 default:
