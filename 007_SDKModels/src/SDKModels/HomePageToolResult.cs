@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using talnenia.SDK.Interop;
 
 using talnenia.Controller;
-using ACController;
 
 namespace talnenia.SDKModels
 {
@@ -17,6 +16,8 @@ namespace talnenia.SDKModels
         {
         }
         #endregion
+
+        public DateTime SavedTime => TimeStamp;
 
         public int GetHomePageRepairCredit(int toolId)
         {
@@ -53,7 +54,7 @@ namespace talnenia.SDKModels
                         if (t.ErrorCode != 0)
                             t.ErrorCode = ErrorEnum.ERR_PARENT_TOOL;
 
-                        var homePageTool = Tools[t.ToolID];
+                        var homePageTool = tools[t.ToolID];
 
                         if (homePageTool == null)
                         {
