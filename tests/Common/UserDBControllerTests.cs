@@ -47,20 +47,20 @@ namespace SystemMechanic.Tests.Common
         }
 
         [Fact]
-        public void HistoryIsNewestFirstAndSavedBack()
+        public void HistoryKeepsEntryOrderAndIsSavedBack()
         {
             UserDBController db = UserDBController.Instance;
             db.InsertHistory(ControllerConstants.SystemShieldToolId, "Quarantined", "1", "Scan", "100", "first");
             db.InsertHistory(ControllerConstants.AVDefsToolId, "Definitions", "2", "Update", "200", "second");
 
             db.PrepareHistory();
-            Assert.Equal("second", db.HistoryTable.Data[0].ActionDescr);
+            Assert.Equal("second", db.HistoryTable.Data.Last().ActionDescr);
             db.HistoryTable.Data = db.HistoryTable.Data.Where(h => h.ToolID != ControllerConstants.AVDefsToolId).ToArray();
             db.SaveHistory();
             db.InsertHistory(ControllerConstants.AVDefsToolId, "Definitions", "3", "Update", "300", "third");
 
             db.PrepareHistory();
-            Assert.Equal(new[] { "third", "first" }, db.HistoryTable.Data.Select(h => h.ActionDescr).Where(d => d != "").Take(2));
+            Assert.Equal(new[] { "third", "first" }, db.HistoryTable.Data.Reverse().Select(h => h.ActionDescr).Where(d => d != "").Take(2));
         }
     }
 }

@@ -52,7 +52,7 @@ namespace talnenia.Controller.SQLite
         }
 
         /// <summary>
-        /// The history rows read by PrepareHistory, newest first; SaveHistory writes them back.
+        /// The history rows read by PrepareHistory, oldest first (the screens reverse them); SaveHistory writes them back.
         /// </summary>
         public HistoryTable HistoryTable { get; } = new HistoryTable();
 
@@ -203,7 +203,7 @@ namespace talnenia.Controller.SQLite
 
         public void PrepareHistory()
         {
-            HistoryTable.Data = Access(false, () => GetHistoryTable().Rows.Cast<DataRow>().Reverse()
+            HistoryTable.Data = Access(false, () => GetHistoryTable().Rows.Cast<DataRow>()
                 .Select(r => new HistoryColumns
                 {
                     ToolID = r["ToolID"].ToString(),
@@ -221,7 +221,7 @@ namespace talnenia.Controller.SQLite
             Access(true, () =>
             {
                 GetHistoryTable().Clear();
-                foreach (HistoryColumns item in data.Reverse())
+                foreach (HistoryColumns item in data)
                 {
                     AddHistoryRow(item.ToolID, item.ToolName, item.ItemsCount, item.Type, item.TimeStamp, item.ActionDescr);
                 }
