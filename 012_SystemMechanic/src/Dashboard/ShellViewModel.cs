@@ -3,6 +3,7 @@ using Microsoft.Practices.Prism.Events;
 using SMCommon;
 using SMInfrastructure.Utility;
 using SystemMechanic.Dashboard.AppViewModel;
+using SystemMechanic.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -709,6 +710,13 @@ namespace SystemMechanic.Dashboard
                     break;
 
                 case ApplicationConstants.ComponentType.SystemMechanic:
+                case ApplicationConstants.ComponentType.Dashboard:
+                case ApplicationConstants.ComponentType.CleanMemory:
+                case ApplicationConstants.ComponentType.FixPCProblems:
+                case ApplicationConstants.ComponentType.ProtectPC:
+                case ApplicationConstants.ComponentType.SaveDiskSpace:
+                case ApplicationConstants.ComponentType.MakeInternetFaster:
+                case ApplicationConstants.ComponentType.TuneUpAndImprove:
                     {
                         BPModeVisible = false;
                         MKModeVisible = false;

@@ -53,7 +53,7 @@ namespace SM.SystemMechanic
         {
             ToolboxRadioButton1.Unchecked += OnUncheckToolbox;
             SecurityRadioButton.Unchecked += OnUncheckSecurity;
-            var ea = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<Microsoft.Practices.Prism.Events.IEventAggregator>();
+            var ea = CommonServiceLocator.ServiceLocator.Current.GetInstance<Microsoft.Practices.Prism.Events.IEventAggregator>();
             if ( ea != null)
             {
                 ea.GetEvent<OverviewSelectedEvent>().Subscribe(OnOverviewSelected);

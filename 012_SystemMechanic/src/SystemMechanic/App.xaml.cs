@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 
 using talnenia.Controller;
 using talnenia.Common;
-using talnenia.Models;
 
 using SystemMechanic.Dashboard;
 
@@ -61,6 +60,7 @@ namespace SystemMechanic
 			string mode = "";
 			bool selected = false;
 
+			AddErrorHandlers();
 			AppUtils.PrevalidateArgs( e );
 
 			if ( Controller.IsActiveCare != true )

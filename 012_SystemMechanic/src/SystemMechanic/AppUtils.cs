@@ -1,6 +1,5 @@
 using AppStartup;
 using talnenia.Common;
-using talnenia.Common.Settings;
 using talnenia.Controller;
 using talnenia.Infrastructure;
 using talnenia.Infrastructure.Utils;
@@ -33,7 +32,7 @@ namespace SystemMechanic
             {
                 System.Diagnostics.Process[] runningSMProcs = System.Diagnostics.Process.GetProcessesByName(CommonConstants.SystemMechanic);
                 if (runningSMProcs.Length > 0)
-                    NativeMethods.ShowWindow(runningSMProcs[0].MainWindowHandle, 9);
+                    Interop.NativeMethods.ShowWindow(runningSMProcs[0].MainWindowHandle, 9);
                 Environment.Exit(0);
             }
         }
@@ -228,7 +227,7 @@ namespace SystemMechanic
                 ResourceUtil.UpdateBytesStringResource();
 
                 string productVersion = CommonUtil.GetCurrentProductVersion();
-                string settingsProductVersion = AppData.ProductVersion;
+                string settingsProductVersion = Settings.AppData.ProductVersion;
 
                 if (!EntitlementController.Initialize(true))
                 {

@@ -20,7 +20,7 @@ namespace SystemMechanic
             Loader.Initialize();
             HomePageToolModel = null;
 
-            NativeMethods.AllocConsole();
+            Interop.NativeMethods.AllocConsole();
 
             String outputFileName = Path.Combine(talnenia.Common.AppProperties.Instance.AppDataFolder, StringTable.Get(522));
             Console.WriteLine(StringTable.Get(552));
@@ -30,6 +30,7 @@ namespace SystemMechanic
             }
 
             HomePageToolModel = new HomePageTool(StringTable.Get(602));
+            HomePageToolModel.OnActionProgress += (sender, progress) => ProgressCallback(HomePageToolModel, progress);
 
             if (e.Args[0].Equals(StartupArguments.Analyze, StringComparison.CurrentCultureIgnoreCase))
             {
@@ -62,7 +63,19 @@ namespace SystemMechanic
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Repair(String outputFileName)
         {
-
+            try
+            {
+                HomePageToolResult repairResult = PerformRepair(PerformAnalyze());
+                if (!String.IsNullOrEmpty(outputFileName) && repairResult != null)
+                {
+                    File.WriteAllText(outputFileName, repairResult.ToString());
+                    Console.WriteLine(StringTable.Get(614) + outputFileName);
+                }
+            }
+            catch (Exception err)
+            {
+                Console.WriteLine(err.ToString());
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

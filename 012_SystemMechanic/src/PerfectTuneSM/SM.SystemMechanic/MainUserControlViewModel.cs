@@ -263,12 +263,14 @@ namespace SM.SystemMechanic
         {
             switch (aBControllerAction)
             {
+                case ABControllerAction.About:
                 case ABControllerAction.AboutFree:
                     ABridgeMode.ShowAboutScreen = true;
                     ABridgeMode.ShowActivationScreen = false;
                     ABridgeMode.IsFree = false;
                     ABridgeMode.RunMode();
                     break;
+                case ABControllerAction.ActivationAvailable:
                 case ABControllerAction.ActivationFree:
                     ABridgeMode.ShowAboutScreen = false;
                     ABridgeMode.ShowActivationScreen = true;
@@ -278,12 +280,15 @@ namespace SM.SystemMechanic
                 case ABControllerAction.CheckForUpdate:
                     ABridgeMode.CheckForUpdate();
                     break;
+                case ABControllerAction.EnterSerial:
+                case ABControllerAction.ActiveNow:
                 case ABControllerAction.ActivationPaid:
                     ABridgeMode.ShowAboutScreen = false;
                     ABridgeMode.ShowActivationScreen = true;
                     ABridgeMode.IsFree = false;
                     ABridgeMode.RunMode();
                     break;
+                case ABControllerAction.SupportSmartEntry:
                 case ABControllerAction.ActivationRestricted:
                     ABridgeMode.ShowAboutScreen = false;
                     ABridgeMode.ShowActivationScreen = true;

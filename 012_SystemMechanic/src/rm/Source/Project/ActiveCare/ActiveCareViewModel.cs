@@ -10,14 +10,9 @@ using System.Collections.ObjectModel;
 using SMCommon;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
-using talnenia.Common.Settings;
-using talnenia.CommonResources;
-using SMSystem;
-using talnenia.Custom;
 
 using talnenia.Common;
 using talnenia.Controller;
-using talnenia.DAL;
 
 namespace talnenia.Infrastructure
 {
@@ -58,7 +53,7 @@ namespace talnenia.Infrastructure
             set
             {
                 SetProperty(ref this._IsOnDemandBoost, value, () => IsOnDemandBoost);
-                UserData.IsOnDemandBoost = value;
+                Settings.UserData.IsOnDemandBoost = value;
             }
         }
 
@@ -71,7 +66,7 @@ namespace talnenia.Infrastructure
             set
             {
                 SetProperty(ref this._IsPCCleanupInternet, value, () => IsPCCleanupInternet);
-                UserData.IsPCCleanupInternet = value;
+                Settings.UserData.IsPCCleanupInternet = value;
             }
         }
 
@@ -84,7 +79,7 @@ namespace talnenia.Infrastructure
             set
             {
                 SetProperty(ref this._IsPCCleanupWindows, value, () => IsPCCleanupWindows);
-                UserData.IsPCCleanupWindows = value;
+                Settings.UserData.IsPCCleanupWindows = value;
             }
         }
 
@@ -97,7 +92,7 @@ namespace talnenia.Infrastructure
             set
             {
                 SetProperty(ref this._IsPCCleanupRegistry, value, () => IsPCCleanupRegistry);
-                UserData.IsPCCleanupRegistry = value;
+                Settings.UserData.IsPCCleanupRegistry = value;
             }
         }
 
@@ -110,7 +105,7 @@ namespace talnenia.Infrastructure
             set
             {
                 SetProperty(ref this._IsOptimizeStartup, value, () => this.IsOptimizeStartup);
-                UserData.IsOptimizeStartup = value;
+                Settings.UserData.IsOptimizeStartup = value;
             }
         }
 
@@ -123,7 +118,7 @@ namespace talnenia.Infrastructure
             set
             {
                 SetProperty(ref this._IsOptimizeSystemDrive, value, () => this.IsOptimizeSystemDrive);
-                UserData.IsOptimizeSystemDrive = value;
+                Settings.UserData.IsOptimizeSystemDrive = value;
             }
         }
 
@@ -182,7 +177,7 @@ namespace talnenia.Infrastructure
         /// </summary>
         private void ButtonSettingsClicked()
         {
-            AppContext.DisplayView(new ViewContext(LabelResources.LINK_TEXT_SETTINGS,
+            AppContext.DisplayView(new ViewContext(SMConstants.SMOptionsViewName,
                                                    string.Empty, (ActivateViewEvent)_aggregator.GetEvent<OptionsSelectedEvent>(), 1), true);
         }
 
@@ -204,12 +199,12 @@ namespace talnenia.Infrastructure
         /// </summary>
         public void LoadCurrentSettings(bool fromApp = true)
         {
-            IsOnDemandBoost = UserData.IsOnDemandBoost;
-            IsPCCleanupRegistry = UserData.IsPCCleanupRegistry;
-            IsPCCleanupInternet = UserData.IsPCCleanupInternet;
-            IsPCCleanupWindows = UserData.IsPCCleanupWindows;
-            IsOptimizeStartup = UserData.IsOptimizeStartup;
-            IsOptimizeSystemDrive = UserData.IsOptimizeSystemDrive;
+            IsOnDemandBoost = Settings.UserData.IsOnDemandBoost;
+            IsPCCleanupRegistry = Settings.UserData.IsPCCleanupRegistry;
+            IsPCCleanupInternet = Settings.UserData.IsPCCleanupInternet;
+            IsPCCleanupWindows = Settings.UserData.IsPCCleanupWindows;
+            IsOptimizeStartup = Settings.UserData.IsOptimizeStartup;
+            IsOptimizeSystemDrive = Settings.UserData.IsOptimizeSystemDrive;
 
             if (fromApp)
             {
@@ -224,7 +219,7 @@ namespace talnenia.Infrastructure
         {
             try
             {
-                var homePageTool = new HomePageTool(ResManager.Instance.GetString(3354));
+                var homePageTool = new HomePageTool(Profile.Activecare);
                 foreach (var tool in homePageTool.Tools)
                 {
                     if (tool.ToolID == ToolEnum.InternetCleaner)
@@ -269,11 +264,11 @@ namespace talnenia.Infrastructure
             try
             {
 
-                bool bRetstirct = UserData.DontRunBetweenCheckbox;
+                bool bRetstirct = Settings.UserData.DontRunBetweenCheckbox;
                 if (bRetstirct)
                 {
-                    int iStartVal = UserData.DontRunStartIdx;  //[0-24)
-                    int iEndVal = UserData.DontRunEndIdx; // [0-24)
+                    int iStartVal = Settings.UserData.DontRunStartIdx;  //[0-24)
+                    int iEndVal = Settings.UserData.DontRunEndIdx; // [0-24)
                     int iDtHr = nowDt.Hour;
                     //16 < 20, 16~20 not allow to run
                     if (iStartVal < iEndVal) 
@@ -297,10 +292,10 @@ namespace talnenia.Infrastructure
                 }
                
                     //What is current timeframe's frequency like 3 days/1 week?
-                int iFrequencyIndex = UserData.TimeFrameFrequencyIndex;
+                int iFrequencyIndex = Settings.UserData.TimeFrameFrequencyIndex;
                
                 //what is last ac run time
-                long LastRun = UserData.ACLastTimeRunTicks;
+                long LastRun = Settings.UserData.ACLastTimeRunTicks;
                 DateTime lastRunDt = new DateTime(LastRun);
 
                 //if 3 days, convert to 72 hours, check if dt-pre(last ac run time) + run hr < now?

@@ -1,14 +1,13 @@
 namespace SystemMechanic.Dashboard
 {
     using talnenia.Common;
-    using talnenia.Common.Settings;
     using talnenia.Controller;
     using talnenia.EntitlementDefinitions.Entitlements;
     using talnenia.Infrastructure;
     using talnenia.Resources;
     using Microsoft.Practices.Prism;
     using Microsoft.Practices.Prism.Events;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Microsoft.Win32;
     using System;
     using System.ComponentModel.Composition;
@@ -18,6 +17,8 @@ namespace SystemMechanic.Dashboard
     using System.Windows.Input;
     using System.Windows.Interop;
     using System.Windows.Media.Animation;
+    using SMInfrastructure.Resources;
+    using SMInfrastructure.Utility;
 
 
     [Export]
@@ -73,7 +74,7 @@ namespace SystemMechanic.Dashboard
             var hwnd = new WindowInteropHelper(this).Handle;
 
             MenuItem menu_item = null;
-            if (UserData.SelectedTheme.Equals(ResourceStrings.STRING_DARK_THEME_NAME))
+            if (Settings.UserData.SelectedTheme.Equals(ResourceStrings.STRING_DARK_THEME_NAME))
             {
                 SetTheme(ImageFetcherHelper.DARK_THEME_STYLE_URI);
                 menu_item = this.DarkTheme;
@@ -256,14 +257,14 @@ namespace SystemMechanic.Dashboard
         private void DarkTheme_Click(object sender, RoutedEventArgs e)
         {
             SetTheme(ImageFetcherHelper.DARK_THEME_STYLE_URI);
-            UserData.SelectedTheme = ResourceStrings.STRING_DARK_THEME_NAME;
+            Settings.UserData.SelectedTheme = ResourceStrings.STRING_DARK_THEME_NAME;
             CheckThemeMenuItem(this.ThemeSwitch, sender as MenuItem);
         }
 
         private void LightTheme_Click(object sender, RoutedEventArgs e)
         {
             SetTheme(ImageFetcherHelper.STANDARD_THEME_STYLE_URI);
-            UserData.SelectedTheme = ResourceStrings.STRING_LIGHT_THEME_NAME;
+            Settings.UserData.SelectedTheme = ResourceStrings.STRING_LIGHT_THEME_NAME;
             CheckThemeMenuItem(this.ThemeSwitch, sender as MenuItem);
         }
         #endregion
