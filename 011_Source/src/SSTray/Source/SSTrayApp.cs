@@ -363,7 +363,7 @@ namespace talnenia.SSTray
 		private void OnRunActiveCare(object sender, EventArgs e)
 		{
 			CommonUtil.ExecuteProcess(Path.Combine(SMConstants.AppLocation, TalneniaFolderPaths.SystemMechanicExecutableName),
-									  "/ActiveCare2 -f");
+									  "/ActiveCare2 -f", false);
 		}
 
 		private void OnOpenSystemMechanic(object sender, EventArgs e)

@@ -11,7 +11,9 @@ namespace talnenia.SSTray
 		private const string AVProductGuid = "{2565CEEE-6BDB-4A6D-AD6D-F682F2695014}";
 		private const string ASProductGuid = "{29ED29F4-6F1F-4344-BAF4-882897030A2E}";
 
-		public static ProductState ProductState = ProductState.SHOOZE;
+		// a fresh process starts from the state the engine holds
+		public static ProductState ProductState = new vsecapi.CVSEActiveProtectionClass().ScanningMode == vsecapi.tagActiveProtectionScanningMode.Disabled
+			? ProductState.SHOOZE : ProductState.ON;
 
 		public static void UnRegister()
 		{
