@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using System.IO.Pipes;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using BackEnd;
+using Program = talnenia.SSTray.Program;
+using SM.SystemShield;
+using SMCommon;
+using SystemMechanic.Tests.Common;
+using talnenia.Common;
+using talnenia.Controller;
+using vsecapi;
+using Xunit;
+
+namespace SystemMechanic.Tests.SSTray
+{
+    /// <summary>
+    /// SSTray runs each switch in a process of its own: here each case runs in a fresh application domain (its own statics:
+    /// engine folder, Security Center registrations, licence state) over an installed engine in a temp folder.
+    /// SSTrayApp holds WPF-typed window fields, so Mono can't load it (nor JIT Program.Main): the tests call what Main and the
+    /// menu handlers call.
+    /// </summary>
+    public class SSTrayTests : IDisposable
+    {
+        // the product's Security Center registrations (WSCUtils), as an earlier /register left them
+        private const string AVProductGuid = "{2565CEEE-6BDB-4A6D-AD6D-F682F2695014}";
+        private const string ASProductGuid = "{29ED29F4-6F1F-4344-BAF4-882897030A2E}";
+
+        private const string Eicar = @"X5O!P%@AP[4\PZX54(P^)7CC)7}$EICAR-STANDARD-ANTIVIRUS-TEST-FILE!$H+H*";
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "sstray-tests-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Theory]
+        [InlineData("/register", false, false, "AV 0 True, AS 0 True|False")]
+        [InlineData("/enable", false, true, "AV 0 True, AS 0 True|True")]
+        [InlineData("/disable", true, true, "AV 2 True, AS 2 True|False")]
+        [InlineData("/unregister", true, true, "|False")]
+        [InlineData("/updated", true, true, "AV 0 True, AS 0 True|True")]
+        [InlineData("/updated", false, true, "AV 2 True, AS 2 True|False")]
+        [InlineData("/defexpired", true, true, "AV 0 False, AS 0 False|True")]
+        public void SwitchReachesEngineAndSecurityCenter(string option, bool protectionOn, bool registered, string expected)
+        {
+            Assert.Equal(expected, RunFresh(RunSwitch, "option", option, "on", protectionOn, "registered", registered));
+        }
+
+        [Fact]
+        public void LaunchSendsTheSystemShieldScreenToSystemMechanic()
+        {
+            Assert.Equal(SMConstants.AVDisplaySS, RunFresh(RunLaunch));
+        }
+
+        [Fact]
+        public void RefusingLicenceServerKeepsProductScreensAndProtectionClosed()
+        {
+            using (var server = new BackEndServer(Path.Combine(folder, "backend")))
+            {
+                string url = server.Start() + "__svc/EntitlementService";
+
+                Assert.Equal("True False False False False 0", RunFresh(RunLicenceGate, "url", url));
+            }
+        }
+
+        private string RunFresh(CrossAppDomainDelegate run, params object[] data)
+        {
+            AppDomain domain = AppDomain.CreateDomain("SSTray", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("folder", folder);
+                for (int i = 0; i < data.Length; i += 2)
+                {
+                    domain.SetData((string)data[i], data[i + 1]);
+                }
+                domain.DoCallBack(run);
+                return (string)domain.GetData("result");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static T Get<T>(string name)
+        {
+            return (T)AppDomain.CurrentDomain.GetData(name);
+        }
+
+        private static void InstallEngine(bool protectionOn)
+        {
+            TalneniaFolderPaths.AppDataFolder = Get<string>("folder");
+            VSEEngine.Folder = Path.Combine(Get<string>("folder"), "vsecapi");
+            VSEEngine.Install("1.0");
+            new CVSEActiveProtectionClass().ScanningMode = protectionOn ? tagActiveProtectionScanningMode.Enabled : tagActiveProtectionScanningMode.Disabled;
+        }
+
+        private static void RunSwitch()
+        {
+            InstallEngine(Get<bool>("on"));
+            if (Get<bool>("registered"))
+            {
+                WscDll.RegisterAV(AVProductGuid, "", "", "", "", false, false, 1, false);
+                WscDll.RegisterAS(ASProductGuid, "", "", "", "", false, false, 1, false);
+            }
+
+            Program.HandleCommandLine(new[] { Get<string>("option") });
+
+            string securityCenter = string.Join(", ", WscDll.Products.Select(p => p.Kind + " " + p.State + " " + p.UpToDate));
+            bool protecting = new CVSEActiveProtectionClass().ScanningMode != tagActiveProtectionScanningMode.Disabled;
+            AppDomain.CurrentDomain.SetData("result", securityCenter + "|" + protecting);
+        }
+
+        private static void RunLaunch()
+        {
+            InstallEngine(false);
+            // System Mechanic runs and listens on its pipe
+            using (new Mutex(true, CommonConstants.ApplicationGuid))
+            using (var pipe = new NamedPipeServerStream(CommonConstants.MessagingNamedPipe, PipeDirection.InOut))
+            {
+                Task<string> received = Task.Run(() =>
+                {
+                    pipe.WaitForConnection();
+                    return new StreamReader(pipe, Encoding.Unicode).ReadToEnd();
+                });
+
+                Program.HandleCommandLine(new[] { "/launch" });
+
+                AppDomain.CurrentDomain.SetData("result", received.Wait(10000) ? received.Result : null);
+            }
+        }
+
+        private static void RunLicenceGate()
+        {
+            InstallEngine(true);
+            talnenia.Controller.Properties.Settings.Default.EntitlementsUrl = Get<string>("url");
+            // the licence cache holds a product without entitlements: the tray gets past its start (L4)
+            EntitlementController.Products = new Products { EntitlementControllerTests.MakeProduct(ApplicationConstants.SMUD_ApplicationId) };
+            EntitlementController.SaveEntitlements();
+            bool started = EntitlementController.Initialize();
+
+            // what the product menu items run before their gate, and what InitUI starts
+            EntitlementController.ValidateLicense();
+            int detections = 0;
+            bool protecting = new ActiveProtection().Init(model => ++detections, null);
+            string file = Path.Combine(Get<string>("folder"), "eicar.com");
+            File.WriteAllText(file, Eicar);
+            CVSEActiveProtection.FileAccessed(file);
+
+            AppDomain.CurrentDomain.SetData("result", string.Join(" ", started, EntitlementController.IsSystemShield,
+                EntitlementController.IsPrivacyGuardian, EntitlementController.IsMalwareKiller, protecting, detections));
+        }
+    }
+}
