@@ -30,6 +30,11 @@ namespace talnenia.Common
         public int State { get; internal set; }
 
         public bool UpToDate { get; internal set; }
+
+        /// <summary>
+        /// Registered by this product through WscDll (not another vendor's product)
+        /// </summary>
+        public bool Own { get; internal set; }
     }
 
     public static class WscDll
@@ -98,7 +103,16 @@ namespace talnenia.Common
                     ProductPath = productPath,
                     State = state,
                     UpToDate = upToDate,
+                    Own = true,
                 });
+            }
+        }
+
+        internal static void AddOther(string displayName, int state)
+        {
+            lock (products)
+            {
+                products.Add(new WscProduct { Guid = Guid.NewGuid().ToString("B"), Kind = "AV", DisplayName = displayName, State = state });
             }
         }
 
@@ -127,11 +141,19 @@ namespace talnenia.Common
     public static class WscApi
     {
         /// <summary>
-        /// The names of the antivirus and antispyware products that are on, separated by ", " ("" when none)
+        /// The names of the other vendors' antivirus and antispyware products that are on, separated by ", " ("" when none)
         /// </summary>
         public static string GetConflictingAVorAS()
         {
-            return string.Join(", ", WscDll.Products.Where(p => p.State == 0).Select(p => p.DisplayName).Distinct());
+            return string.Join(", ", WscDll.Products.Where(p => !p.Own && p.State == 0).Select(p => p.DisplayName).Distinct());
+        }
+
+        /// <summary>
+        /// Stand-in only: another vendor's product that the Security Center knows
+        /// </summary>
+        public static void AddOtherProduct(string displayName, int state)
+        {
+            WscDll.AddOther(displayName, state);
         }
     }
 }
