@@ -16,6 +16,9 @@ namespace talnenia.Common
 
         public static string APWindowPosition = "APWindowPosition";
 
+        // Profile of the Drive Scrubber tool (the bootable USB wizard)
+        public static string ProductTool_DriveScrubber = "recommended";
+
         public static string SystemMechanicProductId = "88A8C50E-B46F-4067-B6D0-771DC3CCD0BE";
         public static string MalwareKillerProductId = "58737E36-3C4D-4F79-A3E6-A7934B903EED";
         public static string PrivacyGuardianProductId = "63CC3745-CAE3-4D1B-BCF3-9996753617B6";

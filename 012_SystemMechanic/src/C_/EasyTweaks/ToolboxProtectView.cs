@@ -156,7 +156,6 @@ namespace SM.Tools
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ToolboxProtectView()
         {
-            RuntimeGuard.Instance.Initialize();
             this.InitializeComponent();
         }
 
@@ -187,7 +186,7 @@ namespace SM.Tools
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringStore.Default.GetString(15564), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/SystemMechanic;component/src/c_/easytweaks/toolboxprotectview.xaml", System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

@@ -70,7 +70,6 @@ namespace SM.Tools
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ToolboxRecoverView()
         {
-            RuntimeGuard.Instance.Initialize();
             this.InitializeComponent();
         }
 
@@ -101,7 +100,7 @@ namespace SM.Tools
                 return;
             }
             this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringStore.Default.GetString(15690), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/SystemMechanic;component/src/c_/easytweaks/toolboxrecoverview.xaml", System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

@@ -15,12 +15,12 @@ using System.Linq;
 using System.Windows.Threading;
 using SMCommon;
 using talnenia.Infrastructure;
-using SMInfrastructure.HelpTopicCommon;
 using Microsoft.Practices.Prism.Logging;
 using talnenia.Resources.Resources;
 using talnenia.Common;
+using talnenia.Controller;
+using talnenia.Controller.SQLite;
 using System.Threading.Tasks;
-using talnenia.Common.Settings;
 
 namespace SM.Tools.Wizards.ViewModels
 {
@@ -142,10 +142,10 @@ namespace SM.Tools.Wizards.ViewModels
         public void RevertOKClicked()
         {
             RevertDlgVisible = false;
-            UserData.StartupOptimizerKeepOnTable.Clear();
+            Array.ForEach(UserDBController.Instance.UserData.StartupOptimizerKeepOnTable, keepOn => UserDBController.Instance.DeleteValue(ControllerTables.StartupOptimizerKeepOnTable, keepOn.Name));
             try
             {
-                string store = ToolData.SOSnapshot;
+                string store = Settings.ToolData.SOSnapshot;
                 if (!string.IsNullOrEmpty(store))
                 {
                     var result = (talnenia.SDKModels.StartupOptimizerToolResult)talnenia.SDKModels.SDKModel.ConvertToToolResult(ToolModel.ToolID, store);
@@ -159,7 +159,7 @@ namespace SM.Tools.Wizards.ViewModels
                             }
                         }
                     }
-                    UserData.StartupOptimizerKeepOnTable.Clear();
+                    Array.ForEach(UserDBController.Instance.UserData.StartupOptimizerKeepOnTable, keepOn => UserDBController.Instance.DeleteValue(ControllerTables.StartupOptimizerKeepOnTable, keepOn.Name));
                     Grid_AnalysisInProgressVisibility = true;
                     ToolModel.RevertStartupItems(result);
                     Grid_AnalysisInProgressVisibility = false;
@@ -448,10 +448,10 @@ namespace SM.Tools.Wizards.ViewModels
                 Grid_AnalysisInProgressVisibility = true;
 
                 _toolCurrentResult = (StartupOptimizerToolResult)ToolModel.Analyze(false);
-                string store = ToolData.SOSnapshot;
+                string store = Settings.ToolData.SOSnapshot;
                 if (string.IsNullOrEmpty(store))
                 {
-                    ToolData.SOSnapshot = _toolCurrentResult.ToString();
+                    Settings.ToolData.SOSnapshot = _toolCurrentResult.ToString();
                 }
 
                 SortDataView(StartupOptimizerToolResult.SortOrder.Name, SortDirection.Ascending);

@@ -22,6 +22,7 @@ using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.ViewModel;
 using System.Xaml;
 using System.Management;
+using ProgressEventArgs = talnenia.SDKModels.ProgressEventArgs;
 
 
 namespace SM.DriveScrubber.ViewModels
@@ -247,7 +248,7 @@ namespace SM.DriveScrubber.ViewModels
 
                 StartUSBEventsMonitoring();
 
-                ToolModel = new DriveScrubberTool(ApplicationConstant.ProductTool_DriveScrubber);
+                ToolModel = new DriveScrubberTool(ApplicationConstants.ProductTool_DriveScrubber);
                 ToolModel.OnResetCancel += ToolModel_ResetCancel;
                 ToolModel.OnActionProgress += ToolModel_ActionProgress;
                 ToolModel.OnActionEnd += ToolModel_ActionEnd;
