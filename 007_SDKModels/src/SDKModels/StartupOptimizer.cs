@@ -95,11 +95,12 @@ namespace talnenia.SDKModels
             ActionEnum action = ActionEnum.ChangeStartups;
             if (!enabled.HasValue)
             {
-                action = ActionEnum.DeleteStartups;
+                // delayed: the item stays, with "delayed" in its data
+                action = ActionEnum.ChangeStartups;
             }
             else if (enabled == true)
             {
-                action = ActionEnum.DeleteStartups;
+                action = ActionEnum.ChangeStartups;
             }
 
             if (items != null)

@@ -146,6 +146,8 @@ namespace SM.Tools.Wizards.ViewModels
         private string currentPath;
 
         private Dictionary<string, int[]> chartValuesByPath;
+
+        private System.Timers.Timer timerRam;
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         [ImportingConstructor]
@@ -285,6 +287,8 @@ namespace SM.Tools.Wizards.ViewModels
                 ToolModel.OnDataBitmapUpdate += ToolModel_DataBitmapUpdate;
                 ToolModel.OnDataBitmapComplete += ToolModel_DataBitmapComplete;
 
+                Microsoft.Win32.SystemEvents.PowerModeChanged -= SystemEvents_PowerModeChanged;
+                Microsoft.Win32.SystemEvents.SessionEnding -= SystemEvents_SessionEnding;
                 Microsoft.Win32.SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
                 Microsoft.Win32.SystemEvents.SessionEnding += SystemEvents_SessionEnding;
 
@@ -297,11 +301,14 @@ namespace SM.Tools.Wizards.ViewModels
 
                 StartStorageInfoThread();
 
-                System.Timers.Timer timerRam = new System.Timers.Timer();
-                timerRam.Elapsed += new System.Timers.ElapsedEventHandler(CheckDrivesSelectionTimeEvent);
+                if (timerRam == null)
+                {
+                    timerRam = new System.Timers.Timer();
+                    timerRam.Elapsed += new System.Timers.ElapsedEventHandler(CheckDrivesSelectionTimeEvent);
 
-                timerRam.Interval = 1000;
-                timerRam.Start();
+                    timerRam.Interval = 1000;
+                    timerRam.Start();
+                }
             }
             catch (Exception ex)
             {

@@ -301,7 +301,12 @@ namespace talnenia.SDK.Interop
                     change = item =>
                     {
                         var match = Find(held, item);
-                        if (match != null)
+                        if (match != null && ((bool?)item["delayed"] ?? false) != ((bool?)match["delayed"] ?? false))
+                        {
+                            // delayed, or started at once again
+                            match["delayed"] = item["delayed"].DeepClone();
+                        }
+                        else if (match != null)
                         {
                             match["enabled"] = !((bool?)match["enabled"] ?? false);
                         }
@@ -316,7 +321,13 @@ namespace talnenia.SDK.Interop
                         var match = undo.FirstOrDefault(u => SameItem(u, item));
                         if (match == null)
                         {
-                            return null;
+                            // a startup item that was changed, not removed: it gets back the state it is sent with
+                            match = action == ActionEnum.AddStartups ? Find(held, item) : null;
+                            if (match != null)
+                            {
+                                match["enabled"] = item["enabled"]?.DeepClone();
+                            }
+                            return match;
                         }
                         undo.Remove(match);
                         held.Add(match);
@@ -427,6 +438,9 @@ namespace talnenia.SDK.Interop
             var copy = (JObject)item.DeepClone();
             copy.Remove("selected");
             copy.Remove("excluded");
+            // a startup item's state, not what it is
+            copy.Remove("enabled");
+            copy.Remove("delayed");
             return copy;
         }
 
@@ -617,7 +631,8 @@ namespace talnenia.SDK.Interop
             }
             if (requested == null)
             {
-                requested = tcp["recommended"] as JObject;
+                // the restore profiles put back the settings from before the first change, or the Windows defaults
+                requested = tcp[profile == "original_tcp" ? "original" : profile == "default_tcp" ? "default" : "recommended"] as JObject;
             }
             if (requested == null)
             {

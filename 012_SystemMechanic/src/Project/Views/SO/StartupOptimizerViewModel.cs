@@ -473,15 +473,15 @@ namespace SM.Tools.Wizards.ViewModels
 
                         TCategory noneCategoryInvaliedOrSafe = new TCategory(TUDCategory.Invalid);
                         noneCategoryInvaliedOrSafe.IsNoItemAvailable = true;
-                        TCategory noneCategoryInvaliedOrDanger = new TCategory(TUDCategory.Unknown);
+                        TCategory noneCategoryInvaliedOrDanger = new TCategory(TUDCategory.UserChoiceUnknown);
                         noneCategoryInvaliedOrDanger.IsNoItemAvailable = true;
 
                         collection.Add(noneCategoryInvaliedOrSafe);
                         collection.Add(noneCategoryInvaliedOrDanger);
                     }
-                    else if (ToolResultModel.Categories.Where(c => c.Category == TUDCategory.Unknown).FirstOrDefault() == null)
+                    else if (ToolResultModel.Categories.Where(c => c.Category == TUDCategory.UserChoiceUnknown).FirstOrDefault() == null)
                     {
-                        TCategory noneCategory = new TCategory(TUDCategory.Unknown);
+                        TCategory noneCategory = new TCategory(TUDCategory.UserChoiceUnknown);
                         noneCategory.IsNoItemAvailable = true;
 
                         collection.Add(noneCategory);
@@ -581,14 +581,14 @@ namespace SM.Tools.Wizards.ViewModels
 
                     switch (category.Category)
                     {
-                        case TUDCategory.Safe:
+                        case TUDCategory.UnnecessaryDangerous:
                         case TUDCategory.Invalid:
                             category.DisplayName = Resources.Cat_UnnecessaryDangerous;
                             break;
-                        case TUDCategory.Unknown:
+                        case TUDCategory.UserChoiceUnknown:
                             category.DisplayName = Resources.Cat_UserChoiceUnknow;
                             break;
-                        case TUDCategory.Unsafe:
+                        case TUDCategory.SafeToRemove:
                         case TUDCategory.Unbootable:
                             category.DisplayName = Resources.Expert_view_all_items;
                             break;

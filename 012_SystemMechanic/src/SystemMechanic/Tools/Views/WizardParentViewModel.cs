@@ -1,6 +1,7 @@
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Logging;
+using Microsoft.Practices.Prism.Modularity;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
 using System;
@@ -21,9 +22,15 @@ using talnenia.Resources.Resources;
 namespace SM.Tools.Wizards.ViewModels
 {
     [Export(typeof(WizardParentViewModel))]
+    [Export(typeof(IModule))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class WizardParentViewModel : SMCommon.BindableBase
+    public class WizardParentViewModel : SMCommon.BindableBase, IModule
     {
+        /// <summary>
+        /// Export name of the wizard's view
+        /// </summary>
+        public const string WizardParentViewName = "WizardParentControl";
+
         /// <summary>
         /// Event aggregator 
         /// </summary>
@@ -85,6 +92,11 @@ namespace SM.Tools.Wizards.ViewModels
         /// Close the Internet Junk Cannot Clean Overlay visibility
         /// </summary>
         public ICommand InternetJunkCannotCleanOverlayOKButtonCommand { get; set; }
+
+        /// <summary>
+        /// NetBooster: restore the network settings NetBooster changed
+        /// </summary>
+        public ICommand NetBoosterRestoreCommand { get; set; }
 
         /// <summary>
         /// Id of the tool for which we are displaying wizard
@@ -384,7 +396,22 @@ namespace SM.Tools.Wizards.ViewModels
             OptionsButtonCommand = new DelegateCommand(OptionsButtonClicked);
             ExcludeItemCommand = new DelegateCommand<object>(ExcludeItemClick);
             InternetJunkCannotCleanOverlayOKButtonCommand = new DelegateCommand(InternetJunkCannotCleanOverlayOKButtonClick);
+            NetBoosterRestoreCommand = new DelegateCommand(() => AppContext.DisplayView(new ViewContext("NetBoosterRestoreView", "", null, 0), true));
             IsLoadingOverlay = false;
+        }
+
+        /// <summary>
+        /// The wizard opens for the tool the dashboard, the toolbox or the launch mode selects
+        /// </summary>
+        public void Initialize()
+        {
+            eventAggregator?.GetEvent<WizardSelectedEvent>().Subscribe(OnWizardSelectedEvent);
+        }
+
+        private void OnWizardSelectedEvent(int toolId)
+        {
+            AppContext.DisplayView(new ViewContext(WizardParentViewName, "", null, toolId), true);
+            Init((ToolEnum)toolId);
         }
 
         /// <summary>
@@ -960,7 +987,7 @@ namespace SM.Tools.Wizards.ViewModels
                 {
                     if (child != null && child.ItemsFound > 0)
                     {
-                        child.ResultsOutputText = string.Format(Resources.ResultsOutputText_PCCleanup, child.ItemsFound);
+                        child.ResultsOutputText = string.Format(Resources.ResultsOutputText_PCCleanup, child.ItemsFound, string.Empty);
                     }
                     FilterToolsAndItems(child);
                 }

@@ -179,7 +179,7 @@ namespace SM.DriveScrubber.ViewModels
             }
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
             {
-                if (toolCanceled == false)
+                if (toolCanceled == false && e.Error == null)
                 {
                     // Start formatting thread
                     StartToolRepairThread();
