@@ -241,6 +241,8 @@ namespace SM.SearchNRecovery.ViewModels
 
 		private async void RecoverTo(string destFolder)
 		{
+			BadSaveLocationVisible = false;
+			NotEnoughSpaceVisible = false;
 			if (string.IsNullOrEmpty(destFolder) || !CanRecoverTo(destFolder))
 			{
 				return;
