@@ -10,7 +10,6 @@ using Microsoft.Practices.Prism.Events;
 using talnenia.SDK.Interop;
 using System.Reflection;
 using System.Security.Principal;
-using talnenia.Model;
 
 namespace SystemMechanic.Dashboard
 {
@@ -154,7 +153,7 @@ namespace SystemMechanic.Dashboard
             AppContext.DisplayView(
                    new ViewContext(
                        StringTable.Get(4966),
-                       StringTable.Get(4891),
+                       "",
                        EventAggregator.GetEvent<PrivacyShieldSelectedEvent>(), 1),
                    true);
         }

@@ -2,27 +2,15 @@ using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using talnenia.Common;
-using talnenia.Common.Settings;
 using talnenia.Controller;
 using talnenia.Resources.Resources;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
-using talnenia.System;
-using Microsoft.Practices.ServiceLocation;
 using Microsoft.Win32;
 using Microsoft.Win32.TaskScheduler;
-using PrivacyGuardian;
-using SM.Dialogs;
-using SM.Resources;
-using SM.Resources.Resources;
-using SM.UI;
-using SM.UI.Resources;
-using SM.UI.Resources.Resources;
 using SystemMechanic.Dashboard;
+using SMCommon;
 using Task = System.Threading.Tasks.Task;
-using SystemShield;
-using SM.Utils;
-using SM.ToolKit;
 
 namespace SystemMechanic.Dashboard
 {
@@ -138,7 +126,7 @@ namespace SystemMechanic.Dashboard
 
 		public bool IsLicenseAbused
 		{
-			get { return false; }
+			get { return _isLicenseAbused; }
 			set { this.SetProperty(ref _isLicenseAbused, value, () => IsLicenseAbused); }
 		}
 
@@ -170,7 +158,7 @@ namespace SystemMechanic.Dashboard
 		}
 		public bool IsPrivacyGuardianInstalled
 		{
-			get { return true; }
+			get { return _isPrivacyGuardianInstalled; }
 			set
 			{
 				SetProperty(ref _isPrivacyGuardianInstalled, value, () => IsPrivacyGuardianInstalled);
@@ -185,7 +173,7 @@ namespace SystemMechanic.Dashboard
 
 		public bool IsByePassInstalled
 		{
-			get { return true; }
+			get { return _isByePassInstalled; }
 			set { SetProperty(ref _isByePassInstalled, value, () => IsByePassInstalled); }
 		}
 

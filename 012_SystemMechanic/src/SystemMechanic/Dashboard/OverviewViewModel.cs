@@ -1,23 +1,13 @@
 using talnenia.Infrastructure;
-using talnenia.PrivacyShield;
 using talnenia.Resources.Resources;
 using talnenia.SDKModels;
-using talnenia.SM.SystemTune;
-using talnenia.SystemShield;
-using talnenia.Utility;
-using talnenia.Utility.RegistryTuner.Views;
-using ProgressTile;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.MefExtensions;
-using SM.Resources;
-using SM.Resources.Views;
-using SM.Secure;
+using SMCommon;
 using System;
 using System.ComponentModel.Composition;
 using System.Reflection;
 using System.Windows;
-using talnenia.SM.StartupOptimizer.Util;
-using WpfAnimatedGif;
 
 namespace SystemMechanic.Dashboard
 {

@@ -6,29 +6,14 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 
 using talnenia.Common;
-using talnenia.Common.Seealso;
-using talnenia.Common.Developer;
-using talnenia.Common.Settings;
 using talnenia.Controller;
-using talnenia.Dashboard;
-using talnenia.Dashboard.Views;
 using talnenia.Resources;
-using talnenia.SDKInterop;
 using talnenia.SDKModels;
-using talnenia.SystemShield.BrowsingDetection;
-using talnenia.SystemShield.Configurations;
-using talnenia.SystemShield.Controller;
-using talnenia.SystemShield.Views;
 
 using SMCommon;
-using ToolKit.Interop;
-using SystemMechanic.Resources;
-using SystemMechanic.Server.Common;
 using System.Net.NetworkInformation;
 using Microsoft.Win32.TaskScheduler;
 using System.Windows.Controls;
-using ToolKit;
-using PERFORMANCE_INFORMATION = talnenia.SystemShield.Controller.PERFORMANCE_INFORMATION;
 
 namespace SystemMechanic.Dashboard
 {
@@ -70,7 +55,7 @@ namespace SystemMechanic.Dashboard
         }
         public bool IsHintsVisible
         {
-            get { return false; }
+            get { return _isHintsVisible; }
             set { SetProperty(ref _isHintsVisible, value, "IsHintsVisible"); }
         }
         public bool IsGoodState
@@ -100,25 +85,25 @@ namespace SystemMechanic.Dashboard
         }
         public bool IsActiveCareEnabled
         {
-            get { return true; }
+            get { return _isActiveCareEnabled; }
             set { SetProperty(ref _isActiveCareEnabled, value, "IsActiveCareEnabled"); }
         }
 
         public bool IsOptiCoreEnabled
         {
-            get { return true; }
+            get { return _isOptiCoreEnabled; }
             set { SetProperty(ref _isOptiCoreEnabled, value, "IsOptiCoreEnabled"); }
         }
 
         public bool IsRAMJetEnabled
         {
-            get { return true; }
+            get { return _isRAMJetEnabled; }
             set { SetProperty(ref _isRAMJetEnabled, value, "IsRAMJetEnabled"); }
         }
 
         public bool IsMKInstalled
         {
-            get { return true; }
+            get { return _isMKInstalled; }
             set { SetProperty(ref _isMKInstalled, value, "IsMKInstalled"); }
         }
         public bool IsMKFreeInstalled
@@ -128,7 +113,7 @@ namespace SystemMechanic.Dashboard
         }
         public bool IsOverviewVisible
         {
-            get { return true; }
+            get { return _isOverviewVisible; }
             set { SetProperty(ref _isOverviewVisible, value, "IsOverviewVisible"); }
         }
         public bool IsProblemsVisible
@@ -161,13 +146,13 @@ namespace SystemMechanic.Dashboard
         {
             get
             {
-                _internetJunkCannotCleanOverlayDontPromptAgainChecked = UserData.InternetJunkCannotCleanOverlayDontPromptAgain;
+                _internetJunkCannotCleanOverlayDontPromptAgainChecked = Settings.UserData.InternetJunkCannotCleanOverlayDontPromptAgain;
                 return _internetJunkCannotCleanOverlayDontPromptAgainChecked;
             }
             set
             {
                 _internetJunkCannotCleanOverlayDontPromptAgainChecked = value;
-                UserData.InternetJunkCannotCleanOverlayDontPromptAgain = value;
+                Settings.UserData.InternetJunkCannotCleanOverlayDontPromptAgain = value;
                 base.OnPropertyChanged<bool>(() => this.InternetJunkCannotCleanOverlayDontPromptAgainChecked);
             }
 
@@ -205,7 +190,7 @@ namespace SystemMechanic.Dashboard
         }
         public bool IsDisplaySummaryOption
         {
-            get { return true; }
+            get { return _isDisplaySummaryOption; }
             set { base.SetProperty<bool>(ref _isDisplaySummaryOption, value, "IsDisplaySummaryOption"); }
         }
         public string ServiceExpiryText
@@ -246,7 +231,7 @@ namespace SystemMechanic.Dashboard
         }
         public bool IsFullSMUDProduct
         {
-            get { return true; }
+            get { return _isFullSMUDProduct; }
             set { base.SetProperty(ref _isFullSMUDProduct, value, "IsFullSMUDProduct"); }
         }
         public bool OneConflictingAVFound
@@ -257,7 +242,7 @@ namespace SystemMechanic.Dashboard
 
         public bool IsSystemShieldInstalled
         {
-            get { return true; }
+            get { return _isSystemShieldInstalled; }
             set
             {
                 if (UseSavedToolResult(540))

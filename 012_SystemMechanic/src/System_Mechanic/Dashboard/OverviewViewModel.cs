@@ -15,16 +15,11 @@ using Microsoft.Practices.Prism.Logging;
 using SMCommon;
 using talnenia.SDK.Interop;
 using talnenia.Common;
-using talnenia.Common.Settings;
-using talnenia.Components.Sprite;
 using DispatcherTimer = System.Windows.Threading.DispatcherTimer;
 using talnenia.Controller;
 using talnenia.Infrastructure;
-using talnenia.Interface.Constants;
 using talnenia.Resources.Resources;
-using talnenia.ResourcesUI.Constants;
 using talnenia.SDKModels;
-using talnenia.SelfService.Utils;
 
 namespace SystemMechanic.Dashboard
 {
@@ -241,9 +236,9 @@ namespace SystemMechanic.Dashboard
                 IsSystemShieldInstalled = SystemShieldUtil.IsAVInstalled();
                 if (IsSystemShieldInstalled)
                 {
-                    if (UserData.ShowInstallSystemShieldDialog)
+                    if (Settings.UserData.ShowInstallSystemShieldDialog)
                     {
-                        UserData.ShowInstallSystemShieldDialog = false;
+                        Settings.UserData.ShowInstallSystemShieldDialog = false;
                     }
                 }
             }
@@ -276,6 +271,7 @@ namespace SystemMechanic.Dashboard
             try
             {
                 Thread eventHandlingThread = new Thread(EventHandler);
+                eventHandlingThread.IsBackground = true;
                 eventHandlingThread.Start();
             }
             catch (Exception ex)
@@ -287,9 +283,7 @@ namespace SystemMechanic.Dashboard
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EventHandler()
         {
-            while (true)
-            {
-                var events = new[]
+            var events = new[]
                 {
                     new EventWaitHandle(false, EventResetMode.AutoReset, Constants.SAC_ProblemsFound_Event),
                     new EventWaitHandle(false, EventResetMode.AutoReset, Constants.SAC_SilentTasks_CompletedEvent),
@@ -301,6 +295,8 @@ namespace SystemMechanic.Dashboard
                     new EventWaitHandle(false, EventResetMode.AutoReset, Constants.SAC_AccountClosure_Started),
                     new EventWaitHandle(false, EventResetMode.AutoReset, CommonConstants.GLOBAL_ActivePanelRefreshEvent)
                 };
+            while (true)
+            {
 
                 int eventTriggered = WaitHandle.WaitAny(events);
                 DisplayResult();
@@ -379,7 +375,7 @@ namespace SystemMechanic.Dashboard
                     (HomePageToolResult)HomePageTool.ReadToolResult(ActionEnum.Analyze, Strings.ToolLog)
                 };
 
-                var objectResult = objToolList.Where(objTool => objTool != null).OrderByDescending(objTool => objTool.SavedTime).FirstOrDefault();
+                var objectResult = objToolList.Where(objTool => objTool != null).OrderByDescending(objTool => objTool.TimeStamp).FirstOrDefault();
                 if (objectResult != null)
                 {
                     CurrentToolResult = objectResult;
@@ -434,7 +430,7 @@ namespace SystemMechanic.Dashboard
                 ReadToolResult();
                 if (CurrentToolResult != null)
                 {
-                    UserData.LastAnalyzeRunTime = Utils.DateTimeNow;
+                    Settings.UserData.LastAnalyzeRunTime = Utils.DateTimeNow;
                     DisplayResult();
                     Utils.HideTool((int)ToolEnum.Analyze, ProblemsFoundCount, true);
                 }
@@ -470,7 +466,7 @@ namespace SystemMechanic.Dashboard
             IsChildToolRepair = false;
             SelectedChildTool = null;
 
-            if (UserData.PromptBeforeRepair)
+            if (Settings.UserData.PromptBeforeRepair)
             {
                 PromptRepairWarning = true;
             }
@@ -484,14 +480,14 @@ namespace SystemMechanic.Dashboard
         private void RepairToolClick()
         {
             PromptRepairWarning = false;
-            UserData.PromptBeforeRepair = !DontPromptAgain;
+            Settings.UserData.PromptBeforeRepair = !DontPromptAgain;
             StartRepairThread((ToolEnum)RepairToolId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DontRepairToolClick()
         {
-            UserData.PromptBeforeRepair = !DontPromptAgain;
+            Settings.UserData.PromptBeforeRepair = !DontPromptAgain;
             PromptRepairWarning = false;
         }
 

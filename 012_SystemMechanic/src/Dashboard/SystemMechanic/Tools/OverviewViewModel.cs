@@ -9,7 +9,6 @@ using talnenia.SDKModels;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Logging;
 using SMCommon;
-using SMInfrastructure;
 
 namespace SystemMechanic.Dashboard
 {

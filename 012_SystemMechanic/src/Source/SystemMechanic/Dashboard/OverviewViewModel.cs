@@ -1,5 +1,4 @@
 using talnenia.Common;
-using talnenia.Common.Settings;
 using talnenia.Controller;
 using talnenia.Infrastructure;
 using talnenia.SDK.Interop;
@@ -16,7 +15,7 @@ namespace SystemMechanic.Dashboard
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SummaryCloseClick()
 		{
-			UserData.DisplaySummaryAfterRepair = !IsDisplaySummaryOption;
+			Settings.UserData.DisplaySummaryAfterRepair = !IsDisplaySummaryOption;
 			DisplayRepairSummary = false;
 			GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<OverviewSelectedEvent>().Publish(0);
 		}

@@ -29,7 +29,7 @@ namespace SystemMechanic.Dashboard
             try
             {
                 IsHintsVisible = false;
-                bool showDashHints = UserData.ShowHintsAndTips;
+                bool showDashHints = Settings.UserData.ShowHintsAndTips;
                 if (Controller.IsHintsSupported && showDashHints)
                 {
                     if (String.IsNullOrEmpty(HintContent))
@@ -98,7 +98,7 @@ namespace SystemMechanic.Dashboard
         private void IncrementRepairCount()
         {
             int repairCount = EntitlementController.GetFeatureValue<int>(EntitlementFeatureType.REPAIR_COUNT);
-            if (repairCount > 0) AppData.RepairCount++;
+            if (repairCount > 0) Settings.AppData.RepairCount++;
         }
 
 
@@ -108,7 +108,7 @@ namespace SystemMechanic.Dashboard
             int repairCount = EntitlementController.GetFeatureValue<int>(EntitlementFeatureType.REPAIR_COUNT);
             if (repairCount > 0)
             {
-                return (repairCount < AppData.RepairCount);
+                return (repairCount < Settings.AppData.RepairCount);
             }
             else if (EntitlementController.IsScanProduct)
             {
@@ -131,7 +131,7 @@ namespace SystemMechanic.Dashboard
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool UseSavedToolResult(int toolId)
         {
-            bool isTool = CheckHiddenTools(toolId, UserData.CreditHideToolExpiryDate) || CheckHiddenTools(toolId, UserData.HideToolExpiryDate);
+            bool isTool = CheckHiddenTools(toolId, Settings.UserData.CreditHideToolExpiryDate) || CheckHiddenTools(toolId, Settings.UserData.HideToolExpiryDate);
             return isTool;
         }
 
@@ -143,7 +143,7 @@ namespace SystemMechanic.Dashboard
             String expireDateKey = columnName + "_" + toolId;
 
 
-            string expiryDate = UserData.GetProperty(expireDateKey, "");
+            string expiryDate = Settings.UserData.GetProperty(expireDateKey, "");
 
 
             if (!String.IsNullOrEmpty(expiryDate))
@@ -253,7 +253,7 @@ namespace SystemMechanic.Dashboard
             this.isAppClosed = false;
             this.firstTimeUseshowTool = AutoHideToolSidebar.TOP;
             this.homePageResultState = HomePageResultState.CLEAN;
-            this.isFirstTimeUse = false;
+            this._isFirstTimeUse = false;
             this.ToolCollection = new ObservableCollection<ToolModelBase>();
             this.CurrentHomePageTool = string.Empty;
             this.HideHomePageToolId = 0;
@@ -284,22 +284,22 @@ namespace SystemMechanic.Dashboard
             {
                 this.isAVStatus = true;
                 this.isComputerCleaner = true;
-                this.isDiskDefrag = true;
+                this._isDiskDefrag = true;
                 this.isFilePrivacy = true;
-                this.isInternetCleaner = true;
-                this.isMemoryDefrag = true;
-                this.isNetBooster = true;
-                this.isPrivacyShield = true;
-                this.isRegistryTuner = false;
-                this.isSecurityOptimizer = true;
-                this.isStartupOptimizer = true;
+                this._isInternetCleaner = true;
+                this._isMemoryDefrag = true;
+                this._isNetBooster = true;
+                this._isPrivacyShield = true;
+                this._isRegistryTuner = false;
+                this._isSecurityOptimizer = true;
+                this._isStartupOptimizer = true;
 
-                this.isStartupOptimizerRecommendation = true;
-                this.isOptiCoreEnabled = false;
-                this.isRAMJetEnabled = false;
-                this.isRepairBrokenInternet = true;
-                this.isByePassFreeInstalled = false;
-                this.isByePassInstalled = false;
+                this._isStartupOptimizerRecommendation = true;
+                this._isOptiCoreEnabled = false;
+                this._isRAMJetEnabled = false;
+                this._isRepairBrokenInternet = true;
+                this._isByePassFreeInstalled = false;
+                this._isByePassInstalled = false;
 
                 this.isFirewallStatus = false;
                 this.isFWStatus = false;
@@ -310,14 +310,14 @@ namespace SystemMechanic.Dashboard
             }
 
             this.hometoolHideCode = string.Empty;
-            this.isProgressVisible = false;
-            this.isHideDialogVisible = false;
+            this._isProgressVisible = false;
+            this._isHideDialogVisible = false;
             this.isSSDefsNeeded = false;
-            this.isHintsVisible = false;
-            this.isProblemsVisible = false;
-            this.isOverviewVisible = false;
-            this.isRepairAllowed = false;
-            this.isSystemShieldInstalled = false;
+            this._isHintsVisible = false;
+            this._isProblemsVisible = false;
+            this._isOverviewVisible = false;
+            this._isRepairAllowed = false;
+            this._isSystemShieldInstalled = false;
             this.isAnalyzing = false;
             this.isRepairing = false;
             this.isResultVisible = false;
@@ -325,7 +325,7 @@ namespace SystemMechanic.Dashboard
             this.isUpgradeVisible = false;
             this.isRenewVisible = false;
             this.isMessageVisible = false;
-            this.hideSelectedIndex = 0;
+            this.ONNODGHMKLPFJLLHKBOFJIFBJKIAEMGKNMHA = 0;
             this.isCreditsVisible = false;
             this.isToolRunning = false;
             this.isRepairCompleted = false;
@@ -335,7 +335,7 @@ namespace SystemMechanic.Dashboard
             this.isDefsUpdating = false;
             this.isProductExpired = false;
             this.isTrialProduct = false;
-            this.isActiveCareEnabled = true;
+            this._isActiveCareEnabled = true;
             this.firstActionToolId = -1;
             this.lastRepairedToolId = -1;
             this.lastAnalyzedToolId = -1;

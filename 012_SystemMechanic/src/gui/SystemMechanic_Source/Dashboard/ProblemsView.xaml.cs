@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Common;
 using Newtonsoft.Json;
-using EntitlementDefinitions;
 
 namespace SystemMechanic.Dashboard
 {

@@ -3,7 +3,6 @@ using talnenia.Controller;
 using talnenia.Infrastructure;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
-using talnenia.UIResources;
 using Microsoft.Practices.Prism.Logging;
 using System;
 using System.Collections.ObjectModel;
