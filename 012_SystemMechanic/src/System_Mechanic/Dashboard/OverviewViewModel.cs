@@ -375,7 +375,7 @@ namespace SystemMechanic.Dashboard
                     (HomePageToolResult)HomePageTool.ReadToolResult(ActionEnum.Analyze, Strings.ToolLog)
                 };
 
-                var objectResult = objToolList.Where(objTool => objTool != null).OrderByDescending(objTool => objTool.TimeStamp).FirstOrDefault();
+                var objectResult = objToolList.Where(objTool => objTool != null).OrderByDescending(objTool => objTool.SavedTime).FirstOrDefault();
                 if (objectResult != null)
                 {
                     CurrentToolResult = objectResult;
