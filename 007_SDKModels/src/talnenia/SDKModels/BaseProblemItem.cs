@@ -16,7 +16,7 @@ namespace talnenia.SDKModels {
 		internal dynamic RawData;
 		protected bool UpdatingChildrens = false;
 		protected bool UpdatingParent = false;
-		protected ToolResultModelBase Parent;
+		public ToolResultModelBase Parent;
 		private string mDisplayName;
 		private string mShortName;
 

@@ -29,6 +29,8 @@ namespace talnenia.SDKModels
 		public DateTime TimeStamp { get; private set; }
 
 		public int RepairCredit;
+		public int NeedsReboot { get; set; }
+		public int RepairCountNew { get; set; }
 		public	ToolResultList Tools { get; set; }
 		public ProblemItemList Items { get; set; }
 		public ListViewColumnList ColumnList { get; set; }
@@ -202,6 +204,8 @@ namespace talnenia.SDKModels
 				this.TimeStamp = data.time_stamp;
 
 				if (((dynamic)data).repair_credit is JValue) this.RepairCredit = ((dynamic)data).repair_credit;
+				if (((dynamic)data).needs_reboot is JValue) this.NeedsReboot = ((dynamic)data).needs_reboot;
+				if (((dynamic)data).repair_count_new is JValue) this.RepairCountNew = ((dynamic)data).repair_count_new;
 
 				this.Tools = new ToolResultList();
 				this.Items = new ProblemItemList();

@@ -17,6 +17,7 @@ namespace talnenia.SDKModels
         public int MemoryLoad { get; set; }
         public long RecoveredMemory { get; set; }
         public string RecoveredMemoryFmt { get; set; }
+        public string MemoryLoadFmt => "{0}% free";
         public override string ItemsCount
         {
             get
