@@ -417,7 +417,6 @@ namespace SystemMechanic.Dashboard
         private void DisplayIssues()
         {
             ProblemsFoundCount = (int)TotalProblems;
-            IsRepairAll = IsRepairAll || (TotalProblems > 0 && IsRepairAllowed && !IsRepairSelected);
             SummaryViewModelUpdateEvent();
 
             // a refresh in the background does not take the user away from another screen
