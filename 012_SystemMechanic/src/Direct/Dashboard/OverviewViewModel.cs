@@ -8,6 +8,7 @@ using SMCommon;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Events;
 using talnenia.SDK.Interop;
+using StringProtection;
 using System.Reflection;
 using System.Security.Principal;
 

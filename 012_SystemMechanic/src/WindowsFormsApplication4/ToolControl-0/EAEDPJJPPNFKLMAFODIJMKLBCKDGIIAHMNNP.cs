@@ -6,6 +6,7 @@ using SMCommon;
 using talnenia.Infrastructure;
 using talnenia.SDKModels;
 using talnenia.SDK.Interop;
+using StringProtection;
 
 namespace SystemMechanic.Dashboard
 {
