@@ -162,7 +162,7 @@ namespace SystemMechanic.Dashboard
         private string _addTimeText;
         private string _listOfConflictingAVs;
         private bool _avDefsOutOfDateRepairSelect;
-        private bool _avDefsUptodate;
+        private bool _avDefsUptodate = true;
         private bool _multipleAVsFound;
         private bool _isFullSMUDProduct;
         private bool _oneConflictingAVFound;
@@ -365,7 +365,6 @@ namespace SystemMechanic.Dashboard
                 EventAggregator.GetEvent<SystemShieldInstalledEvent>().Subscribe(SSInstalledEvent);
             }
 
-            UpdateSSStatus();
             StartAPEventHandlingThread();
         }
 
