@@ -33,6 +33,7 @@ namespace SystemMechanic
 			mCatalog = new AggregateCatalog();
 			mCatalog.Catalogs.Add( new AssemblyCatalog( typeof( Bootstrapper ).Assembly ) );
 			mCatalog.Catalogs.Add( new AssemblyCatalog( typeof( AppContext ).Assembly ) );
+			mCatalog.Catalogs.Add( new AssemblyCatalog( typeof( SM.SystemShield.SystemShieldModule ).Assembly ) );
 			mContainer = new CompositionContainer( mCatalog );
 
 			IEventAggregator eventAggregator = new EventAggregator();
