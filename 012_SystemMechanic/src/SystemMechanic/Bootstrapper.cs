@@ -43,7 +43,6 @@ namespace SystemMechanic
 			batch.AddExportedValue< IEventAggregator >( eventAggregator );
 			batch.AddExportedValue< ILoggerFacade >( new LoggerAdapter() );
 			batch.AddExportedValue< AppContext >( appContext );
-			batch.AddExportedValue< CompositionContainer >( mContainer );
 			mContainer.Compose( batch );
 
 			// The Shell and the menu ask the locator for the event aggregator while they are composed
