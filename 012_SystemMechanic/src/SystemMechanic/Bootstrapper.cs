@@ -45,6 +45,9 @@ namespace SystemMechanic
 			batch.AddExportedValue< AppContext >( appContext );
 			mContainer.Compose( batch );
 
+			// A licence change (activation, expiry) refreshes the screens that show the product state
+			EntitlementController.EntitlementUpdated += () => Application.Current.Dispatcher.BeginInvoke( new Action( () => eventAggregator.GetEvent< EntitlementUpdatedEvent >().Publish( 0 ) ) );
+
 			// The Shell and the menu ask the locator for the event aggregator while they are composed
 			ServiceLocator.SetLocatorProvider( () => new MefServiceLocator( mContainer ) );
 
