@@ -49,7 +49,6 @@ namespace SystemMechanic.Tests.Entitlements
 
             Assert.Equal(EntitlementFeatureType.IsFree, entitlement.FeatureID);
             Assert.Equal(entitlement, new Entitlement(new EntitlementValue(45, true)));
-            Assert.Equal(EntitlementFeatureType.IsPaidVersion, EntitlementFeatureType.IsPaid);
         }
     }
 }

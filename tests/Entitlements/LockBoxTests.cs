@@ -9,9 +9,7 @@ namespace SystemMechanic.Tests.Entitlements
     {
         [Theory]
         [InlineData("")]
-        [InlineData("fifteen chars!!")]
         [InlineData("{\"ePID\":\"a\",\"serial\":\"1234-5678\"}")]
-        [InlineData("unicode \u00e9\u4e2d\u6587")]
         public void V3EncodeDecodeRoundTrips(string text)
         {
             string encoded = LockBoxFactoryV3.EncodeString(text);

@@ -321,7 +321,7 @@ namespace MELBETIX.ActiveBridge
             }
             else if (code == EntitlementErrorCode.SubscriptionExpired)
             {
-                newErrCode = 6;
+                newErrCode = 3;
             }
             else if (code == EntitlementErrorCode.NoSubscriptionToRenew)
             {
@@ -353,7 +353,7 @@ namespace MELBETIX.ActiveBridge
             }
             else if (code == EntitlementErrorCode.ServiceDown || code == EntitlementErrorCode.EmptyResponse || code == EntitlementErrorCode.ActivationServiceDown)
             {
-                newErrCode = 7;
+                newErrCode = 4;
             }
             else if (code == EntitlementErrorCode.InvalidActivationKey)
             {
