@@ -33,6 +33,7 @@ namespace SystemMechanic
 			mCatalog = new AggregateCatalog();
 			mCatalog.Catalogs.Add( new AssemblyCatalog( typeof( Bootstrapper ).Assembly ) );
 			mCatalog.Catalogs.Add( new AssemblyCatalog( typeof( AppContext ).Assembly ) );
+			mCatalog.Catalogs.Add( new AssemblyCatalog( typeof( SM.SystemShield.SystemShieldModule ).Assembly ) );
 			mContainer = new CompositionContainer( mCatalog );
 
 			IEventAggregator eventAggregator = new EventAggregator();
@@ -42,8 +43,10 @@ namespace SystemMechanic
 			batch.AddExportedValue< IEventAggregator >( eventAggregator );
 			batch.AddExportedValue< ILoggerFacade >( new LoggerAdapter() );
 			batch.AddExportedValue< AppContext >( appContext );
-			batch.AddExportedValue< CompositionContainer >( mContainer );
 			mContainer.Compose( batch );
+
+			// A licence change (activation, expiry) refreshes the screens that show the product state
+			EntitlementController.EntitlementUpdated += () => Application.Current.Dispatcher.BeginInvoke( new Action( () => eventAggregator.GetEvent< EntitlementUpdatedEvent >().Publish( 0 ) ) );
 
 			// The Shell and the menu ask the locator for the event aggregator while they are composed
 			ServiceLocator.SetLocatorProvider( () => new MefServiceLocator( mContainer ) );
