@@ -202,6 +202,8 @@ namespace talnenia.Infrastructure
             if (m_Host != null)
             {
                 ShowInRegion(displayed);
+                // the regions the displayed view holds (e.g. PG_Settings in the options) get their views too
+                FillRegions();
             }
             m_Current = displayed;
             if (!displayed.IsFullView)

@@ -27,7 +27,7 @@ namespace talnenia.SDKModels
         private readonly List<DateTime> trackers = new List<DateTime>();
         private readonly List<DateTime> fingerprints = new List<DateTime>();
         private ScheduleIntervals interval = ScheduleIntervals.Weekly;
-        private BrowserAttributeList dataToClear = new BrowserAttributeList();
+        private BrowserAttributeList dataToClear = DefaultDataToClear();
         private bool filterActive;
 
         private PGEngine()
@@ -199,9 +199,19 @@ namespace talnenia.SDKModels
             {
                 lock (sync)
                 {
-                    dataToClear = value ?? new BrowserAttributeList();
+                    dataToClear = value ?? DefaultDataToClear();
                 }
             }
+        }
+
+        /// <summary>
+        /// What the engine clears until it is told otherwise: its defaults
+        /// </summary>
+        private static BrowserAttributeList DefaultDataToClear()
+        {
+            var list = new BrowserAttributeList();
+            list.PopulateDefaults();
+            return list;
         }
 
         /// <summary>

@@ -187,5 +187,13 @@ namespace talnenia.SDK.Interop
         /// Service status "running" (the Win32 SERVICE_RUNNING value) as the startup services report it
         /// </summary>
         public const int SERVICE_RUNNING = 4;
+
+        /// <summary>
+        /// Profile of the privacy shield tool, and the SmartScreen modes its "smart_screen" setting takes
+        /// </summary>
+        public const string TOOL_NAME_PRIVACYSHIELD = "PrivacyShield";
+        public const string SMART_SCREEN_OFF = "Off";
+        public const string SMART_SCREEN_ON_WARN = "Prompt";
+        public const string SMART_SCREEN_ON_BLOCK = "RequireAdmin";
     }
 }

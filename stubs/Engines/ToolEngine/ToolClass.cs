@@ -539,8 +539,13 @@ namespace talnenia.SDK.Interop
             if (toolID == (int)ToolEnum.SecurityInfo)
             {
                 // the Windows firewall: SecurityProductState On = 0, Off = 1
-                var firewalls = found["firewall"] as JArray ?? new JArray();
-                found["firewall"] = firewalls;
+                // (set only when missing: a token set again in its own parent is copied, and the changes would miss it)
+                var firewalls = found["firewall"] as JArray;
+                if (firewalls == null)
+                {
+                    firewalls = new JArray();
+                    found["firewall"] = firewalls;
+                }
                 var windows = firewalls.OfType<JObject>().FirstOrDefault(f => (bool?)f["is_windows_fw"] == true);
                 if (windows == null)
                 {

@@ -2,7 +2,7 @@ using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using talnenia.Infrastructure;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SM.PrivacyGuardian.ViewModels;
 
 namespace SM.PrivacyGuardian
@@ -14,6 +14,7 @@ namespace SM.PrivacyGuardian
         public PGMenuControl()
         {
             InitializeComponent();
+            Model = ServiceLocator.Current.GetInstance<PGDashboardViewModel>();
             SubscribeMenuEvents();
         }
 

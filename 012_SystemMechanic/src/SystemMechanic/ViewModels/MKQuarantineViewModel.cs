@@ -41,6 +41,7 @@ namespace SM.MalwareKiller.ViewModels {
             // Subscribe to events
             this.eventAggregator = eventAggregator;
 			this.eventAggregator.GetEvent<MalwareKillerQuarantineSelectedEvent>().Subscribe(OnViewLoadedEvent);
+			this.eventAggregator.GetEvent<MalwareKillerSelectedEvent>().Subscribe(OnViewLoadedEvent);
 
 			// Set up commands
 			this.ExitButtonCommand = new DelegateCommand(this.ExitClick);
@@ -278,7 +279,7 @@ namespace SM.MalwareKiller.ViewModels {
 
 				// Reset the Combo Box
 				this.actionSelectedIndex = -1;
-				this.SetProperty(ref this.actionSelectedIndex, this.actionSelectedIndex);
+				this.OnPropertyChanged("ActionSelectedIndex");
 			}
 		}
 

@@ -7,17 +7,11 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using talnenia.Common;
 using talnenia.Controller;
-using talnenia.Controller.Localisation;
-using talnenia.Common.Licensing;
 using talnenia.Infrastructure;
-using talnenia.Infrastructure.Events;
-using talnenia.MaintenanceToolKit.Common;
-using talnenia.MaintenanceToolKit.Common.ImageList;
 using talnenia.Resources.Resources;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
-using talnenia.Controller.Entitlements;
 using talnenia.Controller.SQLite;
 using talnenia.SDKModels;
 
@@ -147,6 +141,7 @@ namespace SM.Reports.ViewModels
 
         private Dictionary<string, string> _historyDictionary;
         private IEventAggregator _eventAggregator;
+        private string _safetyNetToolLabel = SMCommon.SMConstants.SafetyNetViewName;
         #endregion
 
         #region Getters

@@ -12,6 +12,7 @@ namespace SM.Tools.Wizards.ViewModels
 	using System.ComponentModel.Composition;
 	using System.Threading.Tasks;
 	using System.Windows.Input;
+	using AppContext = talnenia.Infrastructure.AppContext;
 
 	[Export(typeof(PrivacyShieldViewModel))]
 	[PartCreationPolicy(CreationPolicy.Shared)]

@@ -11,13 +11,13 @@ namespace SM.PrivacyGuardian.ViewModels
     using talnenia.Infrastructure;
     using talnenia.Resources.Resources;
     using talnenia.SDKModels;
-    using Microsoft.Expression.Interactivity.Core;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Events;
     using Microsoft.Practices.Prism.Logging;
     using PrivacyCore.Models.Enum;
     using SMCommon;
     using WebBrowsers = talnenia.Common.WebBrowsers;
+    using AppContext = talnenia.Infrastructure.AppContext;
 
     /// <summary>
     /// The view-model class that supports the Privacy Guardian Tracks view.
@@ -398,7 +398,7 @@ namespace SM.PrivacyGuardian.ViewModels
                 return this.customWebsiteName;
             }
 
-            private set
+            set
             {
                 this.SetProperty(ref this.customWebsiteName, value, "CustomWebsiteName");
             }
@@ -492,8 +492,10 @@ namespace SM.PrivacyGuardian.ViewModels
             this.ShowWhiteListCommand = new DelegateCommand(this.ShowWhiteListDialog);
             this.CloseWhiteListCommand = new DelegateCommand(this.CloseWhiteListDialog);
             this.AddToWhitelistCommand = new DelegateCommand(this.AddToWhitelist);
-            this.RemoveFromWhitelistCommand = new ActionCommand(this.RemoveFromWhitelist);
+            this.RemoveFromWhitelistCommand = new DelegateCommand<object>(this.RemoveFromWhitelist);
             this.CloseAttnDialogCommand = new DelegateCommand(() => { this.IsAttentionDialogVisible = false;});
+            this.ClearDataCommand = new DelegateCommand(() => this.ClearBrowserData(this.clearingBrowser, this.ClearDataDialogTitle));
+            this.CancelClearDataCommand = this.CloseAttnDialogCommand;
 
             this.OnEntitlementUpdate(0);
         }
@@ -710,6 +712,7 @@ namespace SM.PrivacyGuardian.ViewModels
         private void ClearBrowserData(Browsers browser, string title)
         {
             this.clearingBrowser = browser;
+            this.ClearDataDialogTitle = title;
             this.AttentionDialogMessage = string.Format(this.attentionDialogMessageFormat, title);
             this.IsAttentionDialogVisible = CommonUtil.IsBrowserRunning(this.ConvertBrowserType(this.clearingBrowser));
             if (this.IsAttentionDialogVisible)

@@ -4,11 +4,11 @@ using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.ViewModel;
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using talnenia.Common;
-using talnenia.Common.Utilities;
 using talnenia.Infrastructure;
 using talnenia.Resources.Resources;
 using talnenia.SDK.Interop;
@@ -80,6 +80,7 @@ namespace SM.Reports.ViewModels
         {
             try
             {
+                SafetyNetItems.Clear();
                 var settingsData = Settings.UndoData;
                 int count = settingsData.Count;
                 for (int i = 0; i < count; i++)
@@ -173,7 +174,7 @@ namespace SM.Reports.ViewModels
                 {
                     if (Settings.UndoData.Remove(SelectedResultModel.TimeStamp))
                     {
-                        SafetyNetItems.Remove(SelectedResultModel);
+                        SafetyNetItems = new ObservableCollection<SafetyNetItem>(SafetyNetItems.Where(i => i != SelectedResultModel));
                     }
                     if (SafetyNetItems.Count > 0)
                     {
@@ -237,7 +238,7 @@ namespace SM.Reports.ViewModels
                     double expiryTime = (expiryDate - Utils.DateTimeNow).TotalSeconds;
                     if (expiryTime > 0)
                     {
-                        Settings.UserData.SetProperty(expiryDateSetting, Utils.DateTimeNow.Ticks.ToString());
+                        Settings.UserData.SetProperty(Utils.DateTimeNow.Ticks.ToString(), expiryDateSetting);
                     }
                 }
             }

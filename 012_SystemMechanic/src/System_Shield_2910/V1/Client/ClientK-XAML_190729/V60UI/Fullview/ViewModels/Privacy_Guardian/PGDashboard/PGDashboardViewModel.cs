@@ -14,9 +14,9 @@ using SystemMechanic.Dashboard;
 using PrivacyCore.Models.Helpers;
 using talnenia.Controller;
 using talnenia.Controller.SQLite;
-using PrivacyGuardian.SystemCleanup;
 using System.Windows;
-using SystemMechanic.Common;
+using SystemMechanic.Dashboard.AppViewModel;
+using SMCommon;
 
 namespace SM.PrivacyGuardian.ViewModels
 {
@@ -337,6 +337,7 @@ namespace SM.PrivacyGuardian.ViewModels
         {            
             SetPGStatus(GetPGStatus());
             DisplayDashboard();
+            OnPropertyChanged("EstimatedPrivacyScore");
         }
 
         int CalculateScore()
@@ -540,11 +541,14 @@ namespace SM.PrivacyGuardian.ViewModels
         {
             PGEngine.Instance.DeleteTrackingRecords(0);
             Trackings = PGEngine.Instance.GetAllTrackers();
+            TotalAttemptsBlockedCount = Trackings.Count.ToString();
+            NoTrackingBlocked = (Trackings.Count == 0);
         }
         void ClearFingerprintChanges()
         {
             PGEngine.Instance.DeleteFingerprintsRecords(0);
             FingerPrints = PGEngine.Instance.GetAllFingerprintChanges();
+            NoFingerprintChanges = (FingerPrints.Count == 0);
         }
 
         public AlertButton DashboardAlertButton
