@@ -35,7 +35,7 @@ namespace talnenia.SDKModels
 
         #region Constructors
 
-        public SoftwareInventoryToolResult(dynamic RawResult, ToolResultModelBase parent = null)
+        public SoftwareInventoryToolResult(object RawResult, ToolResultModelBase parent = null)
             : base(RawResult, parent)
         {
 
@@ -62,10 +62,10 @@ namespace talnenia.SDKModels
                     return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.Publisher);
 
                 case SortOrder.InstallDate:
-                    return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.InstallDate);
+                    return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => (string)a.RawData.install_date);
 
                 case SortOrder.Size:
-                    return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.EstimatedSizeString);
+                    return Items.SortData<SoftwareInventoryItem, long?>(ItemsList, (a) => a.EstimatedSize);
 
                 case SortOrder.Version:
                     return Items.SortData<SoftwareInventoryItem, string>(ItemsList, (a) => a.Version);
