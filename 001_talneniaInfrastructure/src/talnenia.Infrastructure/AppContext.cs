@@ -202,7 +202,7 @@ namespace talnenia.Infrastructure
             if (m_Host != null)
             {
                 ShowInRegion(displayed);
-                // the regions the displayed view holds (e.g. PG_Settings in the options) get their views too
+                // the regions the view holds (PG_Settings in the options view)
                 FillRegions();
             }
             m_Current = displayed;
