@@ -13,19 +13,19 @@ namespace talnenia.SDKModels
          
         }
 
-        public PrivacyShieldToolResult PerformPrivacyShieldAction(ActionEnum action, bool? disable_wifisense, string smart_mode, bool? disable_telemetry, bool? disable_wudo, bool SaveResult)
+        public PrivacyShieldToolResult PerformPrivacyShieldAction(ActionEnum action, bool? disable_feedback, string smart_mode, bool? disable_telemetry, bool? disable_location, bool SaveResult)
         {
                        
             JObject json = new JObject();
 
             if (disable_telemetry != null)
                 json["disable_telemetry"] = disable_telemetry;
-            if (disable_wifisense != null)
-                json["disable_wifisense"] = disable_wifisense;
+            if (disable_feedback != null)
+                json["disable_feedback"] = disable_feedback;
             if (smart_mode != null)
                 json["smart_screen"] = smart_mode.ToString();
-            if (disable_wudo != null)
-                json["disable_wudo"] = disable_wudo;
+            if (disable_location != null)
+                json["disable_location"] = disable_location;
             return (PrivacyShieldToolResult)PerformAction(action, json.ToString(), SaveResult);
         }
         
