@@ -8,9 +8,9 @@ using SMCommon;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Events;
 using talnenia.SDK.Interop;
+using StringProtection;
 using System.Reflection;
 using System.Security.Principal;
-using talnenia.Model;
 
 namespace SystemMechanic.Dashboard
 {
@@ -154,7 +154,7 @@ namespace SystemMechanic.Dashboard
             AppContext.DisplayView(
                    new ViewContext(
                        StringTable.Get(4966),
-                       StringTable.Get(4891),
+                       "",
                        EventAggregator.GetEvent<PrivacyShieldSelectedEvent>(), 1),
                    true);
         }
