@@ -23,6 +23,7 @@ namespace SystemMechanic.Dashboard
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void HistoryCommandClick()
 		{
+			AppContext.DisplayView(new ViewContext("HistoryView", "", null, 0), true);
 			GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<HistorySelectedEvent>().Publish(0);
 		}
 
