@@ -7,6 +7,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using talnenia.Common;
 
 namespace talnenia.Controller.SQLite
@@ -95,6 +97,10 @@ namespace talnenia.Controller.SQLite
                 Settings.UserData.SetProperty(Convert.ToString(value, CultureInfo.InvariantCulture), key);
                 return;
             }
+            if (table == ControllerTables.RegistrySafetyNet)
+            {
+                AddSafetyNetEntry(Convert.ToString(value, CultureInfo.InvariantCulture));
+            }
             Access(true, () =>
             {
                 DataRow row = FindRow(table, key);
@@ -107,6 +113,25 @@ namespace talnenia.Controller.SQLite
                 row[ControllerConstants.Value_Column] = Convert.ToString(value, CultureInfo.InvariantCulture);
                 return row;
             });
+        }
+
+        /// <summary>
+        /// A registry repair's backup is also a SafetyNet entry: the tool result by time stamp in Settings.UndoData, with
+        /// the action, tool name and tool id the SafetyNet list shows.
+        /// </summary>
+        private static void AddSafetyNetEntry(string toolResult)
+        {
+            try
+            {
+                JObject entry = JObject.Parse(toolResult);
+                entry["ActionName"] = entry["action_descr"];
+                entry["ToolName"] = entry["display_name"] ?? entry["tool_name"];
+                entry["ToolID"] = entry["tool_id"];
+                Settings.UndoData.SetProperty(entry.ToString(Formatting.None), Utils.DateTimeNow.Ticks.ToString());
+            }
+            catch (JsonException)
+            {
+            }
         }
 
         /// <summary>
