@@ -1026,7 +1026,9 @@ namespace talnenia.Common
             }
             else
             {
-                ExecuteProcess(Path.Combine(SMCommon.SMConstants.AppLocation, TalneniaFolderPaths.SystemMechanicExecutableName), message, false);
+                // System Mechanic opens its message pipe with its main screen: start it, then send the message
+                ExecuteProcess(Path.Combine(SMCommon.SMConstants.AppLocation, TalneniaFolderPaths.SystemMechanicExecutableName), "", false);
+                ResponseToPipeRequest(message);
             }
         }
 
