@@ -1026,8 +1026,13 @@ namespace talnenia.Common
             }
             else
             {
-                // System Mechanic opens its message pipe with its main screen: start it, then send the message
+                // System Mechanic opens its message pipe with its main screen: start it, wait for it, then send the message
                 ExecuteProcess(Path.Combine(SMCommon.SMConstants.AppLocation, TalneniaFolderPaths.SystemMechanicExecutableName), "", false);
+                for (int wait = 0; wait < 60 && !Mutex.TryOpenExisting(CommonConstants.ApplicationGuid, out running); wait++)
+                {
+                    Thread.Sleep(1000);
+                }
+                running?.Close();
                 ResponseToPipeRequest(message);
             }
         }

@@ -32,6 +32,7 @@ namespace SM.SystemShield.ViewModels
                 ExitButtonCommand = new DelegateCommand(ExitButtonCommandClicked);
                 m_EventAggregator = eventAggregator;
                 eventAggregator.GetEvent<SSHistorySelectedEvent>().Subscribe(OnViewLoadedEvent);
+                eventAggregator.GetEvent<AntiMalwareReportSelectedEvent>().Subscribe(id => OnViewLoadedEvent(0));
             }
             catch (Exception ex)
             {

@@ -8,7 +8,7 @@ namespace SM.SystemShield
 	/// <summary>
 	/// Interaction logic for SSHistoryControl.xaml
 	/// </summary>
-    [Export("SSHistoryControl"), PartCreationPolicy(CreationPolicy.NonShared)]
+    [Export("SSHistoryControl"), Export("AntiMalwareReportView"), PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class SSHistoryControl : UserControl
     {
         public SSHistoryControl()

@@ -36,7 +36,7 @@ namespace SM.Tools
             ToolWizardCommand = new DelegateCommand<object>(ToolWizardClicked);
             AdvancedUninstallerCommand = new DelegateCommand(AdvancedUninstallerClicked);
             SystemShieldCommand = new DelegateCommand(() => Display(SMConstants.AntiMalwareProViewName, SMConstants.AntiMalwareProContent, _eventAggregator.GetEvent<AntiMalwareProSelectedEvent>(), 0));
-            SystemShieldHistoryCommand = new DelegateCommand(() => { AppContext.DisplayFullView("SSHistoryControl"); _eventAggregator.GetEvent<SSHistorySelectedEvent>().Publish(0); });
+            SystemShieldHistoryCommand = new DelegateCommand(() => Display(SMConstants.AntiMalwareReportViewName, SMConstants.AntiMalwareProContent, _eventAggregator.GetEvent<AntiMalwareReportSelectedEvent>(), 0));
             DriveScrubberCommand = new DelegateCommand(() => Display(SMConstants.DriveScrubberWipeWizardViewName, SMConstants.DriveScrubberContent, _eventAggregator.GetEvent<DriveScrubberWipeWizardSelectedEvent>(), 0));
             DriveScrubberBootUSBCommand = new DelegateCommand(() => Display(DriveScrubberBootableUSBWizardViewName, SMConstants.DriveScrubberContent, _eventAggregator.GetEvent<DriveScrubberBootableUSBWizardSelectedEvent>(), 0));
             PrivacyShieldCommand = new DelegateCommand(() => Display(SMConstants.PrivacyShieldViewName, "", _eventAggregator.GetEvent<PrivacyShieldSelectedEvent>(), 1));

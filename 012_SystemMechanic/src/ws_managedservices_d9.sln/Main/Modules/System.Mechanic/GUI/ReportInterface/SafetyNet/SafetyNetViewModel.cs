@@ -230,7 +230,7 @@ namespace SM.Reports.ViewModels
         {
             try
             {
-                string expiryDateSetting = Settings.UserData.CreditHideToolExpiryDate + "_" + toolId;
+                string expiryDateSetting = Settings.UserData.CreditHideToolExpiryDate + "_" + (int)toolId;
                 string expiryDateString = Settings.UserData.GetProperty(expiryDateSetting, String.Empty);
                 if (!String.IsNullOrEmpty(expiryDateString))
                 {
