@@ -43,7 +43,7 @@ namespace talnenia.Infrastructure
             { typeof(LBRealTimeSelectedEvent), SMConstants.LBRealTimeViewName },
             { typeof(MalwareKillerScanSelectedEvent), SMConstants.MalwareKillerScanViewName },
             { typeof(MalwareKillerSelectedEvent), SMConstants.MalwareKillerViewName },
-            { typeof(MemoryMechanicSelectedEvent), SMConstants.MemoryMechanicViewName },
+            { typeof(MemoryMechanicSelectedEvent), "WizardParentControl" },
             { typeof(OptionsSelectedEvent), SMConstants.SMOptionsViewName },
             { typeof(OverviewSelectedEvent), "OverviewView" },
             { typeof(PrivacyGuardianBrowsersSelectedEvent), "PrivacyGuardianBrowsersView" },

@@ -406,6 +406,8 @@ namespace SM.Tools.Wizards.ViewModels
         public void Initialize()
         {
             eventAggregator?.GetEvent<WizardSelectedEvent>().Subscribe(OnWizardSelectedEvent);
+            // Memory Mechanic (the memory defrag tool) is analysed and repaired in this wizard
+            eventAggregator?.GetEvent<MemoryMechanicSelectedEvent>().Subscribe(id => Init(ToolEnum.MemoryDefrag));
         }
 
         private void OnWizardSelectedEvent(int toolId)
