@@ -40,7 +40,7 @@ namespace SystemMechanic.Tests.InternetSecurity
             Settings.UserData.SMFirewallMonitor = monitored;
             var firewall = new FirewallViewModel(eventAggregator);
             eventAggregator.GetEvent<FirewallReportSelectedEvent>().Publish(0);
-            Thread.Sleep(300);
+            SpinWait.SpinUntil(() => firewall.Txt_DetectedFw_Text != null && !firewall.FirewallScanningControl_Visibility, 10000);
             return firewall;
         }
 
@@ -68,12 +68,10 @@ namespace SystemMechanic.Tests.InternetSecurity
             FirewallViewModel firewall = Open(true);
 
             firewall.Btn_FW_Control_Command.Execute(null);
-            Thread.Sleep(500);
-            Assert.Equal(Resources.Txt_DetectedFw_Text_Disabled, firewall.Txt_DetectedFw_Text);
+            Assert.True(SpinWait.SpinUntil(() => firewall.Txt_DetectedFw_Text == Resources.Txt_DetectedFw_Text_Disabled, 10000));
 
             firewall.Btn_FW_Control_Command.Execute(null);
-            Thread.Sleep(500);
-            Assert.Equal(Resources.Txt_DetectedFw_Text_Enabled, firewall.Txt_DetectedFw_Text);
+            Assert.True(SpinWait.SpinUntil(() => firewall.Txt_DetectedFw_Text == Resources.Txt_DetectedFw_Text_Enabled, 10000));
         }
     }
 }
