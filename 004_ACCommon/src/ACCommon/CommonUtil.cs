@@ -1199,7 +1199,7 @@ namespace talnenia.Common
 
         // Common constants used in class.
         #region
-        internal static class BrowsersConstants
+        public static class BrowsersConstants
         {
             public static string DefaultWebBrowserRegPath = @"SOFTWARE\Microsoft\Windows\Shell\Associations\UrlAssociations\http\UserChoice\";
             public static string DefaultWebBrowserRegPathWin7 = @"Software\Clients\StartMenuInternet\";
