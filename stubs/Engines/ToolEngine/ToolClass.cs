@@ -270,12 +270,7 @@ namespace talnenia.SDK.Interop
         /// </summary>
         private JArray ProcessItems(int toolID, int toolIndex, int level, JObject found, JObject selection)
         {
-            var held = found["items"] as JArray;
-            if (held == null)
-            {
-                held = new JArray();
-                if (held.Parent == null) found["items"] = held;
-            }
+            var held = Child<JArray>(found, "items");
             var undo = ToolEngineState.GetUndo(toolID);
             var requested = (selection?["items"] as JArray)?.OfType<JObject>()
                 .Where(i => (bool?)i["selected"] != false && (bool?)i["excluded"] != true).ToList() ?? new List<JObject>();
@@ -286,7 +281,6 @@ namespace talnenia.SDK.Interop
             {
                 case ActionEnum.Repair:
                 case ActionEnum.PerformTool:
-                case ActionEnum.DeleteStartups:
                     candidates = requested;
                     change = item =>
                     {
@@ -356,9 +350,7 @@ namespace talnenia.SDK.Interop
                     candidates = (param["incinerate_files"] as JArray ?? new JArray()).Select(f => new JObject { ["file"] = f.DeepClone() }).ToList();
                     change = item =>
                     {
-                        var incinerated = found["incinerated"] as JArray ?? new JArray();
-                        incinerated.Add(item["file"].DeepClone());
-                        if (incinerated.Parent == null) found["incinerated"] = incinerated;
+                        Child<JArray>(found, "incinerated").Add(item["file"].DeepClone());
                         return item;
                     };
                     break;
@@ -398,7 +390,6 @@ namespace talnenia.SDK.Interop
             {
                 case ActionEnum.Repair:
                 case ActionEnum.PerformTool:
-                case ActionEnum.DeleteStartups:
                 case ActionEnum.ChangeStartups:
                 case ActionEnum.AddStartups:
                 case ActionEnum.ACTION_ROLLBACK:
@@ -412,8 +403,7 @@ namespace talnenia.SDK.Interop
 
         private bool IsRemoval()
         {
-            return action == ActionEnum.Repair || action == ActionEnum.PerformTool || action == ActionEnum.DeleteStartups
-                || action == ActionEnum.Action_OLDSOP_Incinerate;
+            return action == ActionEnum.Repair || action == ActionEnum.PerformTool || action == ActionEnum.Action_OLDSOP_Incinerate;
         }
 
         private List<JObject> Filter(int toolID, List<JObject> items)
@@ -557,8 +547,7 @@ namespace talnenia.SDK.Interop
             if (toolID == (int)ToolEnum.SecurityInfo)
             {
                 // the Windows firewall: SecurityProductState On = 0, Off = 1
-                var firewalls = found["firewall"] as JArray ?? new JArray();
-                if (firewalls.Parent == null) found["firewall"] = firewalls;
+                var firewalls = Child<JArray>(found, "firewall");
                 var windows = firewalls.OfType<JObject>().FirstOrDefault(f => (bool?)f["is_windows_fw"] == true);
                 if (windows == null)
                 {
@@ -613,16 +602,11 @@ namespace talnenia.SDK.Interop
 
         private void TuneNetwork(JObject found)
         {
-            var tcp = found["tcp_parameters"] as JObject ?? new JObject();
-            if (tcp.Parent == null) found["tcp_parameters"] = tcp;
-            var current = tcp["current"] as JObject ?? new JObject();
+            var tcp = Child<JObject>(found, "tcp_parameters");
             var requested = param["tcp_properties"] as JObject;
             if ((bool?)param["repair_dns"] == true)
             {
-                var dns = found["dns_parameters"] as JObject ?? new JObject();
-                if (dns.Parent == null) found["dns_parameters"] = dns;
-                var server = dns["DNS_Server"] as JObject ?? new JObject();
-                dns["DNS_Server"] = server;
+                var server = Child<JObject>(Child<JObject>(found, "dns_parameters"), "DNS_Server");
                 if (server["original"] == null)
                 {
                     server["original"] = server["current"]?.DeepClone();
@@ -642,12 +626,12 @@ namespace talnenia.SDK.Interop
             {
                 return;
             }
+            var current = Child<JObject>(tcp, "current");
             if (tcp["original"] == null)
             {
                 tcp["original"] = current.DeepClone();
             }
             current.Merge(requested);
-            tcp["current"] = current;
         }
 
         /// <summary>
@@ -656,8 +640,7 @@ namespace talnenia.SDK.Interop
         /// </summary>
         private JArray Defrag(JObject found, JArray requested)
         {
-            var held = found["drives"] as JArray ?? new JArray();
-            found["drives"] = held;
+            var held = Child<JArray>(found, "drives");
             var drives = new JArray();
             foreach (string name in requested.Select(d => (string)d))
             {
@@ -716,6 +699,21 @@ namespace talnenia.SDK.Interop
         }
 
         #endregion
+
+        /// <summary>
+        /// The object or array held under the key, attached first when there is none. (Setting a key to the token it
+        /// already holds would store a copy and leave the token in hand detached.)
+        /// </summary>
+        private static T Child<T>(JObject parent, string key) where T : JContainer, new()
+        {
+            var child = parent[key] as T;
+            if (child == null)
+            {
+                child = new T();
+                parent[key] = child;
+            }
+            return child;
+        }
 
         /// <summary>
         /// Calls each sink; as through COM, a sink's failure goes no further than its own call

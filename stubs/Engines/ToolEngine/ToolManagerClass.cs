@@ -366,13 +366,7 @@ namespace talnenia.SDK.Interop
 
         private static JObject GetUserData(int toolID)
         {
-            JObject userData;
-            if (!UserData.TryGetValue(toolID, out userData))
-            {
-                userData = new JObject();
-                UserData[toolID] = userData;
-            }
-            return userData;
+            return GetOrAdd(UserData, toolID);
         }
 
         #endregion
@@ -396,24 +390,23 @@ namespace talnenia.SDK.Interop
 
         internal static JObject GetFound(int toolID)
         {
-            JObject found;
-            if (!Found.TryGetValue(toolID, out found))
-            {
-                found = new JObject();
-                Found[toolID] = found;
-            }
-            return found;
+            return GetOrAdd(Found, toolID);
         }
 
         internal static List<JObject> GetUndo(int toolID)
         {
-            List<JObject> undo;
-            if (!Undo.TryGetValue(toolID, out undo))
+            return GetOrAdd(Undo, toolID);
+        }
+
+        private static T GetOrAdd<T>(Dictionary<int, T> map, int toolID) where T : new()
+        {
+            T value;
+            if (!map.TryGetValue(toolID, out value))
             {
-                undo = new List<JObject>();
-                Undo[toolID] = undo;
+                value = new T();
+                map[toolID] = value;
             }
-            return undo;
+            return value;
         }
 
         #endregion
