@@ -71,9 +71,9 @@ namespace vsecapi
         /// </summary>
         public static void FileAccessed(string Path)
         {
-            var mode = (tagActiveProtectionScanningMode)((int?)VSEEngine.ReadSettings()["ScanningMode"] ?? 0);
             var clients = Clients();
-            if (mode == tagActiveProtectionScanningMode.eScanningModeNone || clients.Count == 0)
+            var mode = clients.Count == 0 ? tagActiveProtectionScanningMode.eScanningModeNone : clients[0].ScanningMode;
+            if (mode == tagActiveProtectionScanningMode.eScanningModeNone)
             {
                 return;
             }

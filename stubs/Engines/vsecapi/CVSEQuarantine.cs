@@ -1,6 +1,6 @@
 // Stand-in for the vendor's antivirus engine (vsecapi): its quarantine. No quarantine API appears in the project's code, so
 // this one is the stand-in's own: list, delete, restore. Quarantined files are kept in a folder the engine owns
-// (RootFolder: set here, else Quarantine/ in the engine folder) as <id>.dat with <id>.json describing them.
+// (RootFolder: Quarantine/ in the engine folder) as <id>.dat with <id>.json describing them.
 using System;
 using System.IO;
 using System.Linq;
@@ -23,17 +23,14 @@ namespace vsecapi
 
     public class CVSEQuarantine
     {
-        private static string rootFolder;
-
         public CVSEQuarantine()
         {
             VSEEngine.EnsureInstalled();
         }
 
-        public static string RootFolder
+        internal static string RootFolder
         {
-            get { return rootFolder ?? Path.Combine(VSEEngine.Folder, "Quarantine"); }
-            set { rootFolder = value; }
+            get { return Path.Combine(VSEEngine.Folder, "Quarantine"); }
         }
 
         public CVSEQuarantineItem[] GetItems()

@@ -28,8 +28,6 @@ namespace vsecapi
         /// </summary>
         public tagActiveProtectionScanningMode ScanningMode { get; set; }
 
-        public int FilesScanned { get; private set; }
-
         public event OnScanObjectEventHandler OnScanObject;
 
         public event OnDetectEventHandler OnDetect;
@@ -40,7 +38,6 @@ namespace vsecapi
         public void ScanPath(string Path)
         {
             stopped = false;
-            FilesScanned = 0;
             if (File.Exists(Path))
             {
                 ScanFile(Path);
@@ -96,7 +93,6 @@ namespace vsecapi
             {
                 return;
             }
-            FilesScanned++;
             OnScanObject?.Invoke(file);
             var detection = Detector.Check(file, Settings);
             if (detection != null)
