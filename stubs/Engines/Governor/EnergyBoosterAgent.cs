@@ -19,11 +19,6 @@ namespace talnenia.SDKModels
             get { return boosted; }
         }
 
-        internal static bool Boosted
-        {
-            get { return boosted; }
-        }
-
         /// <summary>
         /// The last analysis; null before Analyze
         /// </summary>
@@ -31,7 +26,7 @@ namespace talnenia.SDKModels
 
         public void Analyze()
         {
-            Run(() => ToolResultModel = new EnergyBoosterResult());
+            Run(() => ToolResultModel = new EnergyBoosterResult(this));
         }
 
         public void Enable()
@@ -56,22 +51,22 @@ namespace talnenia.SDKModels
 
     public class EnergyBoosterResult
     {
-        internal EnergyBoosterResult()
+        private readonly EnergyBoosterAgent agent;
+
+        internal EnergyBoosterResult(EnergyBoosterAgent agent)
         {
+            this.agent = agent;
             UpdateItems();
         }
 
         public bool IsBoosted { get; private set; }
-
-        public DateTime Updated { get; private set; }
 
         /// <summary>
         /// Reads the governor's state again
         /// </summary>
         public void UpdateItems()
         {
-            IsBoosted = EnergyBoosterAgent.Boosted;
-            Updated = DateTime.Now;
+            IsBoosted = agent.IsBoosted;
         }
     }
 }

@@ -16,13 +16,7 @@ namespace talnenia.Common
         /// </summary>
         public string Kind { get; internal set; }
 
-        public string CompanyName { get; internal set; }
-
-        public string Version { get; internal set; }
-
         public string DisplayName { get; internal set; }
-
-        public string ProductPath { get; internal set; }
 
         /// <summary>
         /// The WSC product state: 0 on, 1 off, 2 snoozed, 3 expired
@@ -97,10 +91,7 @@ namespace talnenia.Common
                 {
                     Guid = productGuid,
                     Kind = kind,
-                    CompanyName = companyName,
-                    Version = version,
                     DisplayName = displayName,
-                    ProductPath = productPath,
                     State = state,
                     UpToDate = upToDate,
                     Own = true,
