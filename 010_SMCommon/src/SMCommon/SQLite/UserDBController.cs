@@ -39,19 +39,10 @@ namespace talnenia.Controller.SQLite
 
         private static string DatabaseFile => Path.Combine(AppProperties.Instance.AppDataFolder, ControllerConstants.UserDBFileName);
 
-        private readonly LegacyUserData _userData = new LegacyUserData();
-
         /// <summary>
         /// The name/value tables of the store, as they are when asked.
         /// </summary>
-        public LegacyUserData UserData
-        {
-            get
-            {
-                _userData.StartupOptimizerKeepOnTable = ReadNameValues(ControllerTables.StartupOptimizerKeepOnTable);
-                return _userData;
-            }
-        }
+        public LegacyUserData UserData => new LegacyUserData { StartupOptimizerKeepOnTable = ReadNameValues(ControllerTables.StartupOptimizerKeepOnTable) };
 
         /// <summary>
         /// The history rows read by PrepareHistory, oldest first (the screens reverse them); SaveHistory writes them back.
@@ -218,12 +209,11 @@ namespace talnenia.Controller.SQLite
         #region Prepared tables
 
         /// <summary>
-        /// Reads the user settings again (other programs write them) and UserData's tables.
+        /// Reads the user settings again (other programs write them).
         /// </summary>
         public void PrepareUserData()
         {
             Settings.UserData.ReloadData();
-            _userData.StartupOptimizerKeepOnTable = ReadNameValues(ControllerTables.StartupOptimizerKeepOnTable);
         }
 
         public void PrepareHistory()
