@@ -92,7 +92,6 @@ namespace talnenia.Common
     {
         public static string ManualCheckForUpdate = SmartUpdaterConstants.ManualCheckForUpdate;
         public static string AppCheckForUpdate = SmartUpdaterConstants.AppCheckForUpdate;
-        public static string SchedulerCheckForUpdate = SmartUpdaterConstants.SchedulerCheckForUpdate;
         public static string TUDs = SmartUpdaterConstants.TUDs;
 
         public static string AVDefs = "-avdefs";

@@ -16,8 +16,6 @@ namespace talnenia.Controller
             /// Hours between automatic runs, by frequency index (0 = never).
             /// </summary>
             public static int[] ScheduleTimes = { 0, 24, 48, 72, 96, 120, 168 };
-
-            public Task Task { get; set; }
         }
 
         /// <summary>
@@ -29,8 +27,7 @@ namespace talnenia.Controller
             {
                 using (TaskService ts = new TaskService())
                 {
-                    Task task = ts.GetTask(CommonConstants.TaskRoot + taskName);
-                    return task == null ? null : new TaskScheduledSettings { Task = task };
+                    return ts.GetTask(CommonConstants.TaskRoot + taskName) == null ? null : new TaskScheduledSettings();
                 }
             }
             catch (Exception ex)
