@@ -1019,22 +1019,17 @@ namespace talnenia.Common
         public static void OpenSMApp(string message)
         {
             Mutex running;
-            if (Mutex.TryOpenExisting(CommonConstants.ApplicationGuid, out running))
+            if (!Mutex.TryOpenExisting(CommonConstants.ApplicationGuid, out running))
             {
-                running.Close();
-                ResponseToPipeRequest(message);
-            }
-            else
-            {
-                // System Mechanic opens its message pipe with its main screen: start it, wait for it, then send the message
+                // System Mechanic opens its message pipe with its main screen: start it and wait for it
                 ExecuteProcess(Path.Combine(SMCommon.SMConstants.AppLocation, TalneniaFolderPaths.SystemMechanicExecutableName), "", false);
                 for (int wait = 0; wait < 60 && !Mutex.TryOpenExisting(CommonConstants.ApplicationGuid, out running); wait++)
                 {
                     Thread.Sleep(1000);
                 }
-                running?.Close();
-                ResponseToPipeRequest(message);
             }
+            running?.Close();
+            ResponseToPipeRequest(message);
         }
 
         public static class DB
