@@ -7,28 +7,21 @@ namespace Microsoft.Practices.Prism.Commands
     public class DelegateCommand<T> : ICommand
     {
         private readonly Action<T> executeMethod;
-        private readonly Func<T, bool> canExecuteMethod;
 
         public DelegateCommand(Action<T> executeMethod)
-            : this(executeMethod, null)
-        {
-        }
-
-        public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod)
         {
             if (executeMethod == null)
             {
                 throw new ArgumentNullException("executeMethod");
             }
             this.executeMethod = executeMethod;
-            this.canExecuteMethod = canExecuteMethod;
         }
 
-        public event EventHandler CanExecuteChanged;
-
-        public bool CanExecute(T parameter)
+        // nothing changes whether a command can run
+        public event EventHandler CanExecuteChanged
         {
-            return canExecuteMethod == null || canExecuteMethod(parameter);
+            add { }
+            remove { }
         }
 
         public void Execute(T parameter)
@@ -36,18 +29,9 @@ namespace Microsoft.Practices.Prism.Commands
             executeMethod(parameter);
         }
 
-        public void RaiseCanExecuteChanged()
-        {
-            EventHandler handler = CanExecuteChanged;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
-        }
-
         bool ICommand.CanExecute(object parameter)
         {
-            return CanExecute(Cast(parameter));
+            return true;
         }
 
         void ICommand.Execute(object parameter)
@@ -77,12 +61,7 @@ namespace Microsoft.Practices.Prism.Commands
     public class DelegateCommand : DelegateCommand<object>
     {
         public DelegateCommand(Action executeMethod)
-            : this(executeMethod, null)
-        {
-        }
-
-        public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod)
-            : base(o => executeMethod(), canExecuteMethod == null ? (Func<object, bool>)null : o => canExecuteMethod())
+            : base(o => executeMethod())
         {
             if (executeMethod == null)
             {
@@ -93,11 +72,6 @@ namespace Microsoft.Practices.Prism.Commands
         public void Execute()
         {
             Execute(null);
-        }
-
-        public bool CanExecute()
-        {
-            return CanExecute(null);
         }
     }
 }

@@ -13,20 +13,13 @@ namespace Microsoft.Practices.Prism.Modularity
 
 namespace Microsoft.Practices.Prism.MefExtensions.Modularity
 {
-    [MetadataAttribute]
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
     public class ModuleExportAttribute : ExportAttribute
     {
         public ModuleExportAttribute(Type moduleType)
             : base(typeof(Microsoft.Practices.Prism.Modularity.IModule))
         {
-            ModuleName = moduleType.Name;
-            ModuleType = moduleType;
         }
-
-        public string ModuleName { get; private set; }
-
-        public Type ModuleType { get; private set; }
     }
 }
 

@@ -2,7 +2,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using System.Reflection;
 
 namespace Microsoft.Practices.Prism.ViewModel
 {
@@ -19,32 +18,9 @@ namespace Microsoft.Practices.Prism.ViewModel
             }
         }
 
-        protected void RaisePropertyChanged(params string[] propertyNames)
-        {
-            foreach (string name in propertyNames)
-            {
-                RaisePropertyChanged(name);
-            }
-        }
-
         protected void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression)
         {
-            RaisePropertyChanged(ExtractPropertyName(propertyExpression));
-        }
-
-        private static string ExtractPropertyName<T>(Expression<Func<T>> propertyExpression)
-        {
-            if (propertyExpression == null)
-            {
-                throw new ArgumentNullException("propertyExpression");
-            }
-            MemberExpression memberExpression = propertyExpression.Body as MemberExpression;
-            PropertyInfo property = memberExpression == null ? null : memberExpression.Member as PropertyInfo;
-            if (property == null)
-            {
-                throw new ArgumentException("The expression is not a property access.", "propertyExpression");
-            }
-            return property.Name;
+            RaisePropertyChanged(((MemberExpression)propertyExpression.Body).Member.Name);
         }
     }
 }
