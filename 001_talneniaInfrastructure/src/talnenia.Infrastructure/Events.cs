@@ -1,4 +1,3 @@
-using System.Windows;
 using Microsoft.Practices.Prism.Events;
 
 namespace talnenia.Infrastructure
@@ -120,10 +119,6 @@ namespace talnenia.Infrastructure
 
     #region Payload int (a tool id, a state or 0)
 
-    public class ActivationKeySelectedEvent : CompositePresentationEvent<int>
-    {
-    }
-
     public class ActiveCareSchedulerEvent : CompositePresentationEvent<int>
     {
     }
@@ -221,14 +216,6 @@ namespace talnenia.Infrastructure
     }
 
     public class SSWizardScanSelectedEvent : CompositePresentationEvent<string>
-    {
-    }
-
-    #endregion
-
-    #region Payload Window
-
-    public class AboutWindowSelectedEvent : CompositePresentationEvent<Window>
     {
     }
 
