@@ -171,7 +171,7 @@ namespace SystemMechanic.Tests.Wizards
                     new { cond = 0, name = "photo.jpg", path = @"D:\pics\photo.jpg", size = 20, del = "2024-01-03T00:00:00", err = 0 },
                 },
             });
-            var searchAndRecover = new SearchNRecoveryViewModel(new EventAggregator());
+            var searchAndRecover = new SearchNRecoveryViewModel(new EventAggregator(), new WindowsDialogs());
 
             searchAndRecover.Search(@"D:\");
             Assert.Equal(new[] { "report.doc", "photo.jpg" }, searchAndRecover.ToolResultModel.Items.Select(i => i.DisplayName));

@@ -11,7 +11,6 @@ using talnenia.SDKModels;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
-using ProgressEventArgs = talnenia.SDKModels.ProgressEventArgs;
 
 namespace SM.DriveScrubber.ViewModels
 {

@@ -25,18 +25,20 @@ namespace SM.SearchNRecovery.ViewModels
 	public class SearchNRecoveryViewModel : BindableBase
 	{
 		private IEventAggregator _eventAggregator;
+		private WindowsDialogs _windowsDialogs;
 		private bool _canceled;
 
 		[ImportingConstructor]
-		public SearchNRecoveryViewModel(IEventAggregator eventAggregator)
+		public SearchNRecoveryViewModel(IEventAggregator eventAggregator, WindowsDialogs windowsDialogs)
 		{
 			_eventAggregator = eventAggregator;
+			_windowsDialogs = windowsDialogs;
 			_eventAggregator.GetEvent<SearchRecoverySelectedEvent>().Subscribe(OnViewLoadedEvent);
 
 			SearchCommand = new DelegateCommand(SearchClicked);
 			BrowseFolderCommand = new DelegateCommand(BrowseFolderClicked);
 			CancelCommand = new DelegateCommand(CancelClicked);
-			RecoverCommand = new DelegateCommand(() => RecoverTo(BrowseFolder()));
+			RecoverCommand = new DelegateCommand(() => RecoverTo(_windowsDialogs.OpenFolderDialog(_eventAggregator)));
 			PreviewCommand = new DelegateCommand<object>(item => Preview(item as SearchRecoverItem));
 			StartOverCommand = new DelegateCommand(() => OnViewLoadedEvent(0));
 			OpenRecoveredFolderCommand = new DelegateCommand(() => Process.Start(new ProcessStartInfo(RecoveredFolder) { UseShellExecute = true }));
@@ -221,7 +223,7 @@ namespace SM.SearchNRecovery.ViewModels
 
 		private void BrowseFolderClicked()
 		{
-			string folder = BrowseFolder();
+			string folder = _windowsDialogs.OpenFolderDialog(_eventAggregator);
 			if (!string.IsNullOrEmpty(folder))
 			{
 				Volumes.Add(folder);
@@ -310,14 +312,6 @@ namespace SM.SearchNRecovery.ViewModels
 			catch (Exception ex)
 			{
 				Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low);
-			}
-		}
-
-		private static string BrowseFolder()
-		{
-			using (System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog())
-			{
-				return dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK ? dialog.SelectedPath : null;
 			}
 		}
 
