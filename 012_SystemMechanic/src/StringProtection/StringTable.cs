@@ -1,12 +1,11 @@
-using System;
-using System.Text;
+using System.Collections.Generic;
 
 namespace StringProtection
 {
 	/// <summary>
-	/// The program's protected string table. Its encrypted blob did not come with the sources: it holds the strings
-	/// the callers imply, at the offsets they ask for. An entry at offset n is a 4-byte length and that many UTF-16
-	/// characters; the next entry follows at n + 4 + 2 * length.
+	/// The program's protected string table. Its encrypted blob did not come with the sources: this holds the strings
+	/// the callers imply, at the offsets they ask for. The offsets keep the blob's layout: an entry at offset n is a
+	/// 4-byte length and that many UTF-16 characters, so the next entry follows at n + 4 + 2 * length.
 	/// </summary>
 	public static class StringTable
 	{
@@ -96,30 +95,17 @@ namespace StringProtection
 			},
 		};
 
-		private static readonly byte[] m_Blob;
+		private static readonly Dictionary<int, string> m_Strings = new Dictionary<int, string>();
 
 		static StringTable()
 		{
-			int size = 0;
-			foreach (object[] run in m_Runs)
-			{
-				int offset = (int)run[0];
-				for (int i = 1; i < run.Length; i++)
-				{
-					offset += 4 + 2 * ((string)run[i]).Length;
-				}
-				size = Math.Max(size, offset);
-			}
-
-			m_Blob = new byte[size];
 			foreach (object[] run in m_Runs)
 			{
 				int offset = (int)run[0];
 				for (int i = 1; i < run.Length; i++)
 				{
 					string text = (string)run[i];
-					BitConverter.GetBytes(text.Length).CopyTo(m_Blob, offset);
-					Encoding.Unicode.GetBytes(text).CopyTo(m_Blob, offset + 4);
+					m_Strings[offset] = text;
 					offset += 4 + 2 * text.Length;
 				}
 			}
@@ -130,8 +116,7 @@ namespace StringProtection
 		/// </summary>
 		public static string Get(int offset)
 		{
-			int length = BitConverter.ToInt32(m_Blob, offset);
-			return Encoding.Unicode.GetString(m_Blob, offset + 4, 2 * length);
+			return m_Strings[offset];
 		}
 	}
 }
