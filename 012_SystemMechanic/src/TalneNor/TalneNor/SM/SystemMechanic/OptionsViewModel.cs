@@ -17,6 +17,7 @@ namespace SM.SystemMechanic
     using talnenia.SDK.Interop;
     using talnenia.SDKModels;
     using AppContext = talnenia.Infrastructure.AppContext;
+    using ToolEnumExtension = talnenia.SDK.Interop.ToolEnum;
     [Export(typeof(OptionsViewModel)), PartCreationPolicy(CreationPolicy.Shared)]
     public class OptionsViewModel : NotificationObject
     {
