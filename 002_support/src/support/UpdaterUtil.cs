@@ -480,6 +480,17 @@ namespace talnenia.SSDefs
     }
 
     /// <summary>
+    /// Interaction logic for GearShort20x20px.xaml
+    /// </summary>
+    public partial class GearShort20x20px : System.Windows.Controls.UserControl
+    {
+        public GearShort20x20px()
+        {
+            InitializeComponent();
+        }
+    }
+
+    /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
     public partial class MainWindow : Window
