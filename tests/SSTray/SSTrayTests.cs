@@ -1,15 +1,13 @@
 using System;
 using System.IO;
-using System.IO.Pipes;
 using System.Linq;
-using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using BackEnd;
 using Program = talnenia.SSTray.Program;
 using SM.SystemShield;
 using SMCommon;
 using SystemMechanic.Tests.Common;
+using SystemMechanic.Tests.SystemShieldDefs;
 using talnenia.Common;
 using talnenia.Controller;
 using vsecapi;
@@ -124,17 +122,8 @@ namespace SystemMechanic.Tests.SSTray
             InstallEngine(false);
             // System Mechanic runs and listens on its pipe
             using (new Mutex(true, CommonConstants.ApplicationGuid))
-            using (var pipe = new NamedPipeServerStream(CommonConstants.MessagingNamedPipe, PipeDirection.InOut))
             {
-                Task<string> received = Task.Run(() =>
-                {
-                    pipe.WaitForConnection();
-                    return new StreamReader(pipe, Encoding.Unicode).ReadToEnd();
-                });
-
-                Program.HandleCommandLine(new[] { "/launch" });
-
-                AppDomain.CurrentDomain.SetData("result", received.Wait(10000) ? received.Result : null);
+                AppDomain.CurrentDomain.SetData("result", AVDownloaderTests.ReceivePipeMessage(() => Program.HandleCommandLine(new[] { "/launch" })));
             }
         }
 

@@ -94,7 +94,7 @@ namespace SystemMechanic.Tests.SystemShieldDefs
             Assert.Equal("engine package", File.ReadAllText(Path.Combine(SystemShieldConstants.DefsFolder, SystemShieldConstants.AVEngineMSI)));
         }
 
-        private static string ReceivePipeMessage(Action job)
+        internal static string ReceivePipeMessage(Action job)
         {
             using (NamedPipeServerStream pipe = new NamedPipeServerStream(CommonConstants.MessagingNamedPipe, PipeDirection.InOut))
             {
