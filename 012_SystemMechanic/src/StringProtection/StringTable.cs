@@ -27,7 +27,7 @@ namespace StringProtection
 				"-analyze",						// StartupArguments
 				"-repair",
 				"-activecare",
-				"-acprelaunch",
+				"/ActiveCare2",
 				"-debuglog",
 				"-macaddress",
 				"-12hour",
