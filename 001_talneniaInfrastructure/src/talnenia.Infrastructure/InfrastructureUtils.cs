@@ -31,7 +31,7 @@ namespace talnenia.Infrastructure
         /// </summary>
         public static void ScheduleActiveCare(bool dontRunOnBattery, bool wakeToRun, bool startWhenAvailable, bool enabled)
         {
-            CreateTask(ActiveCareScheduledTaskName, Path.Combine(SMConstants.AppLocation, TalneniaFolderPaths.SystemMechanicExecutableName), ActiveCarePreLaunch,
+            TaskScheduleUtils.CreateTask(ActiveCareScheduledTaskName, Path.Combine(SMConstants.AppLocation, TalneniaFolderPaths.SystemMechanicExecutableName), ActiveCarePreLaunch,
                 new TimeTrigger(DateTime.Now.AddHours(1)) { Repetition = new RepetitionPattern(TimeSpan.FromHours(1), TimeSpan.Zero) },
                 settings =>
                 {
@@ -48,9 +48,8 @@ namespace talnenia.Infrastructure
         /// </summary>
         public static void ScheduleTUDsDownload()
         {
-            CreateTask(TaskSchedulerConstants.TUDsDownloadScheduledTaskName, AppProperties.Instance.ActiveSyncExecutable,
-                CommonConstants.AppExecutableName + " " + AppProperties.Instance.ExecutableName + " " + TaskSchedulerConstants.TUDs + " " + CommonConstants.ActiveSyncMode,
-                new DailyTrigger { StartBoundary = DateTime.Today.AddHours(DateTime.Now.Hour + 1) }, null);
+            TaskScheduleUtils.CreateTask(TaskSchedulerConstants.TUDsDownloadScheduledTaskName, AppProperties.Instance.ActiveSyncExecutable,
+                CommonConstants.AppExecutableName + " " + AppProperties.Instance.ExecutableName + " " + TaskSchedulerConstants.TUDs + " " + CommonConstants.ActiveSyncMode);
         }
 
         /// <summary>
@@ -58,7 +57,7 @@ namespace talnenia.Infrastructure
         /// </summary>
         public static void SchedulePGFilterRunTask()
         {
-            CreateTask(PGFilterRunScheduledTaskName, Path.Combine(SMConstants.AppLocation, TaskSchedulerConstants.SSActionExecutableName), null, new LogonTrigger(), null);
+            TaskScheduleUtils.CreateTask(PGFilterRunScheduledTaskName, Path.Combine(SMConstants.AppLocation, TaskSchedulerConstants.SSActionExecutableName), null, new LogonTrigger());
         }
 
         public static void DeletePGFilterRunTask()
@@ -71,7 +70,7 @@ namespace talnenia.Infrastructure
         /// </summary>
         public static void ScheduleAVDefsDownload(int delayHours)
         {
-            CreateTask(TaskSchedulerConstants.AVDefsDownloadScheduledTaskName, Path.Combine(SMConstants.AppLocation, SMConstants.SystemShieldDefsExecutableName), TaskSchedulerConstants.AVDefs,
+            TaskScheduleUtils.CreateTask(TaskSchedulerConstants.AVDefsDownloadScheduledTaskName, Path.Combine(SMConstants.AppLocation, SMConstants.SystemShieldDefsExecutableName), TaskSchedulerConstants.AVDefs,
                 new TimeTrigger(DateTime.Now.AddHours(delayHours)) { Repetition = new RepetitionPattern(TimeSpan.FromHours(Math.Max(delayHours, 1)), TimeSpan.Zero) },
                 settings => settings.StartWhenAvailable = true);
         }
@@ -99,29 +98,6 @@ namespace talnenia.Infrastructure
             if (!EntitlementController.IsSystemShield)
             {
                 TaskScheduleUtils.talneniaDeleteScheduledTask(TaskSchedulerConstants.AVDefsDownloadScheduledTaskName);
-            }
-        }
-
-        private static void CreateTask(string taskName, string executable, string arguments, Trigger trigger, Action<TaskSettings> settings)
-        {
-            try
-            {
-                using (TaskService ts = new TaskService())
-                {
-                    TaskDefinition definition = ts.NewTask();
-                    definition.RegistrationInfo.Description = taskName;
-                    definition.Triggers.Add(trigger);
-                    definition.Actions.Add(new ExecAction(executable, arguments, Path.GetDirectoryName(executable)));
-                    if (settings != null)
-                    {
-                        settings(definition.Settings);
-                    }
-                    ts.RootFolder.RegisterTaskDefinition(CommonConstants.TaskRoot + taskName, definition);
-                }
-            }
-            catch (Exception ex)
-            {
-                CommonUtil.Log(CommonUtil.GetCurrentMethodName(), ex);
             }
         }
     }

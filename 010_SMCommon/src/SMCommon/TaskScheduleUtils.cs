@@ -1,6 +1,7 @@
 namespace talnenia.Controller
 {
     using System;
+    using System.IO;
     using Microsoft.Win32.TaskScheduler;
     using talnenia.Common;
 
@@ -113,7 +114,10 @@ namespace talnenia.Controller
             }
         }
 
-        private static void CreateTask(string taskName, string executable, string arguments)
+        /// <summary>
+        /// Registers the task in CommonConstants.TaskRoot: the executable run from its folder, daily unless a trigger is given.
+        /// </summary>
+        public static void CreateTask(string taskName, string executable, string arguments, Trigger trigger = null, Action<TaskSettings> settings = null)
         {
             try
             {
@@ -121,8 +125,9 @@ namespace talnenia.Controller
                 {
                     TaskDefinition definition = ts.NewTask();
                     definition.RegistrationInfo.Description = taskName;
-                    definition.Triggers.Add(new DailyTrigger { StartBoundary = DateTime.Today.AddHours(DateTime.Now.Hour + 1) });
-                    definition.Actions.Add(new ExecAction(executable, arguments, null));
+                    definition.Triggers.Add(trigger ?? new DailyTrigger { StartBoundary = DateTime.Today.AddHours(DateTime.Now.Hour + 1) });
+                    definition.Actions.Add(new ExecAction(executable, arguments, Path.GetDirectoryName(executable)));
+                    settings?.Invoke(definition.Settings);
                     ts.RootFolder.RegisterTaskDefinition(CommonConstants.TaskRoot + taskName, definition);
                 }
             }
