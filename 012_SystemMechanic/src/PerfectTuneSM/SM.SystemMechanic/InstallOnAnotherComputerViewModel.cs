@@ -14,11 +14,8 @@ namespace SM.SystemMechanic
     /// </summary>
     public class InstallOnAnotherComputerViewModel : BindableBase
     {
-        private IEventAggregator _eventAggregator;
-
         public InstallOnAnotherComputerViewModel(IEventAggregator eventAggregator)
         {
-            _eventAggregator = eventAggregator;
             DownloadCommand = new DelegateCommand(DownloadClick);
         }
 
