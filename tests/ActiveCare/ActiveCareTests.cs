@@ -56,7 +56,7 @@ namespace SystemMechanic.Tests.ActiveCare
 
             Assert.False(ActiveCareViewModel.IsActiveCareReadyToRun());
             var analysis = (ToolResultModelBase)new HomePageTool(Profile.Deep).Analyze();
-            Assert.Equal(0, analysis.Tools[ToolEnum.InternetCleaner]?.ItemsFound ?? 0);
+            Assert.Equal(0, analysis.Tools[ToolEnum.InternetCleaner].ItemsFound);
             Assert.Equal(1, analysis.Tools[ToolEnum.WindowsCleaner].Tools[ToolEnum.Recyclebin].ItemsFound);
         }
     }

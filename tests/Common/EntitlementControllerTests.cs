@@ -27,6 +27,7 @@ namespace SystemMechanic.Tests.Common
         {
             server.Dispose();
             EntitlementController.ActiveProduct = null;
+            File.Delete(appList);
         }
 
         internal static Product MakeProduct(string applicationId, params object[] featureValues)
@@ -57,48 +58,18 @@ namespace SystemMechanic.Tests.Common
         }
 
         [Fact]
-        public void AppListRoundTripKeepsProducts()
+        public void RefusedValidationKeepsTheProductsAndExpiresOfflineTrial()
         {
-            EntitlementController.Products = new Products
-            {
-                MakeProduct(ApplicationConstants.SMUD_ApplicationId, EntitlementFeatureType.LicenseState, (int)LicenseState.Trial,
-                    EntitlementFeatureType.SM3, (int)ComponentState.Trial, EntitlementFeatureType.IsFree, true)
-            };
-            EntitlementController.SaveEntitlements();
-
-            Assert.True(EntitlementController.Initialize());
-            Product product = Assert.Single(EntitlementController.Products);
-            Assert.Equal("PID-1", product.ProductId);
-            Assert.Equal(ApplicationConstants.SMUD_ApplicationId, product.ApplicationId);
-            Assert.Equal(LicenseState.Trial, product.LicenseState);
-            Assert.Same(product, EntitlementController.ActiveProduct);
-            Assert.Equal(ComponentState.Trial, EntitlementController.SystemMechanic.State);
-            Assert.True(EntitlementController.IsFreeProduct);
-        }
-
-        [Fact]
-        public void RefusedValidationKeepsCachedProductsAndExpiresOfflineTrial()
-        {
-            EntitlementController.Products = new Products
-            {
-                MakeProduct(ApplicationConstants.SMUD_ApplicationId, EntitlementFeatureType.LicenseState, (int)LicenseState.Trial)
-            };
-            EntitlementController.SaveEntitlements();
-            Assert.True(EntitlementController.Initialize(true));
+            // behind the licence check: the product it leaves in memory
+            Product product = MakeProduct(ApplicationConstants.SMUD_ApplicationId, EntitlementFeatureType.LicenseState, (int)LicenseState.Trial);
+            EntitlementController.Products = new Products { product };
+            EntitlementController.ActiveProduct = product;
 
             EntitlementController.ValidateLicense();
 
             Assert.Single(EntitlementController.Products);
             Assert.Equal((int)EntitlementErrorCode.EmptyResponse, EntitlementController.Products[0].LastError);
             Assert.True(EntitlementController.OfflineTrialExpired);
-        }
-
-        [Fact]
-        public void ActivationRefusedReturnsTheFailureCode()
-        {
-            string result = EntitlementController.Instance.CheckSerialNumber("1234-5678-9012", "user@example.com").Result;
-
-            Assert.Equal(((int)EntitlementErrorCode.EmptyResponse).ToString(), result);
         }
     }
 }

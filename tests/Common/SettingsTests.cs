@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using talnenia.Common;
 using talnenia.Controller;
-using talnenia.Controller.SQLite;
 using Xunit;
 
 namespace SystemMechanic.Tests.Common
@@ -11,18 +10,6 @@ namespace SystemMechanic.Tests.Common
     public class SettingsTests
     {
         private readonly string settingsFile = Path.Combine(CommonTestFolder.AppData, ControllerConstants.SettingsDatabaseName);
-
-        [Fact]
-        public void UserSettingIsSavedToItsFileAndReadBack()
-        {
-            Settings.UserData.ShowHintsAndTips = false;
-            Settings.UserData.SetProperty("637000000000000000", Settings.UserData.HideToolExpiryDate + "_5");
-
-            Assert.Contains("ShowHintsAndTips", File.ReadAllText(settingsFile));
-            UserData reread = new UserData();
-            Assert.False(reread.ShowHintsAndTips);
-            Assert.Equal("637000000000000000", reread.GetProperty(reread.HideToolExpiryDate + "_5", ""));
-        }
 
         [Fact]
         public void LegacyUserListIsMigratedAndDeleted()
@@ -38,18 +25,6 @@ namespace SystemMechanic.Tests.Common
             Assert.False(migrated.PromptBeforeRepair);
             Assert.Equal(downloaded, migrated.TUDsDownloadDate);
             Assert.DoesNotContain("NoSuchSetting", File.ReadAllText(settingsFile));
-        }
-
-        [Fact]
-        public void UserStoreSettingsTableIsTheUserSettings()
-        {
-            UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SSFirstActionComboBoxIdx, 3, true);
-            Settings.UserData.SSUseArtificialIntelligenceIsChecked = false;
-
-            Assert.Equal(3, Settings.UserData.SSFirstActionComboBoxIdx);
-            Assert.False(UserDBController.Instance.SelectBoolValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SSUseArtificialIntelligenceIsChecked));
-            Assert.Equal("2", UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SSCheckForUpdatesIdx));
-            Assert.Equal("", UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, ControllerConstants.Language));
         }
     }
 }

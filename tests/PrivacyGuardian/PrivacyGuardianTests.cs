@@ -39,21 +39,28 @@ namespace SystemMechanic.Tests.PrivacyGuardian
             engine.DeleteTrackingRecords(0);
             engine.TrackerDetected(DateTime.Now);
             engine.TrackerDetected(DateTime.Now);
+            foreach (var browser in engine.BrowsersDetails)
+            {
+                engine.TurnBrowserProtection(browser.Browser, browser.Browser != Browsers.Opera);
+                engine.EnableScheduleClearPerBrowser(browser.Browser, false);
+            }
+            foreach (string site in engine.GetCookiesWhitelist())
+            {
+                engine.DeleteCookieFromWhitelist(site);
+            }
             engine.AddCookieToWhitelist("kept.example");
             var dashboard = new PGDashboardViewModel(eventAggregator);
 
             // the reports screen fills the figures as it opens
             dashboard.NavToPrivacyGuardianReportsScreenCommand.Execute(null);
 
-            int unprotected = engine.GetUnprotectedBrowsersCount();
-            int whitelisted = engine.GetCookiesWhitelistEntriesCount();
-            Assert.Equal(unprotected.ToString(), dashboard.UnprotectedBrowsersCountTxt);
-            Assert.Equal(whitelisted.ToString(), dashboard.CookiesWhitelistCountTxt);
+            Assert.Equal("1", dashboard.UnprotectedBrowsersCountTxt);
+            Assert.Equal("1", dashboard.CookiesWhitelistCountTxt);
             Assert.Equal(engine.GetAllBrowserCookiesCount().ToString(), dashboard.TotalCookiesCount);
             Assert.Equal("2", dashboard.TotalAttemptsBlockedCount);
             Assert.True(dashboard.TrackingDetection);
-            int score = Math.Max(0, 50 - 10 * unprotected + 50 - whitelisted - (engine.IsCookiesClearingScheduled() ? 0 : 25));
-            Assert.Equal(string.Format(Resources.Estimated_privacy_score, score), dashboard.EstimatedPrivacyScore);
+            // 50, less 10 for the unprotected browser, 50 for the filter, less 1 for the whitelisted site, less 25 unscheduled
+            Assert.Equal(string.Format(Resources.Estimated_privacy_score, 64), dashboard.EstimatedPrivacyScore);
 
             dashboard.ClearTrackingCommand.Execute(null);
             Assert.True(dashboard.NoTrackingBlocked);

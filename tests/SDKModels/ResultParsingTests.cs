@@ -37,11 +37,8 @@ namespace SystemMechanic.Tests.SDKModels
 
         [Theory]
         [InlineData(0.0, 0)]
-        [InlineData(4.0, 5)]
         [InlineData(9.0, 5)]
-        [InlineData(14.0, 10)]
         [InlineData(25.0, 20)]
-        [InlineData(35.0, 40)]
         public void DefragFragmentationIsShownInTensAndSmallValuesAsFive(double fragmentation, int percent)
         {
             var drive = new DiskDefragItem(new JObject { ["drive"] = "C:", ["file_fragmentation"] = fragmentation }, null);

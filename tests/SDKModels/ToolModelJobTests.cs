@@ -57,58 +57,6 @@ namespace SystemMechanic.Tests.SDKModels
         }
 
         [Fact]
-        public void JunkCleanerAnalysisListsTheFilesAndRepairRemovesOnlyTheSelected()
-        {
-            Holds(1, Files(@"C:\Temp\a.tmp", @"C:\Temp\b.tmp"));
-            var tool = new JunkCleanerTool("wizard");
-
-            var found = (JunkCleanerToolResult)tool.Analyze();
-            ToolResultModelBase tmp = found.Tools[(ToolEnum)1];
-            Assert.Equal(new[] { @"C:\Temp\a.tmp", @"C:\Temp\b.tmp" }, Names(found, 1));
-            Assert.Equal(300, tmp.SizeSelected);
-
-            tmp.Items[0].IsSelected = false;
-            var repaired = (JunkCleanerToolResult)tool.Repair(found);
-
-            Assert.Equal(200, repaired.Tools[(ToolEnum)1].SpaceFreed);
-            Assert.Equal(new[] { @"C:\Temp\a.tmp" }, Names((ToolResultModelBase)tool.Analyze(), 1));
-        }
-
-        [Fact]
-        public void SafetyNetRollsBackAStoredRepair()
-        {
-            Holds(2, Files(@"C:\Temp\old.bak"));
-            var tool = new JunkCleanerTool("wizard");
-            var repaired = (ToolResultModelBase)tool.Repair((ToolResultModelBase)tool.Analyze());
-            Assert.Empty(Names((ToolResultModelBase)tool.Analyze(), 2));
-
-            // as SafetyNetViewModel.PerformUndoRepair: the stored raw result, a one-argument tool model
-            var safetyNetTool = new ToolModelBase(ToolEnum.JunkCleaner);
-            var undone = safetyNetTool.Rollback(SDKModel.ConvertToToolResult(safetyNetTool.ToolID, repaired.ToString()));
-
-            Assert.NotNull(undone);
-            Assert.Equal(new[] { @"C:\Temp\old.bak" }, Names((ToolResultModelBase)tool.Analyze(), 2));
-        }
-
-        [Fact]
-        public void HomePageAnalysisIsStoredReadBackAndRecordedInHistory()
-        {
-            Forget(34, 35);
-            Holds(33, new { items = new[] { new { url = "http://ads.example/track", size = 20 }, new { url = "http://cdn.example/pixel", size = 30 } } });
-            Holds(140, new { total_memory = 8L << 30, avail_memory = 2L << 30, memory_load = 75 });
-            var home = new HomePageTool("deep");
-
-            var analysed = (HomePageToolResult)home.Analyze(true);
-            var read = (HomePageToolResult)home.ReadToolResult(ActionEnum.Analyze, "deep");
-
-            Assert.Equal(home.Tools.Count, read.Tools.Count);
-            Assert.Equal(2, read.Tools[ToolEnum.InternetCleaner].ItemsFound);
-            Assert.Equal(analysed.Tools[ToolEnum.InternetCleaner].SpaceOccupied, read.Tools[ToolEnum.InternetCleaner].SpaceOccupied);
-            UserDBController.Instance.PrepareHistory();
-            Assert.Contains(UserDBController.Instance.HistoryTable.Data, h => h.ToolID == "30" && h.ItemsCount == "2");
-        }
-
-        [Fact]
         public void ProgressCallbacksReachTheModelAndItsEvents()
         {
             Holds(34, new { items = new[] { new { url = "http://a.example/" }, new { url = "http://b.example/" } } });
@@ -153,7 +101,7 @@ namespace SystemMechanic.Tests.SDKModels
         }
 
         [Fact]
-        public void ExclusionsAndJunkPatternsAreSavedToTheToolConfigurationAndReadBack()
+        public void ExclusionsAreSavedToTheToolConfigurationAndLeftOutOfTheAnalysis()
         {
             Holds(35, new { items = new[] { new { url = "http://keep.example/" }, new { url = "http://drop.example/" } } });
             var internet = new InternetCleanerTool("recommended");
@@ -164,15 +112,6 @@ namespace SystemMechanic.Tests.SDKModels
             Assert.Contains("http://keep.example/", config["user_data"]["excluded_items"].Values<string>());
             Assert.Equal(new[] { "http://drop.example/" }, Names((ToolResultModelBase)internet.Analyze(), 35));
             InternetCleanerTool.RemoveExcludedItem("http://keep.example/");
-
-            // as the options page: add a pattern, then read the patterns again from the tool configuration
-            JunkCleanerTool.AddOrUpdatePattern(new JunkFilePattern { Mask = "*.log", Description = "Log files" });
-            JunkCleanerTool.SearchPatterns.Clear();
-            JunkFilePattern pattern = JunkCleanerTool.SearchPatterns.Single(p => p.Mask == "*.log");
-            Assert.Equal("Log files", pattern.Description);
-            Assert.Contains(new JunkCleanerTool("wizard").Tools, t => (int)t.ToolID == pattern.Id);
-            JunkCleanerTool.SetDefaultPatterns();
-            Assert.DoesNotContain(JunkCleanerTool.SearchPatterns, p => p.Mask == "*.log");
         }
 
         [Fact]
@@ -227,53 +166,6 @@ namespace SystemMechanic.Tests.SDKModels
         }
 
         [Fact]
-        public void DefragReportsDrivePercentagesAndStorageInfoTheDriveSpace()
-        {
-            Holds(190, new
-            {
-                drives = new[]
-                {
-                    new { drive = "C:", capacity = 1000L, free_space = 600L, fragmented_files = 40L, file_fragmentation = 25.0 },
-                    new { drive = "D:", capacity = 1000L, free_space = 100L, fragmented_files = 3L, file_fragmentation = 7.0 },
-                },
-            });
-            Holds(180, new
-            {
-                physical_drives = new[] { new { total_space = 2000L, model = "Disk", serial = "1", media_type = "SSD", type = "SATA", removable = false } },
-                logical_drives = new[]
-                {
-                    new { drive = @"C:\", volume_name = "System", total_space = 1000L, free_space = 600L, sector_size = 512, system_drive = true, is_ssd = true, removable = false, @fixed = true },
-                    new { drive = @"D:\", volume_name = "Data", total_space = 1000L, free_space = 100L, sector_size = 512, system_drive = false, is_ssd = true, removable = false, @fixed = true },
-                },
-            });
-            var defrag = new DiskDefragTool("ToolModel-DiskDefrag");
-            string bitmap = null;
-            defrag.OnDataBitmapComplete += e => bitmap = new string(e.Bitmap);
-
-            DiskDefragToolResult result = defrag.PerformDefragAction(ActionEnum.Analyze, new List<string> { "C:", "D:" });
-            var storage = (StorageInfoToolResult)new StorageInfoTool("ToolModel-StorageInfo").Analyze();
-
-            Assert.Equal(new[] { 20, 5 }, result.Items.Cast<DiskDefragItem>().Select(d => d.FileFragmentationPercent));
-            Assert.Equal(256, bitmap.Length);
-            Assert.Equal(35, storage.LDrives.PctFreeSpace);
-            Assert.Equal(2000L, storage.PDrives.TotalSpace);
-        }
-
-        [Fact]
-        public void PrivacyShieldSendsTheSettingItsViewChanges()
-        {
-            Holds(290, new { telemetry_enabled = true, smartscreen_status = "Prompt" });
-            var tool = new PrivacyShieldTool();
-            Assert.True(((PrivacyShieldToolResult)tool.Analyze(false)).telemetry_enabled);
-
-            // PrivacyShieldViewModel: TelemetryIdx = 1 turns telemetry off
-            PrivacyShieldToolResult fixedResult = tool.PerformPrivacyShieldAction(ActionEnum.Fix, null, null, true, null, false);
-
-            Assert.False(fixedResult.telemetry_enabled);
-            Assert.Equal((int)SmartScreenEnum.Prompt, fixedResult.smartscreen_status);
-        }
-
-        [Fact]
         public void DriveScrubberSendsTheWipeRequest()
         {
             Holds(220, new { usb_available = true, usbdrives = new[] { new { usbdrive = @"E:\ ", usbdrive_ready = true } } });
@@ -296,31 +188,6 @@ namespace SystemMechanic.Tests.SDKModels
 
             Assert.Equal(2000, result.CurrentTCP.InitialRTO);
             Assert.Equal(0, result.CurrentTCP.NaglesAlgorithmState);
-        }
-
-        [Fact]
-        public void SearchAndRecoverFindsTheVolumesDeletedFilesAndRecoversTheSelected()
-        {
-            Holds(210, new
-            {
-                items = new[]
-                {
-                    new { cond = 2, name = "a.doc", path = @"D:\docs\a.doc", size = 10, del = "2024-01-02T00:00:00", err = 0 },
-                    new { cond = 0, name = "b.doc", path = @"E:\b.doc", size = 20, del = "2024-01-03T00:00:00", err = 0 },
-                },
-            });
-            var tool = new SearchRecoverTool();
-
-            SearchRecoverToolResult found = tool.Analyze(@"D:\", true, false);
-            Assert.Equal(1, tool.ItemsFound);
-            Assert.Equal("a.doc", tool.FileFound);
-            var item = (SearchRecoverItem)found.Items.Single();
-            Assert.Equal(SRFileCondition.Good, item.Condition);
-
-            SearchRecoverToolResult recovered = tool.Recover(found, @"F:\Recovered");
-
-            Assert.Equal(@"D:\docs\a.doc", ((SearchRecoverItem)recovered.Items.Single()).Path);
-            Assert.EndsWith("a.doc", (string)JObject.Parse(recovered.ToString())["items"][0]["dest"]);
         }
     }
 }

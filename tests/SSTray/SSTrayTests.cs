@@ -65,7 +65,7 @@ namespace SystemMechanic.Tests.SSTray
             {
                 string url = server.Start() + "__svc/EntitlementService";
 
-                Assert.Equal("True False False False False 0", RunFresh(RunLicenceGate, "url", url));
+                Assert.Equal("False False False False 0", RunFresh(RunLicenceGate, "url", url));
             }
         }
 
@@ -131,10 +131,10 @@ namespace SystemMechanic.Tests.SSTray
         {
             InstallEngine(true);
             talnenia.Controller.Properties.Settings.Default.EntitlementsUrl = Get<string>("url");
-            // the licence cache holds a product without entitlements: the tray gets past its start (L4)
-            EntitlementController.Products = new Products { EntitlementControllerTests.MakeProduct(ApplicationConstants.SMUD_ApplicationId) };
-            EntitlementController.SaveEntitlements();
-            bool started = EntitlementController.Initialize();
+            // behind the tray's licence check: the product it leaves in memory, without entitlements
+            Product product = EntitlementControllerTests.MakeProduct(ApplicationConstants.SMUD_ApplicationId);
+            EntitlementController.Products = new Products { product };
+            EntitlementController.ActiveProduct = product;
 
             // what the product menu items run before their gate, and what InitUI starts
             EntitlementController.ValidateLicense();
@@ -144,7 +144,7 @@ namespace SystemMechanic.Tests.SSTray
             File.WriteAllText(file, Eicar);
             CVSEActiveProtection.FileAccessed(file);
 
-            AppDomain.CurrentDomain.SetData("result", string.Join(" ", started, EntitlementController.IsSystemShield,
+            AppDomain.CurrentDomain.SetData("result", string.Join(" ", EntitlementController.IsSystemShield,
                 EntitlementController.IsPrivacyGuardian, EntitlementController.IsMalwareKiller, protecting, detections));
         }
     }

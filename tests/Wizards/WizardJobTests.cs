@@ -9,6 +9,7 @@ using SM.SearchNRecovery.ViewModels;
 using SM.Tools;
 using SM.Tools.Wizards.ViewModels;
 using SystemMechanic.Tests.Common;
+using talnenia.Common;
 using talnenia.Infrastructure;
 using talnenia.SDK.Interop;
 using talnenia.SDKModels;
@@ -53,11 +54,11 @@ namespace SystemMechanic.Tests.Wizards
         }
 
         [Fact]
-        public void ToolboxOpensTheCleanupWizardWhichAnalyzesAndRepairsTheSelected()
+        public void ToolboxOpensThePCCleanupWizardWhichAnalyzesAndRepairsTheSelected()
         {
-            foreach (int pattern in new[] { 2, 3, 4, 5 })
+            foreach (int subTool in new[] { 2, 3, 4, 5, 31, 32, 33, 34, 35, 36, 41, 42 })
             {
-                ToolManagerClass.SetFoundData(pattern, null);
+                ToolManagerClass.SetFoundData(subTool, null);
             }
             Holds(1, new { items = new[] { new { file = @"C:\Temp\w1.tmp", size = 100 }, new { file = @"C:\Temp\w2.tmp", size = 200 } } });
             var events = new EventAggregator();
@@ -67,15 +68,15 @@ namespace SystemMechanic.Tests.Wizards
             wizard.Initialize();
             var toolbox = new ToolsViewModel(events, new AdvancedUninstallerViewModel(events, null));
 
-            // Toolbox > Clean: the junk files section opens the wizard for its tool
-            toolbox.ToolWizardCommand.Execute((int)ToolEnum.JunkCleaner);
-            Assert.Equal(ToolEnum.JunkCleaner, wizard.ToolId);
+            // Toolbox > Clean: the PC Cleanup section button (CommandParameter="110") opens the wizard for its tool
+            toolbox.ToolWizardCommand.Execute("110");
+            Assert.Equal(ToolEnum.PCCleanup, wizard.ToolId);
             wizard.StartOverCommand.Execute(null);
             Assert.True(wizard.IsAnalyzeState);
 
             wizard.AnalyzeCommand.Execute(null);
             WaitFor(() => wizard.IsResultState && wizard.ToolResultModel != null);
-            ToolResultModelBase tmp = wizard.ToolResultModel.Tools[(ToolEnum)1];
+            ToolResultModelBase tmp = wizard.ToolResultModel.Tools[ToolEnum.JunkCleaner].Tools[(ToolEnum)1];
             Assert.Equal(new[] { @"C:\Temp\w1.tmp", @"C:\Temp\w2.tmp" }, tmp.Items.Select(i => i.DisplayName));
             Assert.StartsWith("2 problems found", wizard.ResultsOutputText);
 
@@ -83,51 +84,35 @@ namespace SystemMechanic.Tests.Wizards
             wizard.CleanSelectedCommand.Execute(null);
             WaitFor(() => wizard.IsCleanCompleted);
 
-            Assert.Equal(new[] { (int)ToolEnum.JunkCleaner }, repaired);
+            Assert.Equal(new[] { (int)ToolEnum.PCCleanup }, repaired);
             Assert.Equal(1, wizard.ToolResultModel.ItemsRemoved);
             var again = (ToolResultModelBase)new JunkCleanerTool("wizard").Analyze();
             Assert.Equal(new[] { @"C:\Temp\w1.tmp" }, again.Tools[(ToolEnum)1].Items.Select(i => i.DisplayName));
         }
 
         [Fact]
-        public void StartupItemSwitchedOnIsEnabledOffIsDisabledAndTheSnapshotRestoresThem()
+        public void StartupOptimizerRestoreOriginalSettingsPutsTheSnapshotBack()
         {
-            Holds(92, new
+            Func<bool, bool, object> items = (backup, chat) => new
             {
                 items = new object[]
                 {
-                    new { display_name = "Backup", file_exists = true, enabled = false, category = (int)TUDCategory.UserChoiceUnknown },
-                    new { display_name = "Chat", file_exists = true, enabled = true, category = (int)TUDCategory.UserChoiceUnknown },
+                    new { display_name = "Backup", file_exists = true, enabled = backup, category = (int)TUDCategory.UserChoiceUnknown },
+                    new { display_name = "Chat", file_exists = true, enabled = chat, category = (int)TUDCategory.UserChoiceUnknown },
                 },
-            });
+            };
             var tool = new StartupOptimizerTool(ToolEnum.StartupOptimizer.ToString());
-            var snapshot = (StartupOptimizerToolResult)tool.Analyze(false);
-            Func<StartupOptimizerToolResult, string, StartupItemBase> item = (r, name) => r.AllItems.Items.Single(i => i.DisplayName == name);
-            Func<string, bool?> enabledNow = name => item((StartupOptimizerToolResult)tool.Analyze(false), name).Enabled;
+            Func<string, bool?> enabledNow = name => ((StartupOptimizerToolResult)tool.Analyze(false)).AllItems.Items.Single(i => i.DisplayName == name).Enabled;
+            // the snapshot the first start stored; the items were switched since
+            Holds(92, items(false, true));
+            Settings.ToolData.SOSnapshot = tool.Analyze(false).ToString();
+            Holds(92, items(true, false));
+            var events = new EventAggregator();
+            var optimizer = new StartupOptimizerViewModel(events);
+            events.GetEvent<StartupOptimizerSelectedEvent>().Publish(1);
 
-            // as the view: a radio button sets the item's state, StartupOptimizerViewModel.ToolSelected sends it
-            var result = (StartupOptimizerToolResult)tool.Analyze(false);
-            StartupItemBase backup = item(result, "Backup");
-            backup.OnItemSelection = (selected, isSelected) => tool.EnableStartupItems(result, backup.Enabled, true);
-            backup.ONRadioButton = true;
-            Assert.True(enabledNow("Backup"));
+            optimizer.RevertOKClicked();
 
-            result = (StartupOptimizerToolResult)tool.Analyze(false);
-            StartupItemBase chat = item(result, "Chat");
-            chat.OnItemSelection = (selected, isSelected) => tool.EnableStartupItems(result, chat.Enabled, true);
-            chat.OFFRadioButton = true;
-            Assert.False(enabledNow("Chat"));
-
-            // RevertOKClicked: every item of the snapshot selected, added back as it was
-            var original = (StartupOptimizerToolResult)SDKModel.ConvertToToolResult(ToolEnum.StartupOptimizer, snapshot.ToString());
-            foreach (var subTool in original.Tools)
-            {
-                foreach (var startupItem in subTool.Items)
-                {
-                    startupItem.IsSelected = true;
-                }
-            }
-            tool.RevertStartupItems(original);
             Assert.False(enabledNow("Backup"));
             Assert.True(enabledNow("Chat"));
         }

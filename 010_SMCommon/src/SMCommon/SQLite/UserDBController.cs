@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -124,14 +123,6 @@ namespace talnenia.Controller.SQLite
             }
         }
 
-        /// <summary>
-        /// Adds the name with its value, or sets the value of the row already holding the name.
-        /// </summary>
-        public void InsertIfNotFoundRow(string table, string name, string value)
-        {
-            InsertValue(table, name, value, true);
-        }
-
         public void DeleteValue(string table, string key)
         {
             if (IsUserSettings(table))
@@ -143,63 +134,6 @@ namespace talnenia.Controller.SQLite
             {
                 FindRow(table, key)?.Delete();
                 return (DataRow)null;
-            });
-        }
-
-        /// <summary>
-        /// Rows of the table ordered by the column (descending or not), at most count rows (0 = all), filtered by a
-        /// DataTable expression; null when the table has never been written.
-        /// </summary>
-        public DataRow[] SelectRows(string table, int count, string orderColumn, string whereClause, bool descending)
-        {
-            return Access(false, () =>
-            {
-                if (!_dataSet.Tables.Contains(table))
-                {
-                    return null;
-                }
-                string sort = string.IsNullOrEmpty(orderColumn) ? null : orderColumn + (descending ? " DESC" : " ASC");
-                DataRow[] rows = _dataSet.Tables[table].Select(string.IsNullOrEmpty(whereClause) ? null : whereClause, sort);
-                return count > 0 ? rows.Take(count).ToArray() : rows;
-            });
-        }
-
-        /// <summary>
-        /// Runs "UPDATE t SET c = 'v'[, c = 'v'] WHERE c = 'v'" or "DELETE FROM t WHERE c = 'v'" (quotes doubled inside values).
-        /// </summary>
-        public int ExecuteStatement(string statement)
-        {
-            const string literal = @"'((?:[^']|'')*)'";
-            Match update = Regex.Match(statement, @"^\s*UPDATE\s+(\w+)\s+SET\s+(.+?)\s+WHERE\s+(\w+)\s*=\s*" + literal + @"\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            Match delete = Regex.Match(statement, @"^\s*DELETE\s+FROM\s+(\w+)\s+WHERE\s+(\w+)\s*=\s*" + literal + @"\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            Match match = update.Success ? update : delete;
-            if (!match.Success)
-            {
-                throw new ArgumentException("Unsupported statement: " + statement);
-            }
-            string table = match.Groups[1].Value;
-            string whereColumn = match.Groups[update.Success ? 3 : 2].Value;
-            string whereValue = match.Groups[update.Success ? 4 : 3].Value.Replace("''", "'");
-            return Access(true, () =>
-            {
-                DataRow[] rows = _dataSet.Tables.Contains(table)
-                    ? _dataSet.Tables[table].Rows.Cast<DataRow>().Where(r => r[whereColumn].ToString() == whereValue).ToArray()
-                    : new DataRow[0];
-                foreach (DataRow row in rows)
-                {
-                    if (update.Success)
-                    {
-                        foreach (Match set in Regex.Matches(match.Groups[2].Value, @"(\w+)\s*=\s*" + literal))
-                        {
-                            row[set.Groups[1].Value] = set.Groups[2].Value.Replace("''", "'");
-                        }
-                    }
-                    else
-                    {
-                        row.Delete();
-                    }
-                }
-                return rows.Length;
             });
         }
 
