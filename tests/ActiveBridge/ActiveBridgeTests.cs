@@ -144,7 +144,25 @@ namespace SystemMechanic.Tests.ActiveBridge
             string posted = File.ReadAllText(Path.Combine(server.UploadsPath, "Uninstall.ashx", "0001.txt"));
             JObject record = JObject.Parse(LockBoxFactoryV3.DecodeString(posted));
             Assert.Equal("SN-0001-TEST", (string)record["SerialNumber"]);
-            Assert.Equal("00-11-22-33-44-55", (string)record["MACAddress"]);
+            Assert.Equal(Utils.GetMACAddress(), (string)record["MACAddress"]);
+        }
+
+        [Fact]
+        public void TUDsUploadCarriesTheMacAddress()
+        {
+            TUDConstants.TUDsFolderPath = Path.Combine(CommonTestFolder.AppData, "tuds-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(TUDConstants.TUDsFolderPath);
+            File.WriteAllText(Path.Combine(TUDConstants.TUDsFolderPath, TUDConstants._TUDSIZip), "collected tune-up data");
+            BackendConstants.TUDsIniURL = baseUrl + "sm/supertuds/TUD.ini";
+            BackendConstants.TUD_Upload_URL = baseUrl + "__svc/sbv/TUDInsert.ashx";
+            UserDBController.Instance.InsertValue(ControllerTables.UserSettingsTable, ControllerConstants.MACAddress, "00-11-22-33-44-55", true);
+            EntitlementController.ActiveProduct = EntitlementControllerTests.MakeProduct(ApplicationConstants.SMUD_ApplicationId,
+                talnenia.EntitlementDefinitions.Entitlements.EntitlementFeatureType.EnableTUDPost, true);
+
+            new TUDsDownloader().UpdateTUDs();
+
+            JObject upload = JObject.Parse(File.ReadAllText(Path.Combine(server.UploadsPath, "TUDInsert.ashx", "0001.txt")));
+            Assert.Equal(Utils.GetMACAddress(), (string)upload["MACAddress"]);
         }
 
         [Theory]

@@ -25,6 +25,18 @@ namespace SystemMechanic.Tests.Common
         }
 
         [Fact]
+        public void SettingSavedByOneProgramKeepsWhatAnotherSavedMeanwhile()
+        {
+            UserData systemMechanic = new UserData();
+            UserData activeBridge = new UserData();
+
+            activeBridge.TUDsDownloadDate = new DateTime(2020, 1, 2);
+            systemMechanic.ShowHintsAndTips = false;
+
+            Assert.Equal(new DateTime(2020, 1, 2), new UserData().TUDsDownloadDate);
+        }
+
+        [Fact]
         public void LegacyUserListIsMigratedAndDeleted()
         {
             DateTime downloaded = new DateTime(2019, 5, 1);

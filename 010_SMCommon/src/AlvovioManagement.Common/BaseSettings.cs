@@ -123,12 +123,21 @@ namespace talnenia.Common
         }
 
         /// <summary>
-        /// Saves the value under the key.
+        /// Saves the value under the key, over the file as it is now (another program may have written it meanwhile).
         /// </summary>
         public void SetProperty<T>(T value, string key)
         {
-            Items[key] = value;
-            SaveData(Items);
+            Lock();
+            try
+            {
+                Items = ReadData();
+                Items[key] = value;
+                SaveData(Items);
+            }
+            finally
+            {
+                m_mutex?.ReleaseMutex();
+            }
         }
 
         private void Lock()

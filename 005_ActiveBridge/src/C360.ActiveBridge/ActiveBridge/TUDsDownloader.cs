@@ -120,7 +120,7 @@ namespace MELBETIX.ActiveBridge
                 TUDModel content = new TUDModel();
                 byte[] tudsData = File.ReadAllBytes(tudsFilePath);
                 content.Content = Convert.ToBase64String(tudsData);
-                content.MACAddress = UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, ControllerConstants.MACAddress);
+                content.MACAddress = Utils.GetMACAddress();
                 content.SortOrder = 1;
 
                 string contentJsonString = JsonConvert.SerializeObject(content);

@@ -7,6 +7,7 @@ using mshtml;
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices.ComTypes;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -188,6 +189,11 @@ namespace MELBETIX.ActiveBridge
             // The content is shown now: it stays up for the whole display time.
             Timer.Stop();
             Timer.Start();
+
+            // It pauses while the mouse is over the document.
+            Guid events = typeof(HTMLDocumentEvents2).GUID;
+            ((IConnectionPointContainer)HintsBrowser.Document).FindConnectionPoint(ref events, out IConnectionPoint point);
+            point.Advise(new HTMLDocumentEvents2Sink { MouseOver = MouseOverEventHandler, MouseOut = MouseOutEventHandler }, out int cookie);
         }
 
         private void CloseApp()

@@ -242,8 +242,7 @@ namespace MELBETIX.ActiveBridge
         {
             try
             {
-                string currentLanguage = UserDBController.Instance.SelectValue(
-                    ControllerTables.UserSettingsTable, ControllerConstants.Language);
+                string currentLanguage = Settings.AppData.Language;
 
                 if (string.IsNullOrEmpty(currentLanguage))
                 {
@@ -331,8 +330,7 @@ namespace MELBETIX.ActiveBridge
 
             if (!string.IsNullOrEmpty(serNumber))
             {
-                string MACAddress = UserDBController.Instance
-                    .SelectValue(ControllerTables.UserSettingsTable, ControllerConstants.MACAddress);
+                string MACAddress = Utils.GetMACAddress();
 
                 UninstallDecrement _UninstallDecrement = new UninstallDecrement
                 {

@@ -16,9 +16,7 @@ namespace talnenia.SDKModels
             {
                 //다국어처리 
                 if (this.language == String.Empty)//UserDB에서 쿼리 한번만 하기 위해
-                    this.language =
-                        UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable,
-                            ControllerConstants.Language);
+                    this.language = Settings.AppData.Language;
                 return this.language;
             }
         }

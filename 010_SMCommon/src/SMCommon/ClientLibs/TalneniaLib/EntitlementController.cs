@@ -165,7 +165,7 @@ namespace talnenia.Controller
         /// <summary>
         /// Product version, provided by ActiveBridge.
         /// </summary>
-        public static string ProductVersion => ActiveProduct?.ProductVersion ?? Utils.GetCurrentProductVersion();
+        public static string ProductVersion => ActiveProduct?.ProductVersion;
 
         /// <summary>
         /// Language in xx-XX format
@@ -1030,14 +1030,14 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
         }
 
         /// <summary>
-        /// Activates the serial number: returns it when the server accepted it, else the server's error code.
+        /// Activates the serial number: returns the serial the server issued when it accepted, else the server's error code.
         /// </summary>
         public Task<string> CheckSerialNumber(string serial, string email)
         {
             return Task.Run(() =>
             {
-                EntitlementErrorCode error = ActivateLicense(serial, email);
-                return error == EntitlementErrorCode.None ? serial : ((int)error).ToString();
+                EntitlementErrorCode error = ActivateLicense(serial, email, out string issued);
+                return error == EntitlementErrorCode.None ? issued : ((int)error).ToString();
             });
         }
 
@@ -1201,11 +1201,12 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
         /// <param name="email">User membership key 
         ///(email address used for sending System Mechanic ActiveBridge subscription info)</param>
         /// <returns>EntitlementErrorCode</returns>
-        public static EntitlementErrorCode ActivateLicense(string serial, string email)
+        public static EntitlementErrorCode ActivateLicense(string serial, string email, out string issued)
         {
+            issued = null;
             if (string.IsNullOrEmpty(serial) && !IsEmailActivation)
             {
-                return ActivateTrial(email);
+                return ActivateTrial(email, out issued);
             }
 
 
@@ -1250,6 +1251,7 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
                 {
                     Current.Update(dycsResult);
                 }
+                issued = Current.SerialNumber;
                 SaveEntitlements();
                 InitLicense();
                 NotifyEntitlementUpdate();
@@ -1265,8 +1267,9 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
             return error;
         }
 
-        public static EntitlementErrorCode ActivateTrial(string email)
+        public static EntitlementErrorCode ActivateTrial(string email, out string issued)
         {
+            issued = null;
             dynamic clientInfo = JObject.FromObject(new
             {
                 email,
@@ -1308,6 +1311,7 @@ IsScanProduct => GetFeatureValue<bool>(EntitlementFeatureType.IsScanProduct);
                 {
                     Current.Update(dycsResult);
                 }
+                issued = Current.SerialNumber;
                 Utils.SaveTrialStartPeriod();
                 SaveEntitlements();
                 InitLicense();
