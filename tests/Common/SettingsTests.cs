@@ -12,6 +12,18 @@ namespace SystemMechanic.Tests.Common
         private readonly string settingsFile = Path.Combine(CommonTestFolder.AppData, ControllerConstants.SettingsDatabaseName);
 
         [Fact]
+        public void SettingSavedByOneProgramKeepsWhatAnotherSavedMeanwhile()
+        {
+            UserData systemMechanic = new UserData();
+            UserData activeBridge = new UserData();
+
+            activeBridge.TUDsDownloadDate = new DateTime(2020, 1, 2);
+            systemMechanic.ShowHintsAndTips = false;
+
+            Assert.Equal(new DateTime(2020, 1, 2), new UserData().TUDsDownloadDate);
+        }
+
+        [Fact]
         public void LegacyUserListIsMigratedAndDeleted()
         {
             DateTime downloaded = new DateTime(2019, 5, 1);
