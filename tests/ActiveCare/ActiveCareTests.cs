@@ -59,5 +59,21 @@ namespace SystemMechanic.Tests.ActiveCare
             Assert.Equal(0, analysis.Tools[ToolEnum.InternetCleaner]?.ItemsFound ?? 0);
             Assert.Equal(1, analysis.Tools[ToolEnum.WindowsCleaner].Tools[ToolEnum.Recyclebin].ItemsFound);
         }
+
+        [Fact]
+        public void ActiveCareRunKeepsTheSubSelectionSavedForATask()
+        {
+            Settings.UserData.IsPCCleanupInternet = true;
+            new HomePageTool(Profile.Activecare).Tools[ToolEnum.InternetCleaner].Tools[(ToolEnum)34].IsSelected = false;
+            ToolManagerClass.SetFoundData(34, JsonConvert.SerializeObject(new { items = new[] { new { url = "http://ads.example/keep", size = 20 } } }));
+
+            new ActiveCareToasterViewModel(new EventAggregator()).RunActiveCare();
+
+            Assert.False(new HomePageTool(Profile.Activecare).Tools[ToolEnum.InternetCleaner].Tools[(ToolEnum)34].IsSelected);
+            var analysis = (ToolResultModelBase)new HomePageTool(Profile.Deep).Analyze();
+            Assert.Equal(1, analysis.Tools[ToolEnum.InternetCleaner].Tools[(ToolEnum)34].ItemsFound);
+            new HomePageTool(Profile.Activecare).Tools[ToolEnum.InternetCleaner].Tools[(ToolEnum)34].IsSelected = true;
+            ToolManagerClass.SetFoundData(34, null);
+        }
     }
 }

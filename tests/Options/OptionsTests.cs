@@ -1,5 +1,12 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using SystemMechanic.Tests.Common;
 using talnenia.Common;
+using talnenia.Controller;
 using talnenia.Controller.SQLite;
 using talnenia.SDKModels;
 using Xunit;
@@ -30,6 +37,43 @@ namespace SystemMechanic.Tests.Options
             tool.Repair((ToolResultModelBase)tool.Analyze(), true);
 
             Assert.Equal(before + backups, UserDBController.Instance.UndoData.Value.RegistrySafetyNet.Length);
+        }
+
+        [Fact]
+        public void BackEndRequestsGoThroughTheProxyTheOptionsSave()
+        {
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            Task<string> requestLine = Task.Run(() =>
+            {
+                using (TcpClient client = proxy.AcceptTcpClient())
+                {
+                    var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+                    string line = reader.ReadLine(), header;
+                    int length = 0;
+                    while (!string.IsNullOrEmpty(header = reader.ReadLine()))
+                    {
+                        length = header.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase) ? int.Parse(header.Substring(15).Trim()) : length;
+                    }
+                    reader.Read(new char[length], 0, length);
+                    byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
+                    client.GetStream().Write(answer, 0, answer.Length);
+                    return line;
+                }
+            });
+            Settings.UserData.UseSpecificProxyIsChecked = true;
+            Settings.UserData.ProxyServerTxt = IPAddress.Loopback.ToString();
+            Settings.UserData.ProxyPortTxt = ((IPEndPoint)proxy.LocalEndpoint).Port.ToString();
+            try
+            {
+                Assert.Equal("ok", Utils.PostToURL("http://backend.invalid/check", "a=1", "text/plain"));
+                Assert.Equal("POST http://backend.invalid/check HTTP/1.1", requestLine.Result);
+            }
+            finally
+            {
+                Settings.UserData.UseSpecificProxyIsChecked = false;
+                proxy.Stop();
+            }
         }
     }
 }

@@ -99,5 +99,19 @@ namespace SystemMechanic.Tests.Overview
             Assert.Equal(DashboardSettings.QuickScanProfile, overview.CurrentToolResult.ProfileName);
             ToolManagerClass.SetFoundData(31, null);
         }
+
+        [Theory]
+        [InlineData("RAMJetSelectedIndex", 1, ToolEnum.RAMJet)]
+        [InlineData("BPSelectedIndex", 0, ToolEnum.InstallBrowsingProtection)]
+        [InlineData("BPFreeSelectedIndex", 0, ToolEnum.InstallBrowsingProtectionFree)]
+        public void HidingTheRAMJetAndByePassTilesHidesTheirOwnTool(string tile, int hideChoice, ToolEnum toolId)
+        {
+            OverviewViewModel overview = Overview();
+
+            typeof(OverviewViewModel).GetProperty(tile).SetValue(overview, hideChoice);
+            overview.HideOKCommand.Execute(null);
+
+            Assert.True((bool)Call(overview, "UseSavedToolResult", (int)toolId));
+        }
     }
 }

@@ -201,5 +201,41 @@ namespace SystemMechanic.Tests.SystemShield
             settings.SSShowStatusIconInTrayIsChecked = true;
             settings.DeletePromptAgainChecked = true;
         }
+
+        [Fact]
+        public void AFileTheEngineFailsToCleanIsListedAndRecordedAsFailed()
+        {
+            Settings.UserData.SSFirstActionComboBoxIdx = 1;
+            string infected = Plant(Path.Combine(folder, "clean", "eicar.com"));
+            var listed = new List<SSModel>();
+            AVScanner scanner = new AVScanner();
+            scanner.AVDetectionEvent += listed.Add;
+            Assert.True(scanner.Init(null));
+
+            scanner.ScanDirectory(Path.GetDirectoryName(infected));
+            scanner.Dispose();
+
+            Assert.Equal(Resources.SS_Action_Failed, Assert.Single(listed).ActionTaken);
+            Assert.Equal(Resources.SS_Action_Failed, Assert.Single(NewHistory(new EventAggregator(), Resources.Scan)).ToolName);
+        }
+
+        [Fact]
+        public void ThePipesScanRouteStartsAScanOnlyWithTheEngineInstalled()
+        {
+            EventAggregator ea = new EventAggregator();
+            AntiMalwareProViewModel dashboard = new AntiMalwareProViewModel(ea, new WindowsDialogs());
+            int scans = 0;
+            ea.GetEvent<SSWizardScanSelectedEvent>().Subscribe(path => scans++);
+            string engine = VSEEngine.Folder;
+
+            VSEEngine.Folder = Path.Combine(folder, "no-engine");
+            ea.GetEvent<SystemShieldUpdateEvent>().Publish(3);
+            Assert.Equal(0, scans);
+            Assert.False(dashboard.IsSystemShieldInstalled);
+
+            VSEEngine.Folder = engine;
+            ea.GetEvent<SystemShieldUpdateEvent>().Publish(3);
+            Assert.Equal(1, scans);
+        }
     }
 }

@@ -48,6 +48,20 @@ namespace talnenia.Controller
                 request.AllowAutoRedirect = true;
                 request.MaximumAutomaticRedirections = 1;
 
+                // the proxy the Options save (else the system's)
+                if (Common.Settings.UserData.UseSpecificProxyIsChecked)
+                {
+                    request.Proxy = new WebProxy(Common.Settings.UserData.ProxyServerTxt, Convert.ToInt32(Common.Settings.UserData.ProxyPortTxt));
+                    if (Common.Settings.UserData.ProxyRequiresAuthenticationChecked)
+                    {
+                        request.Proxy.Credentials = new NetworkCredential(Common.Settings.UserData.ProxyUserNameTxt, Common.Settings.UserData.ProxyPasswordTxt);
+                    }
+                }
+                else if (Common.Settings.UserData.DontUseProxyIsChecked)
+                {
+                    request.Proxy = null;
+                }
+
                 bool writeToUrl = false;
 
                 if (!String.IsNullOrEmpty(data))

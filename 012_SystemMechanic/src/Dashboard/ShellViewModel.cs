@@ -1158,7 +1158,7 @@ namespace SystemMechanic.Dashboard
         {
             _eventAggregator.GetEvent<ABControllerActionEvent>().Publish(ABControllerAction.Update);
 
-            Controller.Instance.StartSmartInstaller(TaskSchedulerConstants.ManualCheckForUpdate);
+            Controller.Instance.StartSmartInstaller(TaskSchedulerConstants.ManualCheckForUpdate + " " + CommonConstants.ActiveSyncMode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -58,6 +58,7 @@ namespace SM.SystemMechanic
             _eventAggregator.GetEvent<ABControllerActionEvent>().Subscribe(ABControllerActionHandler);
             _eventAggregator.GetEvent<InstallOnAnotherComputerSelectedEvent>().Subscribe(InstallOnAnotherComputerClick);
             _eventAggregator.GetEvent<AppCloseEvent>().Subscribe(OnAppCloseEvent);
+            _eventAggregator.GetEvent<EntitlementUpdatedEvent>().Subscribe(id => ProductChangedHandler(this, EventArgs.Empty));
             GlobalSDKEvents.WindowsUpdatedEvent += OnWindowsUpdatedEvent;
             _eventAggregator.GetEvent<ActiveCareSchedulerEvent>().Subscribe(ShowActiveCareWindow);
 
@@ -425,6 +426,7 @@ namespace SM.SystemMechanic
             try
             {
                 var messageThread = new Thread(UpdateDefinitionThread);
+                messageThread.IsBackground = true;
                 messageThread.Start();
             }
             catch (Exception e) { Logging.Log(CommonUtil.GetCurrentMethodName(), e, Category.Exception, Priority.Low, true); }
@@ -458,6 +460,7 @@ namespace SM.SystemMechanic
             if (message.Equals(SMConstants.AVDefsMessage))
             {
                 _eventAggregator.GetEvent<SystemShieldUpdateEvent>().Publish(0);
+                _eventAggregator.GetEvent<SSDefsUpdatedEvent>().Publish(0);
             }
             else if (message.Equals(SMConstants.AVDefsFailedMessage))
             {

@@ -1,6 +1,7 @@
 using talnenia.Infrastructure;
 using talnenia.Resources.Resources;
 using talnenia.SDKModels;
+using talnenia.SDK.Interop;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.MefExtensions;
 using SMCommon;
@@ -26,6 +27,7 @@ namespace SystemMechanic.Dashboard
                 else if(value == 1)
                 {
                     IsHideDialogVisible = true;
+                    HideHomePageToolId = (int)ToolEnum.RAMJet;
                     LBDialog = LBDialogs.RAMJETCONFIRM;
                 }
                 _RAMJetSelectedIndex = -1;
@@ -42,6 +44,7 @@ namespace SystemMechanic.Dashboard
                 {
 
                     IsHideDialogVisible = true;
+                    HideHomePageToolId = (int)ToolEnum.InstallBrowsingProtection;
                     LBDialog = LBDialogs.BCONFIRM;
                 }
 
@@ -58,6 +61,7 @@ namespace SystemMechanic.Dashboard
                 if (value == 0)
                 {
                     IsHideDialogVisible = true;
+                    HideHomePageToolId = (int)ToolEnum.InstallBrowsingProtectionFree;
                     LBDialog = LBDialogs.BCONFIRMFREE;
                 }
 

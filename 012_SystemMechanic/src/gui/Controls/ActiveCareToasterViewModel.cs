@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
@@ -93,10 +94,17 @@ namespace AU
             {
                 var homePageTool = new HomePageTool(Profile.Activecare);
                 bool anyTask = false;
-                foreach (ToolModelBase tool in homePageTool.Tools ?? new ToolList())
+                foreach (ToolModelBase tool in (homePageTool.Tools ?? new ToolList()).ToList())
                 {
-                    tool.IsSelected = IsTaskOn(tool.ToolID);
-                    anyTask |= tool.IsSelected == true;
+                    if (IsTaskOn(tool.ToolID))
+                    {
+                        anyTask = true;
+                    }
+                    else
+                    {
+                        // a task turned off is left out of the run; the selection saved for each task stays as it is
+                        homePageTool.Tools.Remove(tool);
+                    }
                 }
 
                 if (!anyTask)

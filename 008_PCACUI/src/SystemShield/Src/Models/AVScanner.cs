@@ -102,14 +102,17 @@ namespace SM.SystemShield
         {
             try
             {
-                var model = OnDetect(avObject, iDetect, m_ActionTaken);
+                // the outcome: the configured action, unless the engine failed to carry it out
+                string action = avObject.ScanResult == tagScanResult.eScanResultCleanFailed || avObject.ScanResult == tagScanResult.eScanResultFailed
+                    ? Resources.SS_Action_Failed : m_ActionTaken;
+                var model = OnDetect(avObject, iDetect, action);
                 m_Detected++;
                 if (avObject.ScanResult == tagScanResult.eScanResultQuarantined || avObject.ScanResult == tagScanResult.eScanResultDeleted)
                 {
                     m_Neutralized++;
                 }
                 var eventid = Utils.DateTimeNow.Ticks.ToString();
-                UserDBController.Instance.InsertHistory(ControllerConstants.SystemShieldToolId, m_ActionTaken, "1", Resources.Scan, eventid, model.ScanResult);
+                UserDBController.Instance.InsertHistory(ControllerConstants.SystemShieldToolId, action, "1", Resources.Scan, eventid, model.ScanResult);
                 m_ScanStatus?.Invoke(model.FileName, m_Scanned, m_Detected, m_Neutralized);
                 AVDetectionEvent?.Invoke(model);
             }

@@ -476,12 +476,14 @@ namespace SystemMechanic.Dashboard
 
             Thread analyzeThread = new Thread(() =>
             {
-                var selection = HomePageTool.Tools?.ToDictionary(t => t, t => t.IsSelected);
+                // the saved selection down to the sub-tools: the tools left out of the run get it back after it
+                var selection = HomePageTool.Tools == null ? null
+                    : HomePageTool.FlatToolList.Values.Where(t => !(t.Tools?.Count > 0)).ToDictionary(t => t, t => t.IsSelected);
                 if (onlyTools != null && selection != null)
                 {
-                    foreach (var tool in selection.Keys)
+                    foreach (var tool in HomePageTool.Tools.Where(t => !onlyTools.Contains(t.ToolID)))
                     {
-                        tool.IsSelected = onlyTools.Contains(tool.ToolID);
+                        tool.IsSelected = false;
                     }
                 }
 

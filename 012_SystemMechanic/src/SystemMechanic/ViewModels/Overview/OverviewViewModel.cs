@@ -527,7 +527,9 @@ namespace SystemMechanic.Dashboard
             IsRepairAllowed = EntitlementController.Repair;
             GetProductStatusInfo();
 
-            if (AppContext.CurrentView == null || AppContext.CurrentView.ViewName.Equals("OverviewView"))
+            ViewContext current = AppContext.CurrentView;
+            if (current == null || current.Event is OverviewSelectedEvent ||
+                current.ViewName == Constants.ANALYZE_VIEW || current.ViewName == Constants.PROBLEMSCOUNTVIEW)
                 DisplayResult();
 
             UpdateSSStatus();

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Logging;
+using SM.SystemShield.ViewModels;
 using SM.Tools.Wizards.ViewModels;
 using SMCommon;
 using talnenia.Common;
@@ -74,6 +75,12 @@ namespace SM.Tools
         #endregion
 
         #region Properties
+
+        /// <summary>
+        /// The SystemShield dashboard's view model: the Protect page's folder scan, settings and quarantine are its commands
+        /// </summary>
+        [Import]
+        public AntiMalwareProViewModel SystemShield { get; set; }
 
         private bool _incineratorInstalledDialogVisible;
         public bool IncineratorInstalledDialogVisible

@@ -12,10 +12,11 @@ namespace SM.DriveScrubber.ViewModels
     }
 
     /// <summary>
-    /// Actions of the Drive Scrubber engine the wizards tell apart in its action events.
+    /// Actions of the Drive Scrubber engine the wizards tell apart in its action events: the drive list (the analysis)
+    /// is not the end the bootable USB wizard waits for, the boot image's install (START) is.
     /// </summary>
     public static class ToolAction
     {
-        public const int DriveScrubberRollback = (int)talnenia.SDK.Interop.ActionEnum.ACTION_ROLLBACK;
+        public const int DriveScrubberRollback = (int)talnenia.SDK.Interop.ActionEnum.ACTION_ANALYZE;
     }
 }

@@ -31,6 +31,7 @@ namespace SM.Reports.ViewModels
             public string Action { get; }
             public string ToolName { get; }
             public string TimeStamp { get; }
+            public string Time => Utils.GetDateAndTimeString(TimeStamp);
             public string Source { get; }
             public int ToolID { get; }
 
