@@ -3,9 +3,11 @@
 // Requests are matched by the path part of those URLs, so pointing a URL's host at BaseUrl is all a caller needs:
 //  - licence endpoints: always refused (403, empty body, which the clients read as no answer);
 //  - a POST whose JSON names a pageID (EntitlementController.GetUrl): the address of that page, built from what was posted;
+//  - a POST whose JSON names a service (the hints and toaster content, Utils.GetRequest): the file <folder>/<path>/<service>.<type>,
+//    else 404;
 //  - uploads (bug report, TUDs, uninstall and install records; any other POST to a path with no file, as telemetry):
 //    stored under <folder>/uploads/<endpoint>/;
-//  - anything else: the file <folder>/<path> (update packages, TUD ini/cab, setups, toaster content, defs), else 404.
+//  - anything else: the file <folder>/<path> (update packages, TUD ini/cab, setups, defs), else 404.
 using System;
 using System.IO;
 using System.Linq;
@@ -162,10 +164,18 @@ namespace BackEnd
                     Reply(response, 403, null);
                     return;
                 }
-                string page = isPost ? GetPageAddress(request, body) : null;
+                JObject posted = isPost ? Parse(body) : null;
+                string page = posted != null ? GetPageAddress(request, posted) : null;
                 if (page != null)
                 {
                     Reply(response, 200, Encoding.UTF8.GetBytes(page));
+                    return;
+                }
+                if (posted?.Property("service", StringComparison.OrdinalIgnoreCase) != null)
+                {
+                    // the content of that service and type
+                    string content = Path.Combine(file, posted.GetValue("service", StringComparison.OrdinalIgnoreCase) + "." + posted.GetValue("type", StringComparison.OrdinalIgnoreCase));
+                    Reply(response, File.Exists(content) ? 200 : 404, File.Exists(content) ? File.ReadAllBytes(content) : null);
                     return;
                 }
                 if (UploadPaths.Contains(path, StringComparer.OrdinalIgnoreCase) || (isPost && !File.Exists(file)))
@@ -190,20 +200,26 @@ namespace BackEnd
         }
 
         /// <summary>
-        /// GetUrl posts {ePID, brandID, pageID, serial, pversion, platform}: the answer is the redirect page's address
-        /// on this server, with every posted field as a query parameter. Null when the body names no page.
+        /// The posted JSON object; null when the body is none
         /// </summary>
-        private static string GetPageAddress(HttpListenerRequest request, byte[] body)
+        private static JObject Parse(byte[] body)
         {
-            JObject posted;
             try
             {
-                posted = JObject.Parse(Encoding.UTF8.GetString(body));
+                return JObject.Parse(Encoding.UTF8.GetString(body));
             }
             catch (JsonException)
             {
                 return null;
             }
+        }
+
+        /// <summary>
+        /// GetUrl posts {ePID, brandID, pageID, serial, pversion, platform}: the answer is the redirect page's address
+        /// on this server, with every posted field as a query parameter. Null when the body names no page.
+        /// </summary>
+        private static string GetPageAddress(HttpListenerRequest request, JObject posted)
+        {
             if (posted.Property("pageID", StringComparison.OrdinalIgnoreCase) == null)
             {
                 return null;

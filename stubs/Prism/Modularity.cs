@@ -30,9 +30,6 @@ namespace Microsoft.Practices.Prism.Regions
     {
         public ViewSortHintAttribute(string hint)
         {
-            Hint = hint;
         }
-
-        public string Hint { get; private set; }
     }
 }

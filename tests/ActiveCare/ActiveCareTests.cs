@@ -20,7 +20,7 @@ namespace SystemMechanic.Tests.ActiveCare
     {
         public ActiveCareTests()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
         }
 
         [Theory]

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using talnenia.Common;
+using talnenia.SDK.Interop;
+using talnenia.SDKModels;
 using Xunit;
 
 namespace SystemMechanic.Tests.Common
@@ -25,5 +27,19 @@ namespace SystemMechanic.Tests.Common
         });
 
         public static string AppData => folder.Value;
+
+        /// <summary>
+        /// A new folder under AppData for the engine stand-ins (tool engine, privacy engine, Malware Killer, Security Center),
+        /// set as theirs: a test starts with engines that hold nothing
+        /// </summary>
+        public static string NewEngineFolder()
+        {
+            string path = Path.Combine(AppData, "engines-" + Guid.NewGuid().ToString("N"));
+            ToolManagerClass.Folder = Path.Combine(path, "ToolEngine");
+            PGEngine.Folder = Path.Combine(path, "PrivacyGuardian");
+            MalwareKillerTool.Folder = Path.Combine(path, "MalwareKiller");
+            WscDll.Folder = Path.Combine(path, "SecurityCenter");
+            return path;
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace SystemMechanic.Tests.InternetSecurity
 
         public FirewallTests()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
         }
 
         private static void Holds(int windowsState, bool domainPolicy, bool thirdPartyOn)

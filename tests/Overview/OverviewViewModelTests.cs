@@ -23,7 +23,7 @@ namespace SystemMechanic.Tests.Overview
     {
         public OverviewViewModelTests()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
         }
 
         private static OverviewViewModel Overview()

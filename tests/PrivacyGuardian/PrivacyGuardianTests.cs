@@ -25,7 +25,7 @@ namespace SystemMechanic.Tests.PrivacyGuardian
 
         public PrivacyGuardianTests()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
             EntitlementController.Products = new Products { EntitlementControllerTests.MakeProduct(ApplicationConstants.PG_ApplicationId.ToString()) };
             EntitlementController.PrivacyGuardian = new Component(EntitlementFeatureType.PG);
         }

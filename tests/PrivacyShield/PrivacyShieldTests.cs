@@ -25,7 +25,7 @@ namespace SystemMechanic.Tests.PrivacyShield
         [Fact]
         public void TheFourSettingsAreReadFromTheToolAndChangedThroughIt()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
             ToolManagerClass.SetFoundData((int)ToolEnum.PrivacyShield, JsonConvert.SerializeObject(new
             {
                 location_enabled = true, feedback_enabled = false, telemetry_enabled = true, smartscreen_status = "Off"

@@ -19,7 +19,7 @@ namespace SystemMechanic.Tests.Reports
     {
         public SafetyNetTests()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
         }
 
         [Fact]

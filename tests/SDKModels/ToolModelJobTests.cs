@@ -20,7 +20,7 @@ namespace SystemMechanic.Tests.SDKModels
     {
         public ToolModelJobTests()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
         }
 
         private static void Holds(int toolID, object found)

@@ -17,7 +17,7 @@ namespace SystemMechanic.Tests.SSTray
 {
     /// <summary>
     /// SSTray runs each switch in a process of its own: here each case runs in a fresh application domain (its own statics:
-    /// engine folder, Security Center registrations, licence state) over an installed engine in a temp folder.
+    /// engine and Security Center folders, licence state) over an installed engine in a temp folder.
     /// SSTrayApp holds WPF-typed window fields, so Mono can't load it (nor JIT Program.Main): the tests call what Main and the
     /// menu handlers call.
     /// </summary>
@@ -50,6 +50,14 @@ namespace SystemMechanic.Tests.SSTray
         public void SwitchReachesEngineAndSecurityCenter(string option, bool protectionOn, bool registered, string expected)
         {
             Assert.Equal(expected, RunFresh(RunSwitch, "option", option, "on", protectionOn, "registered", registered));
+        }
+
+        [Fact]
+        public void RegistrationOfOneRunIsUpdatedByTheNext()
+        {
+            RunFresh(RunSwitch, "option", "/register", "on", true, "registered", false);
+
+            Assert.Equal("AV 2 True, AS 2 True|False", RunFresh(RunSwitch, "option", "/disable", "on", true, "registered", false));
         }
 
         [Fact]
@@ -97,6 +105,7 @@ namespace SystemMechanic.Tests.SSTray
         {
             TalneniaFolderPaths.AppDataFolder = Get<string>("folder");
             VSEEngine.Folder = Path.Combine(Get<string>("folder"), "vsecapi");
+            WscDll.Folder = Path.Combine(Get<string>("folder"), "wsc");
             VSEEngine.Install("1.0");
             new CVSEActiveProtectionClass().ScanningMode = protectionOn ? tagActiveProtectionScanningMode.Enabled : tagActiveProtectionScanningMode.Disabled;
         }

@@ -25,7 +25,7 @@ namespace SystemMechanic.Tests.Wizards
     {
         public WizardJobTests()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
         }
 
         private static void Holds(int toolID, object found)

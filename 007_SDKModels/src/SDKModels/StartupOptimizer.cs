@@ -95,12 +95,11 @@ namespace talnenia.SDKModels
             ActionEnum action = ActionEnum.ChangeStartups;
             if (!enabled.HasValue)
             {
-                // delayed: the item stays, with "delayed" in its data
-                action = ActionEnum.ChangeStartups;
+                action = ActionEnum.DeleteStartups;
             }
             else if (enabled == true)
             {
-                action = ActionEnum.ChangeStartups;
+                action = ActionEnum.DeleteStartups;
             }
 
             if (items != null)

@@ -26,7 +26,7 @@ namespace talnenia.SDKModels
 
         public void Analyze()
         {
-            Run(() => ToolResultModel = new EnergyBoosterResult(this));
+            Run(() => ToolResultModel = new EnergyBoosterResult());
         }
 
         public void Enable()
@@ -51,22 +51,11 @@ namespace talnenia.SDKModels
 
     public class EnergyBoosterResult
     {
-        private readonly EnergyBoosterAgent agent;
-
-        internal EnergyBoosterResult(EnergyBoosterAgent agent)
-        {
-            this.agent = agent;
-            UpdateItems();
-        }
-
-        public bool IsBoosted { get; private set; }
-
         /// <summary>
-        /// Reads the governor's state again
+        /// Reads the governor's state again: the result holds none that a caller reads (the tray reads the agent's IsBoosted)
         /// </summary>
         public void UpdateItems()
         {
-            IsBoosted = agent.IsBoosted;
         }
     }
 }

@@ -1,18 +1,42 @@
-// Stand-in for the vendor's privacy engine (Privacy Guardian's PGEngine), in the namespace all its callers import. It answers
-// from the state it keeps (the browsers and cookies it is told about, protection and schedule flags, the cookie whitelist,
-// the tracking and fingerprint records its filter made) and changes nothing on the machine.
+// Stand-in for the vendor's privacy engine (Privacy Guardian's PGEngine), in the namespace all its callers import. SSTray
+// hosts its filter and System Mechanic reads it: one engine for every program. The engine folder (Folder: set in code, else
+// the FolderVariable environment variable, else ProgramData\talnenia\PrivacyGuardian) keeps its state in privacy.json, read
+// and written on each call: protection and schedule per browser, the cookie domains it knows of a browser, the filter flag,
+// the schedule interval, the kinds of data to clear, the cookie whitelist, and the tracking and fingerprint records its
+// filter made. It knows the browsers installed on this machine, found read-only as CommonUtil.GetBrowserLocation finds a
+// browser, and those it is told about (AddBrowser, stand-in only); it changes nothing on the machine.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using PrivacyCore.Models.Enum;
 using PrivacyCore.Models.Helpers;
 using PrivacySDK.Models.Enum;
+using talnenia.Common;
 
 namespace talnenia.SDKModels
 {
     public class PGEngine
     {
+        /// <summary>
+        /// Environment variable naming the engine folder (read when Folder is not set)
+        /// </summary>
+        public const string FolderVariable = "TALNENIA_PRIVACY_DIR";
+
         private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        // the browsers as the project looks them up (CommonUtil.GetBrowserLocation)
+        private static readonly Dictionary<Browsers, WebBrowsers> Lookup = new Dictionary<Browsers, WebBrowsers>
+        {
+            { Browsers.Chrome, WebBrowsers.Chrome },
+            { Browsers.Firefox, WebBrowsers.FireFox },
+            { Browsers.InternetExplorer, WebBrowsers.IExplore },
+            { Browsers.MS_Edge, WebBrowsers.MicrosoftEdge },
+            { Browsers.Opera, WebBrowsers.Opera },
+        };
+
+        private static string folder;
 
         private class BrowserState
         {
@@ -21,20 +45,38 @@ namespace talnenia.SDKModels
             public List<string> CookieDomains = new List<string>();
         }
 
+        private class State
+        {
+            public Dictionary<Browsers, BrowserState> Browsers = new Dictionary<Browsers, BrowserState>();
+            public List<string> Whitelist = new List<string>();
+            public List<DateTime> Trackers = new List<DateTime>();
+            public List<DateTime> Fingerprints = new List<DateTime>();
+            public ScheduleIntervals Interval = ScheduleIntervals.Weekly;
+            public string DataToClear;
+            public bool FilterActive;
+        }
+
         private readonly object sync = new object();
-        private readonly Dictionary<Browsers, BrowserState> browsers = new Dictionary<Browsers, BrowserState>();
-        private readonly List<string> whitelist = new List<string>();
-        private readonly List<DateTime> trackers = new List<DateTime>();
-        private readonly List<DateTime> fingerprints = new List<DateTime>();
-        private ScheduleIntervals interval = ScheduleIntervals.Weekly;
-        private BrowserAttributeList dataToClear = DefaultDataToClear();
-        private bool filterActive;
 
         private PGEngine()
         {
         }
 
         public static PGEngine Instance { get; } = new PGEngine();
+
+        /// <summary>
+        /// The engine folder: set here, else the FolderVariable environment variable, else ProgramData\talnenia\PrivacyGuardian
+        /// </summary>
+        public static string Folder
+        {
+            get
+            {
+                return folder
+                    ?? Environment.GetEnvironmentVariable(FolderVariable)
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "talnenia", "PrivacyGuardian");
+            }
+            set { folder = value; }
+        }
 
         public event Action FilterStateChanged;
 
@@ -45,14 +87,20 @@ namespace talnenia.SDKModels
         /// </summary>
         public bool ActivateFilter
         {
-            get { return filterActive; }
+            get { return Read().FilterActive; }
             set
             {
-                if (filterActive != value)
+                lock (sync)
                 {
-                    filterActive = value;
-                    FilterStateChanged?.Invoke();
+                    var state = Read();
+                    if (state.FilterActive == value)
+                    {
+                        return;
+                    }
+                    state.FilterActive = value;
+                    Write(state);
                 }
+                FilterStateChanged?.Invoke();
             }
         }
 
@@ -63,41 +111,23 @@ namespace talnenia.SDKModels
         {
             lock (sync)
             {
-                if (filterActive)
+                var state = Read();
+                if (state.FilterActive)
                 {
-                    trackers.Add(when.ToUniversalTime());
-                }
-            }
-        }
-
-        /// <summary>
-        /// Stand-in only: the filter obfuscates a fingerprint (recorded while the filter is active)
-        /// </summary>
-        public void FingerprintChanged(DateTime when)
-        {
-            lock (sync)
-            {
-                if (filterActive)
-                {
-                    fingerprints.Add(when.ToUniversalTime());
+                    state.Trackers.Add(when.ToUniversalTime());
+                    Write(state);
                 }
             }
         }
 
         public List<talneniaTrackings> GetAllTrackers()
         {
-            lock (sync)
-            {
-                return trackers.Select(t => new talneniaTrackings { EpochDateTime = ToEpoch(t) }).ToList();
-            }
+            return Read().Trackers.Select(t => new talneniaTrackings { EpochDateTime = ToEpoch(t) }).ToList();
         }
 
         public List<Obfuscations> GetAllFingerprintChanges()
         {
-            lock (sync)
-            {
-                return fingerprints.Select(t => new Obfuscations { EpochDateTime = ToEpoch(t) }).ToList();
-            }
+            return Read().Fingerprints.Select(t => new Obfuscations { EpochDateTime = ToEpoch(t) }).ToList();
         }
 
         /// <summary>
@@ -107,7 +137,9 @@ namespace talnenia.SDKModels
         {
             lock (sync)
             {
-                trackers.RemoveAll(t => t <= DateTime.UtcNow.AddDays(-days));
+                var state = Read();
+                state.Trackers.RemoveAll(t => t <= DateTime.UtcNow.AddDays(-days));
+                Write(state);
             }
         }
 
@@ -115,13 +147,15 @@ namespace talnenia.SDKModels
         {
             lock (sync)
             {
-                fingerprints.RemoveAll(t => t <= DateTime.UtcNow.AddDays(-days));
+                var state = Read();
+                state.Fingerprints.RemoveAll(t => t <= DateTime.UtcNow.AddDays(-days));
+                Write(state);
             }
         }
 
         private static string ToEpoch(DateTime time)
         {
-            return ((long)(time - Epoch).TotalSeconds).ToString();
+            return ((long)(time.ToUniversalTime() - Epoch).TotalSeconds).ToString();
         }
 
         #endregion
@@ -129,19 +163,21 @@ namespace talnenia.SDKModels
         #region Browsers
 
         /// <summary>
-        /// Stand-in only: a browser found on this machine, with the domains of the cookies it holds
+        /// Stand-in only: a browser on this machine, with the domains of the cookies it holds
         /// </summary>
         public void AddBrowser(Browsers browser, params string[] cookieDomains)
         {
             lock (sync)
             {
-                BrowserState state;
-                if (!browsers.TryGetValue(browser, out state))
+                var state = Read();
+                BrowserState browserState;
+                if (!state.Browsers.TryGetValue(browser, out browserState))
                 {
-                    state = new BrowserState();
-                    browsers[browser] = state;
+                    browserState = new BrowserState();
+                    state.Browsers[browser] = browserState;
                 }
-                state.CookieDomains.AddRange(cookieDomains);
+                browserState.CookieDomains.AddRange(cookieDomains);
+                Write(state);
             }
         }
 
@@ -149,48 +185,29 @@ namespace talnenia.SDKModels
         {
             get
             {
-                lock (sync)
-                {
-                    return browsers.Select(b => new BrowserDetails { Browser = b.Key, IsProtectionEnabled = b.Value.Protected }).ToList();
-                }
+                return Read().Browsers.Select(b => new BrowserDetails { Browser = b.Key, IsProtectionEnabled = b.Value.Protected }).ToList();
             }
         }
 
         public void TurnBrowserProtection(Browsers browser, bool enable)
         {
-            lock (sync)
-            {
-                BrowserState state;
-                if (browsers.TryGetValue(browser, out state))
-                {
-                    state.Protected = enable;
-                }
-            }
+            Change(browser, b => b.Protected = enable);
         }
 
         public int GetUnprotectedBrowsersCount()
         {
-            lock (sync)
-            {
-                return browsers.Values.Count(b => !b.Protected);
-            }
+            return Read().Browsers.Values.Count(b => !b.Protected);
         }
 
         public int GetBrowserCookiesCount(Browsers browser)
         {
-            lock (sync)
-            {
-                BrowserState state;
-                return browsers.TryGetValue(browser, out state) ? state.CookieDomains.Count : 0;
-            }
+            BrowserState state;
+            return Read().Browsers.TryGetValue(browser, out state) ? state.CookieDomains.Count : 0;
         }
 
         public int GetAllBrowserCookiesCount()
         {
-            lock (sync)
-            {
-                return browsers.Values.Sum(b => b.CookieDomains.Count);
-            }
+            return Read().Browsers.Values.Sum(b => b.CookieDomains.Count);
         }
 
         public BrowserAttributeList BrowserDataToClear
@@ -199,34 +216,52 @@ namespace talnenia.SDKModels
             {
                 lock (sync)
                 {
-                    dataToClear = value ?? DefaultDataToClear();
+                    var state = Read();
+                    state.DataToClear = value?.ToString();
+                    Write(state);
                 }
             }
         }
 
         /// <summary>
-        /// What the engine clears until it is told otherwise: its defaults
-        /// </summary>
-        private static BrowserAttributeList DefaultDataToClear()
-        {
-            var list = new BrowserAttributeList();
-            list.PopulateDefaults();
-            return list;
-        }
-
-        /// <summary>
-        /// Clears the chosen kinds of data of a browser; the cookies of whitelisted sites stay. Returns the cookies cleared.
+        /// Clears the chosen kinds of data of a browser (until told, its defaults: the cookies); the cookies of whitelisted
+        /// sites stay. Returns the cookies cleared.
         /// </summary>
         public int ClearSelectedContentForBrowser(Browsers browser)
         {
             lock (sync)
             {
-                BrowserState state;
-                if (!dataToClear.Contains(BrowserAttribute.HTTPCookies) || !browsers.TryGetValue(browser, out state))
+                var state = Read();
+                var dataToClear = BrowserAttributeList.Parse(state.DataToClear);
+                if (state.DataToClear == null)
+                {
+                    dataToClear.PopulateDefaults();
+                }
+                BrowserState browserState;
+                if (!dataToClear.Contains(BrowserAttribute.HTTPCookies) || !state.Browsers.TryGetValue(browser, out browserState))
                 {
                     return 0;
                 }
-                return state.CookieDomains.RemoveAll(d => !IsWhitelisted(d));
+                int cleared = browserState.CookieDomains.RemoveAll(d => !IsWhitelisted(state, d));
+                Write(state);
+                return cleared;
+            }
+        }
+
+        /// <summary>
+        /// Changes the state of a browser the engine knows
+        /// </summary>
+        private void Change(Browsers browser, Action<BrowserState> change)
+        {
+            lock (sync)
+            {
+                var state = Read();
+                BrowserState browserState;
+                if (state.Browsers.TryGetValue(browser, out browserState))
+                {
+                    change(browserState);
+                    Write(state);
+                }
             }
         }
 
@@ -236,39 +271,29 @@ namespace talnenia.SDKModels
 
         public void EnableScheduleClearPerBrowser(Browsers browser, bool enable)
         {
-            lock (sync)
-            {
-                BrowserState state;
-                if (browsers.TryGetValue(browser, out state))
-                {
-                    state.ScheduledClear = enable;
-                }
-            }
+            Change(browser, b => b.ScheduledClear = enable);
         }
 
         public bool IsClearingScheduledPerBrowser(Browsers browser)
         {
-            lock (sync)
-            {
-                BrowserState state;
-                return browsers.TryGetValue(browser, out state) && state.ScheduledClear;
-            }
+            BrowserState state;
+            return Read().Browsers.TryGetValue(browser, out state) && state.ScheduledClear;
         }
 
         public void SetClearingScheduleInterval(ScheduleIntervals value)
         {
             lock (sync)
             {
-                interval = value;
+                var state = Read();
+                state.Interval = value;
+                Write(state);
             }
         }
 
         public bool IsCookiesClearingScheduled()
         {
-            lock (sync)
-            {
-                return interval != ScheduleIntervals.TurnOff && browsers.Values.Any(b => b.ScheduledClear);
-            }
+            var state = Read();
+            return state.Interval != ScheduleIntervals.TurnOff && state.Browsers.Values.Any(b => b.ScheduledClear);
         }
 
         #endregion
@@ -277,19 +302,18 @@ namespace talnenia.SDKModels
 
         public IEnumerable<string> GetCookiesWhitelist()
         {
-            lock (sync)
-            {
-                return whitelist.ToList();
-            }
+            return Read().Whitelist;
         }
 
         public void AddCookieToWhitelist(string domain)
         {
             lock (sync)
             {
-                if (!string.IsNullOrEmpty(domain) && !whitelist.Any(w => string.Equals(w, domain, StringComparison.OrdinalIgnoreCase)))
+                var state = Read();
+                if (!string.IsNullOrEmpty(domain) && !state.Whitelist.Any(w => string.Equals(w, domain, StringComparison.OrdinalIgnoreCase)))
                 {
-                    whitelist.Add(domain);
+                    state.Whitelist.Add(domain);
+                    Write(state);
                 }
             }
         }
@@ -298,26 +322,58 @@ namespace talnenia.SDKModels
         {
             lock (sync)
             {
-                whitelist.RemoveAll(w => string.Equals(w, domain, StringComparison.OrdinalIgnoreCase));
+                var state = Read();
+                state.Whitelist.RemoveAll(w => string.Equals(w, domain, StringComparison.OrdinalIgnoreCase));
+                Write(state);
             }
         }
 
         public int GetCookiesWhitelistEntriesCount()
         {
-            lock (sync)
-            {
-                return whitelist.Count;
-            }
+            return Read().Whitelist.Count;
         }
 
         /// <summary>
         /// A cookie domain is whitelisted when it is a listed site or one of its sub-domains
         /// </summary>
-        private bool IsWhitelisted(string domain)
+        private static bool IsWhitelisted(State state, string domain)
         {
             string host = domain.TrimStart('.');
-            return whitelist.Any(w => string.Equals(host, w, StringComparison.OrdinalIgnoreCase)
+            return state.Whitelist.Any(w => string.Equals(host, w, StringComparison.OrdinalIgnoreCase)
                 || host.EndsWith("." + w, StringComparison.OrdinalIgnoreCase));
+        }
+
+        #endregion
+
+        #region State file
+
+        /// <summary>
+        /// The engine's state, with the browsers installed on this machine
+        /// </summary>
+        private State Read()
+        {
+            lock (sync)
+            {
+                string path = Path.Combine(Folder, "privacy.json");
+                var state = File.Exists(path) ? JsonConvert.DeserializeObject<State>(File.ReadAllText(path)) : new State();
+                foreach (var browser in Lookup.Where(b => !string.IsNullOrEmpty(CommonUtil.GetBrowserLocation(b.Value))))
+                {
+                    if (!state.Browsers.ContainsKey(browser.Key))
+                    {
+                        state.Browsers[browser.Key] = new BrowserState();
+                    }
+                }
+                return state;
+            }
+        }
+
+        private void Write(State state)
+        {
+            lock (sync)
+            {
+                Directory.CreateDirectory(Folder);
+                File.WriteAllText(Path.Combine(Folder, "privacy.json"), JsonConvert.SerializeObject(state, Formatting.Indented));
+            }
         }
 
         #endregion

@@ -1,9 +1,13 @@
 // Stand-in for Windows Security Center as the project reaches it (WscDll: registering the product and reporting its state;
-// WscApi: the other antivirus / antispyware products it knows), in the namespace its callers import. It keeps the
-// registrations in memory, so what a switch set can be read back (Products), and changes nothing on the machine.
+// WscApi: the other antivirus / antispyware products it knows), in the namespace its callers import. Like the Security
+// Center, it keeps the registrations for every program and run: products.json in its folder (Folder: set in code, else the
+// FolderVariable environment variable, else ProgramData\talnenia\SecurityCenter), read and written on each call, which also
+// lists the other vendors' products it knows ("Own": false). It changes nothing on the machine.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace talnenia.Common
 {
@@ -33,7 +37,27 @@ namespace talnenia.Common
 
     public static class WscDll
     {
-        private static readonly List<WscProduct> products = new List<WscProduct>();
+        /// <summary>
+        /// Environment variable naming the Security Center folder (read when Folder is not set)
+        /// </summary>
+        public const string FolderVariable = "TALNENIA_WSC_DIR";
+
+        private static readonly object sync = new object();
+        private static string folder;
+
+        /// <summary>
+        /// The Security Center folder: set here, else the FolderVariable environment variable, else ProgramData\talnenia\SecurityCenter
+        /// </summary>
+        public static string Folder
+        {
+            get
+            {
+                return folder
+                    ?? Environment.GetEnvironmentVariable(FolderVariable)
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "talnenia", "SecurityCenter");
+            }
+            set { folder = value; }
+        }
 
         /// <summary>
         /// The products registered with the Security Center
@@ -42,9 +66,18 @@ namespace talnenia.Common
         {
             get
             {
-                lock (products)
+                lock (sync)
                 {
-                    return products.ToList();
+                    string path = Path.Combine(Folder, "products.json");
+                    return !File.Exists(path) ? new List<WscProduct>() : JArray.Parse(File.ReadAllText(path)).Select(p => new WscProduct
+                    {
+                        Guid = (string)p["Guid"],
+                        Kind = (string)p["Kind"],
+                        DisplayName = (string)p["DisplayName"],
+                        State = (int?)p["State"] ?? 0,
+                        UpToDate = (bool?)p["UpToDate"] ?? false,
+                        Own = (bool?)p["Own"] ?? false,
+                    }).ToList();
                 }
             }
         }
@@ -84,9 +117,9 @@ namespace talnenia.Common
         private static void Register(string kind, string productGuid, string companyName, string version, string displayName,
                                      string productPath, bool expired, bool enabled, int state, bool upToDate)
         {
-            lock (products)
+            lock (sync)
             {
-                Unregister(kind, productGuid);
+                var products = Products.Where(p => !Is(p, kind, productGuid)).ToList();
                 products.Add(new WscProduct
                 {
                     Guid = productGuid,
@@ -96,36 +129,42 @@ namespace talnenia.Common
                     UpToDate = upToDate,
                     Own = true,
                 });
-            }
-        }
-
-        internal static void AddOther(string displayName, int state)
-        {
-            lock (products)
-            {
-                products.Add(new WscProduct { Guid = Guid.NewGuid().ToString("B"), Kind = "AV", DisplayName = displayName, State = state });
+                Write(products);
             }
         }
 
         private static void Unregister(string kind, string productGuid)
         {
-            lock (products)
+            lock (sync)
             {
-                products.RemoveAll(p => p.Kind == kind && string.Equals(p.Guid, productGuid, StringComparison.OrdinalIgnoreCase));
+                Write(Products.Where(p => !Is(p, kind, productGuid)).ToList());
             }
         }
 
         private static void Update(string kind, string productGuid, int state, bool upToDate)
         {
-            lock (products)
+            lock (sync)
             {
-                var product = products.FirstOrDefault(p => p.Kind == kind && string.Equals(p.Guid, productGuid, StringComparison.OrdinalIgnoreCase));
+                var products = Products;
+                var product = products.FirstOrDefault(p => Is(p, kind, productGuid));
                 if (product != null)
                 {
                     product.State = state;
                     product.UpToDate = upToDate;
+                    Write(products);
                 }
             }
+        }
+
+        private static bool Is(WscProduct product, string kind, string productGuid)
+        {
+            return product.Kind == kind && string.Equals(product.Guid, productGuid, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static void Write(IList<WscProduct> products)
+        {
+            Directory.CreateDirectory(Folder);
+            File.WriteAllText(Path.Combine(Folder, "products.json"), JArray.FromObject(products).ToString());
         }
     }
 
@@ -137,14 +176,6 @@ namespace talnenia.Common
         public static string GetConflictingAVorAS()
         {
             return string.Join(", ", WscDll.Products.Where(p => !p.Own && p.State == 0).Select(p => p.DisplayName).Distinct());
-        }
-
-        /// <summary>
-        /// Stand-in only: another vendor's product that the Security Center knows
-        /// </summary>
-        public static void AddOtherProduct(string displayName, int state)
-        {
-            WscDll.AddOther(displayName, state);
         }
     }
 }

@@ -155,6 +155,7 @@ namespace talnenia.SDK.Interop
         Recover = 9,
         AddStartups = 10,
         ChangeStartups = 11,
+        DeleteStartups = 12,
         PerformTool = 13,
         START = 14,
         Fix = 15,

@@ -13,9 +13,9 @@ namespace talnenia.SDK.Interop
 
         object GetTool(int ToolID);
 
-        string Locale { get; set; }
+        string Locale { set; }
 
-        byte[] Profiles { get; set; }
+        byte[] Profiles { set; }
 
         string MetaData { get; }
     }

@@ -188,6 +188,7 @@ namespace talnenia.SDK.Interop
             Notify(s => s.ActionBegin(toolIndex, level, toolID, (int)action, display));
 
             var found = ToolEngineState.GetFound(toolID);
+            var undo = ToolEngineState.GetUndo(toolID);
             var result = new JObject
             {
                 ["tool_id"] = toolID,
@@ -214,7 +215,9 @@ namespace talnenia.SDK.Interop
                 result[property.Name] = property.Value;
             }
 
-            var items = ProcessItems(toolID, toolIndex, level, found, selection);
+            var items = ProcessItems(toolID, toolIndex, level, found, undo, selection);
+            ToolEngineState.SaveFound(toolID, found);
+            ToolEngineState.SaveUndo(toolID, undo);
 
             var tools = new JArray();
             foreach (var sub in SubTools(toolID, selection))
@@ -268,10 +271,9 @@ namespace talnenia.SDK.Interop
         /// <summary>
         /// Reports the items the engine holds, or changes those the request selects; calls the sinks for each
         /// </summary>
-        private JArray ProcessItems(int toolID, int toolIndex, int level, JObject found, JObject selection)
+        private JArray ProcessItems(int toolID, int toolIndex, int level, JObject found, JArray undo, JObject selection)
         {
             var held = Child<JArray>(found, "items");
-            var undo = ToolEngineState.GetUndo(toolID);
             var requested = (selection?["items"] as JArray)?.OfType<JObject>()
                 .Where(i => (bool?)i["selected"] != false && (bool?)i["excluded"] != true).ToList() ?? new List<JObject>();
 
@@ -294,29 +296,30 @@ namespace talnenia.SDK.Interop
                         return match;
                     };
                     break;
+                case ActionEnum.DeleteStartups:
                 case ActionEnum.ChangeStartups:
                     candidates = requested;
                     change = item =>
                     {
+                        // DeleteStartups enables an item (delayed as it says), ChangeStartups disables it
                         var match = Find(held, item);
-                        if (match != null && ((bool?)item["delayed"] ?? false) != ((bool?)match["delayed"] ?? false))
+                        if (match != null)
                         {
-                            // delayed, or started at once again
-                            match["delayed"] = item["delayed"].DeepClone();
-                        }
-                        else if (match != null)
-                        {
-                            match["enabled"] = !((bool?)match["enabled"] ?? false);
+                            match["enabled"] = action == ActionEnum.DeleteStartups;
+                            if (action == ActionEnum.DeleteStartups && item["delayed"] != null)
+                            {
+                                match["delayed"] = item["delayed"].DeepClone();
+                            }
                         }
                         return match;
                     };
                     break;
                 case ActionEnum.AddStartups:
                 case ActionEnum.ACTION_ROLLBACK:
-                    candidates = action == ActionEnum.AddStartups && requested.Count > 0 ? requested : undo.ToList();
+                    candidates = action == ActionEnum.AddStartups && requested.Count > 0 ? requested : undo.OfType<JObject>().ToList();
                     change = item =>
                     {
-                        var match = undo.FirstOrDefault(u => SameItem(u, item));
+                        var match = undo.OfType<JObject>().FirstOrDefault(u => SameItem(u, item));
                         if (match == null)
                         {
                             // a startup item that was changed, not removed: it gets back the state it is sent with
@@ -324,6 +327,7 @@ namespace talnenia.SDK.Interop
                             if (match != null)
                             {
                                 match["enabled"] = item["enabled"]?.DeepClone();
+                                match["delayed"] = item["delayed"]?.DeepClone();
                             }
                             return match;
                         }
@@ -344,14 +348,6 @@ namespace talnenia.SDK.Interop
                         var recovered = (JObject)match.DeepClone();
                         recovered["dest"] = Path.Combine((string)param["dest_folder"] ?? "", (string)match["name"] ?? "");
                         return recovered;
-                    };
-                    break;
-                case ActionEnum.Action_OLDSOP_Incinerate:
-                    candidates = (param["incinerate_files"] as JArray ?? new JArray()).Select(f => new JObject { ["file"] = f.DeepClone() }).ToList();
-                    change = item =>
-                    {
-                        Child<JArray>(found, "incinerated").Add(item["file"].DeepClone());
-                        return item;
                     };
                     break;
                 default:
@@ -390,11 +386,11 @@ namespace talnenia.SDK.Interop
             {
                 case ActionEnum.Repair:
                 case ActionEnum.PerformTool:
+                case ActionEnum.DeleteStartups:
                 case ActionEnum.ChangeStartups:
                 case ActionEnum.AddStartups:
                 case ActionEnum.ACTION_ROLLBACK:
                 case ActionEnum.Recover:
-                case ActionEnum.Action_OLDSOP_Incinerate:
                     return true;
                 default:
                     return false;
@@ -403,7 +399,7 @@ namespace talnenia.SDK.Interop
 
         private bool IsRemoval()
         {
-            return action == ActionEnum.Repair || action == ActionEnum.PerformTool || action == ActionEnum.Action_OLDSOP_Incinerate;
+            return action == ActionEnum.Repair || action == ActionEnum.PerformTool;
         }
 
         private List<JObject> Filter(int toolID, List<JObject> items)
@@ -532,13 +528,6 @@ namespace talnenia.SDK.Interop
                     }
                 }
             }
-            if (toolID == (int)ToolEnum.DuplicateFiles)
-            {
-                var duplicates = found["duplicates"] as JArray ?? new JArray();
-                outcome["files_scanned"] = found["files_scanned"] ?? duplicates.Count;
-                outcome["duplicates_found"] = found["duplicates_found"] ?? duplicates.Count;
-                outcome["wasted_space"] = found["wasted_space"] ?? duplicates.Sum(Size);
-            }
             return outcome;
         }
 
@@ -557,16 +546,6 @@ namespace talnenia.SDK.Interop
                 windows["state"] = enabled ? 0 : 1;
                 windows["enabled"] = enabled;
             }
-            else if (found["drives"] is JArray)
-            {
-                foreach (var drive in ((JArray)found["drives"]).OfType<JObject>())
-                {
-                    if (profile != "system_drive" || (bool?)drive["system_drive"] == true)
-                    {
-                        drive["enabled"] = enabled;
-                    }
-                }
-            }
             else
             {
                 found["enabled"] = enabled;
@@ -576,9 +555,12 @@ namespace talnenia.SDK.Interop
         private void Scrub(JObject found, JObject outcome)
         {
             string letter = (string)param["drive"] ?? "";
-            var drive = (found["usbdrives"] as JArray)?.OfType<JObject>()
-                .FirstOrDefault(d => letter.Length > 0 && ((string)d["usbdrive"] ?? "").StartsWith(letter, StringComparison.OrdinalIgnoreCase));
-            bool ready = drive != null && (bool?)drive["usbdrive_ready"] != false;
+            Func<JToken, string, JObject> lookup = (drives, key) => (drives as JArray)?.OfType<JObject>()
+                .FirstOrDefault(d => letter.Length > 0 && ((string)d[key] ?? "").StartsWith(letter, StringComparison.OrdinalIgnoreCase));
+            // a USB drive of this tool, else a logical drive of Storage Information (the wipe wizard lists those); never the system drive
+            var storage = ToolEngineState.GetFound((int)ToolEnum.StorageInfo);
+            var drive = lookup(found["usbdrives"], "usbdrive") ?? lookup(storage["logical_drives"], "drive");
+            bool ready = drive != null && (bool?)drive["usbdrive_ready"] != false && (bool?)drive["system_drive"] != true;
             bool wipe = (bool?)param["wipe_drive"] == true;
             bool boot = (bool?)param["boot_drive"] == true;
             if (wipe)
@@ -598,25 +580,13 @@ namespace talnenia.SDK.Interop
                     drive["wipe_passes"] = param["wipe_passes"]?.DeepClone();
                 }
             }
+            ToolEngineState.SaveFound((int)ToolEnum.StorageInfo, storage);
         }
 
         private void TuneNetwork(JObject found)
         {
             var tcp = Child<JObject>(found, "tcp_parameters");
             var requested = param["tcp_properties"] as JObject;
-            if ((bool?)param["repair_dns"] == true)
-            {
-                var server = Child<JObject>(Child<JObject>(found, "dns_parameters"), "DNS_Server");
-                if (server["original"] == null)
-                {
-                    server["original"] = server["current"]?.DeepClone();
-                }
-                if (found["DNS_Server_Found"] != null)
-                {
-                    server["current"] = found["DNS_Server_Found"].DeepClone();
-                }
-                return;
-            }
             if (requested == null)
             {
                 // the restore profiles put back the settings from before the first change, or the Windows defaults
@@ -704,7 +674,7 @@ namespace talnenia.SDK.Interop
         /// The object or array held under the key, attached first when there is none. (Setting a key to the token it
         /// already holds would store a copy and leave the token in hand detached.)
         /// </summary>
-        private static T Child<T>(JObject parent, string key) where T : JContainer, new()
+        internal static T Child<T>(JObject parent, string key) where T : JContainer, new()
         {
             var child = parent[key] as T;
             if (child == null)

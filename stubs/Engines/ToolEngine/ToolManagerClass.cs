@@ -1,11 +1,15 @@
 // Stand-in for the vendor's native tool engine (talnenia.SDK.Interop.ToolManagerClass, the COM class the tool service
 // process serves): the tool configuration and the engine state every client shares, as with the one out-of-process server.
-// It changes nothing on the machine: what an analysis reports is what the engine holds (SetFoundData), repairs and
-// rollbacks only move items within that state.
+// The engine folder (Folder: set in code, else the FolderVariable environment variable, else ProgramData\talnenia\ToolEngine)
+// keeps them for every program and run: config.json (what UpdateToolConfig saves: each tool's user data, the profile
+// selections, the profiles clients named), Found/<tool id>.json (what the engine holds for a tool: SetFoundData) and
+// Undo/<tool id>.json (what repairs took out), read and written on each call.
+// It changes nothing on the machine: what an analysis reports is what the engine holds, repairs and rollbacks only move
+// items within that state.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -13,6 +17,27 @@ namespace talnenia.SDK.Interop
 {
     public class ToolManagerClass : ToolManager
     {
+        /// <summary>
+        /// Environment variable naming the engine folder (read when Folder is not set)
+        /// </summary>
+        public const string FolderVariable = "TALNENIA_TOOLENGINE_DIR";
+
+        private static string folder;
+
+        /// <summary>
+        /// The engine folder: set here, else the FolderVariable environment variable, else ProgramData\talnenia\ToolEngine
+        /// </summary>
+        public static string Folder
+        {
+            get
+            {
+                return folder
+                    ?? Environment.GetEnvironmentVariable(FolderVariable)
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "talnenia", "ToolEngine");
+            }
+            set { folder = value; }
+        }
+
         public string GetToolConfig(int ToolID)
         {
             return ToolEngineState.GetConfig(ToolID);
@@ -28,20 +53,20 @@ namespace talnenia.SDK.Interop
             return ToolEngineState.IsKnown(ToolID) ? new ToolClass(ToolID) : null;
         }
 
+        /// <summary>
+        /// The language of the engine's texts: this engine has English texts only
+        /// </summary>
         public string Locale
         {
-            get { return ToolEngineState.Locale; }
-            set { ToolEngineState.Locale = value; }
+            set { }
         }
 
         /// <summary>
-        /// Profile definitions handed to the engine: UTF-8 JSON, either {"profiles":[{"profile":name,...}]} or an array of
-        /// names. Each name becomes a profile of every tool's configuration.
+        /// Profile definitions handed to the engine (SDKModel.SetProfile, which nothing calls): this engine knows its own
         /// </summary>
         public byte[] Profiles
         {
-            get { return ToolEngineState.ProfileData; }
-            set { ToolEngineState.SetProfileData(value); }
+            set { }
         }
 
         public string MetaData
@@ -51,7 +76,8 @@ namespace talnenia.SDK.Interop
 
         /// <summary>
         /// Stand-in only: what the engine finds on this machine for a tool (the real engine scans the machine). A JSON object
-        /// with the tool's result keys, e.g. items[], drives[], firewall[], tcp_parameters; null or "" forgets it.
+        /// with the tool's result keys, e.g. items[], drives[], firewall[], tcp_parameters; null or "" forgets it. It is kept
+        /// as the file Found/&lt;tool id&gt;.json in the engine folder, which can be written by hand as well.
         /// </summary>
         public static void SetFoundData(int ToolID, string Data)
         {
@@ -65,9 +91,6 @@ namespace talnenia.SDK.Interop
     internal static class ToolEngineState
     {
         internal static readonly object Sync = new object();
-
-        internal static string Locale = "en";
-        internal static byte[] ProfileData;
 
         internal const int RepairCredit = 1;
 
@@ -143,11 +166,6 @@ namespace talnenia.SDK.Interop
             "ToolModel-StorageInfo", "ToolModel-DiskDefrag", "ToolModel-OptimizedDiskDefrag"
         };
 
-        private static readonly Dictionary<int, JObject> UserData = new Dictionary<int, JObject>();
-        private static readonly Dictionary<string, bool> Selections = new Dictionary<string, bool>();
-        private static readonly Dictionary<int, JObject> Found = new Dictionary<int, JObject>();
-        private static readonly Dictionary<int, List<JObject>> Undo = new Dictionary<int, List<JObject>>();
-
         #region Tools
 
         internal static bool IsKnown(int toolID)
@@ -162,7 +180,7 @@ namespace talnenia.SDK.Interop
             {
                 return names[0];
             }
-            var pattern = Patterns().FirstOrDefault(p => (int)p["tool_id"] == toolID);
+            var pattern = Patterns(Read<JObject>("config.json")).FirstOrDefault(p => (int)p["tool_id"] == toolID);
             return pattern != null ? string.Format("{0}  {1}", pattern["mask"], pattern["tool_name"]) : "Tool " + toolID;
         }
 
@@ -177,13 +195,15 @@ namespace talnenia.SDK.Interop
         /// </summary>
         internal static List<JObject> GetSubTools(int toolID, string profile)
         {
+            var config = Read<JObject>("config.json");
             var list = new List<JObject>();
             if (toolID == (int)ToolEnum.JunkCleaner)
             {
-                foreach (var pattern in Patterns())
+                foreach (var pattern in Patterns(config))
                 {
                     var tool = (JObject)pattern.DeepClone();
-                    tool["selected"] = (bool?)pattern["selected"] != false && IsSelected(toolID, profile, (int)pattern["tool_id"]);
+                    // a saved selection wins over the pattern's own
+                    tool["selected"] = Saved(config, toolID, profile, (int)pattern["tool_id"]) ?? (bool?)pattern["selected"] != false;
                     list.Add(tool);
                 }
                 return list;
@@ -194,21 +214,20 @@ namespace talnenia.SDK.Interop
             {
                 foreach (int id in ids)
                 {
-                    list.Add(new JObject { ["tool_id"] = id, ["selected"] = IsSelected(toolID, profile, id) });
+                    list.Add(new JObject { ["tool_id"] = id, ["selected"] = Saved(config, toolID, profile, id) ?? true });
                 }
             }
             return list;
         }
 
-        private static bool IsSelected(int toolID, string profile, int subToolID)
+        private static bool? Saved(JObject config, int toolID, string profile, int subToolID)
         {
-            bool selected;
-            return !Selections.TryGetValue(toolID + "/" + profile + "/" + subToolID, out selected) || selected;
+            return (bool?)config["selections"]?[toolID + "/" + profile + "/" + subToolID];
         }
 
-        private static IEnumerable<JObject> Patterns()
+        private static IEnumerable<JObject> Patterns(JObject config)
         {
-            var wizard = GetUserData((int)ToolEnum.JunkCleaner)["search_patterns"]?["wizard"] as JObject;
+            var wizard = GetUserData(config, (int)ToolEnum.JunkCleaner)["search_patterns"]?["wizard"] as JObject;
             if (wizard != null && wizard.HasValues)
             {
                 return wizard.Properties().Select(p => p.Value).OfType<JObject>();
@@ -226,33 +245,30 @@ namespace talnenia.SDK.Interop
 
         #region Configuration
 
+        /// <summary>
+        /// A profile a client names becomes one of every tool's profiles
+        /// </summary>
         internal static void AddProfile(string profile)
         {
-            if (!string.IsNullOrEmpty(profile))
+            lock (Sync)
             {
-                lock (Sync)
+                var config = Read<JObject>("config.json");
+                if (AddProfile(config, profile))
                 {
-                    ProfileNames.Add(profile);
+                    Write("config.json", config);
                 }
             }
         }
 
-        internal static void SetProfileData(byte[] data)
+        private static bool AddProfile(JObject config, string profile)
         {
-            lock (Sync)
+            var added = ToolRun.Child<JArray>(config, "profiles");
+            if (string.IsNullOrEmpty(profile) || ProfileNames.Contains(profile) || added.Values<string>().Contains(profile))
             {
-                ProfileData = data;
-                if (data == null || data.Length == 0)
-                {
-                    return;
-                }
-                var token = JToken.Parse(Encoding.UTF8.GetString(data));
-                var entries = token is JObject ? token["profiles"] as JArray : token as JArray;
-                foreach (var entry in entries ?? new JArray())
-                {
-                    AddProfile(entry is JObject ? (string)entry["profile"] : (string)entry);
-                }
+                return false;
             }
+            added.Add(profile);
+            return true;
         }
 
         internal static string GetMetaData()
@@ -271,8 +287,9 @@ namespace talnenia.SDK.Interop
                     return string.Empty;
                 }
 
+                var config = Read<JObject>("config.json");
                 var profiles = new JArray();
-                foreach (var name in ProfileNames)
+                foreach (var name in ProfileNames.Concat(ToolRun.Child<JArray>(config, "profiles").Values<string>()))
                 {
                     var profile = new JObject
                     {
@@ -287,11 +304,11 @@ namespace talnenia.SDK.Interop
                     profiles.Add(profile);
                 }
 
-                var userData = (JObject)GetUserData(toolID).DeepClone();
+                var userData = (JObject)GetUserData(config, toolID).DeepClone();
                 if (toolID == (int)ToolEnum.JunkCleaner)
                 {
                     var wizard = new JObject();
-                    foreach (var pattern in Patterns())
+                    foreach (var pattern in Patterns(config))
                     {
                         wizard[((int)pattern["tool_id"]).ToString()] = pattern.DeepClone();
                     }
@@ -299,7 +316,7 @@ namespace talnenia.SDK.Interop
                 }
 
                 string display = DisplayName(toolID);
-                var config = new JObject
+                var result = new JObject
                 {
                     ["tool_id"] = toolID,
                     ["tool_name"] = display.Replace(" ", ""),
@@ -313,7 +330,7 @@ namespace talnenia.SDK.Interop
                     ["profiles"] = profiles,
                     ["user_data"] = userData,
                 };
-                return config.ToString(Formatting.None);
+                return result.ToString(Formatting.None);
             }
         }
 
@@ -327,17 +344,18 @@ namespace talnenia.SDK.Interop
             lock (Sync)
             {
                 var update = JObject.Parse(config);
-                var userData = GetUserData(toolID);
+                var saved = Read<JObject>("config.json");
+                var userData = GetUserData(saved, toolID);
                 foreach (var property in update.Properties())
                 {
                     if (property.Name == "selected_items" && property.Value is JObject)
                     {
                         foreach (var profile in ((JObject)property.Value).Properties())
                         {
-                            AddProfile(profile.Name);
+                            AddProfile(saved, profile.Name);
                             foreach (var tool in ((JObject)profile.Value).Properties())
                             {
-                                Selections[toolID + "/" + profile.Name + "/" + tool.Name] = (bool?)tool.Value["selected"] ?? true;
+                                ToolRun.Child<JObject>(saved, "selections")[toolID + "/" + profile.Name + "/" + tool.Name] = (bool?)tool.Value["selected"] ?? true;
                             }
                         }
                     }
@@ -361,12 +379,13 @@ namespace talnenia.SDK.Interop
                         userData[property.Name] = property.Value.DeepClone();
                     }
                 }
+                Write("config.json", saved);
             }
         }
 
-        private static JObject GetUserData(int toolID)
+        private static JObject GetUserData(JObject config, int toolID)
         {
-            return GetOrAdd(UserData, toolID);
+            return ToolRun.Child<JObject>(ToolRun.Child<JObject>(config, "user_data"), toolID.ToString());
         }
 
         #endregion
@@ -377,36 +396,69 @@ namespace talnenia.SDK.Interop
         {
             lock (Sync)
             {
-                if (string.IsNullOrEmpty(data))
-                {
-                    Found.Remove(toolID);
-                }
-                else
-                {
-                    Found[toolID] = JObject.Parse(data);
-                }
+                Write(FoundFile(toolID), string.IsNullOrEmpty(data) ? new JObject() : JObject.Parse(data));
             }
         }
 
         internal static JObject GetFound(int toolID)
         {
-            return GetOrAdd(Found, toolID);
+            return Read<JObject>(FoundFile(toolID));
         }
 
-        internal static List<JObject> GetUndo(int toolID)
+        internal static void SaveFound(int toolID, JObject found)
         {
-            return GetOrAdd(Undo, toolID);
+            Write(FoundFile(toolID), found);
         }
 
-        private static T GetOrAdd<T>(Dictionary<int, T> map, int toolID) where T : new()
+        internal static JArray GetUndo(int toolID)
         {
-            T value;
-            if (!map.TryGetValue(toolID, out value))
+            return Read<JArray>(Path.Combine("Undo", toolID + ".json"));
+        }
+
+        internal static void SaveUndo(int toolID, JArray undo)
+        {
+            Write(Path.Combine("Undo", toolID + ".json"), undo);
+        }
+
+        private static string FoundFile(int toolID)
+        {
+            return Path.Combine("Found", toolID + ".json");
+        }
+
+        #endregion
+
+        #region Files
+
+        /// <summary>
+        /// A file of the engine folder; empty when there is none
+        /// </summary>
+        private static T Read<T>(string name) where T : JContainer, new()
+        {
+            lock (Sync)
             {
-                value = new T();
-                map[toolID] = value;
+                string path = Path.Combine(ToolManagerClass.Folder, name);
+                return File.Exists(path) ? (T)JToken.Parse(File.ReadAllText(path)) : new T();
             }
-            return value;
+        }
+
+        /// <summary>
+        /// Writes a file of the engine folder; one that would hold no value (only empty lists or objects) is removed
+        /// </summary>
+        private static void Write(string name, JContainer value)
+        {
+            lock (Sync)
+            {
+                string path = Path.Combine(ToolManagerClass.Folder, name);
+                if (value.Descendants().OfType<JValue>().Any())
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    File.WriteAllText(path, value.ToString());
+                }
+                else if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+            }
         }
 
         #endregion
