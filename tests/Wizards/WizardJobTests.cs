@@ -26,7 +26,7 @@ namespace SystemMechanic.Tests.Wizards
     {
         public WizardJobTests()
         {
-            _ = CommonTestFolder.AppData;
+            CommonTestFolder.NewEngineFolder();
         }
 
         private static void Holds(int toolID, object found)
