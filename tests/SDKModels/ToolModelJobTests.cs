@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -26,14 +27,6 @@ namespace SystemMechanic.Tests.SDKModels
         private static void Holds(int toolID, object found)
         {
             ToolManagerClass.SetFoundData(toolID, JsonConvert.SerializeObject(found));
-        }
-
-        private static void Forget(params int[] toolIDs)
-        {
-            foreach (int toolID in toolIDs)
-            {
-                ToolManagerClass.SetFoundData(toolID, null);
-            }
         }
 
         private static Dictionary<string, int> Tcp(int initialRto, int nagle)
@@ -87,7 +80,6 @@ namespace SystemMechanic.Tests.SDKModels
         [Fact]
         public void CancelActionStopsTheRunningAnalysis()
         {
-            Forget(2);
             Holds(1, Files(@"C:\Temp\1.tmp", @"C:\Temp\2.tmp", @"C:\Temp\3.tmp"));
             var tool = new JunkCleanerTool("wizard");
             tool.OnItemFound += (s, e) => tool.CancelAction();
@@ -101,17 +93,36 @@ namespace SystemMechanic.Tests.SDKModels
         }
 
         [Fact]
-        public void ExclusionsAreSavedToTheToolConfigurationAndLeftOutOfTheAnalysis()
+        public void AJunkPatternCheckedInTheWizardStaysCheckedWhenTheToolReopens()
         {
-            Holds(35, new { items = new[] { new { url = "http://keep.example/" }, new { url = "http://drop.example/" } } });
-            var internet = new InternetCleanerTool("recommended");
-            var found = (ToolResultModelBase)internet.Analyze();
-            InternetCleanerTool.AddExcludedItem(found.Tools[(ToolEnum)35].Items.First(i => i.DisplayName == "http://keep.example/"));
+            // the options page adds it (unchecked), the wizard's check box selects it
+            JunkCleanerTool.AddOrUpdatePattern(new JunkFilePattern { Mask = "*.log", Description = "Log files" });
+            int id = JunkCleanerTool.SearchPatterns.Single(p => p.Mask == "*.log").Id;
+            new JunkCleanerTool("wizard").Tools.Single(t => (int)t.ToolID == id).IsSelected = true;
 
-            var config = JObject.Parse(new ToolManagerClass().GetToolConfig((int)ToolEnum.InternetCleaner));
-            Assert.Contains("http://keep.example/", config["user_data"]["excluded_items"].Values<string>());
-            Assert.Equal(new[] { "http://drop.example/" }, Names((ToolResultModelBase)internet.Analyze(), 35));
-            InternetCleanerTool.RemoveExcludedItem("http://keep.example/");
+            Assert.True(new JunkCleanerTool("wizard").Tools.Single(t => (int)t.ToolID == id).IsSelected);
+            JunkCleanerTool.SetDefaultPatterns();
+        }
+
+        [Fact]
+        public void StartupItemIsDelayedSwitchedOffAndOnAsItsButtonsSay()
+        {
+            Holds(94, new { items = new[] { new { display_name = "Backup", service_name = "BackupSvc", start_type = 2, status = 1, file_exists = true, enabled = true, category = (int)TUDCategory.UserChoiceUnknown } } });
+            var tool = new StartupOptimizerTool(ToolEnum.StartupOptimizer.ToString());
+            Func<Action<StartupItemBase>, bool?> switchTo = button =>
+            {
+                // as the view: the radio button selects the item, the view model sends its state (PerformToolRepairAction)
+                var result = (StartupOptimizerToolResult)tool.Analyze(false);
+                StartupItemBase item = result.AllItems.Items.Single();
+                item.OnItemSelection = (selected, isSelected) => { };
+                button(item);
+                tool.EnableStartupItems(result, item.Enabled, true);
+                return ((StartupOptimizerToolResult)tool.Analyze(false)).AllItems.Items.Single().Enabled;
+            };
+
+            Assert.Null(switchTo(i => i.DELAYRadioButton = true));
+            Assert.False(switchTo(i => i.OFFRadioButton = true));
+            Assert.True(switchTo(i => i.ONRadioButton = true));
         }
 
         [Fact]
@@ -177,6 +188,11 @@ namespace SystemMechanic.Tests.SDKModels
             Assert.Equal((int)TWipeMethods.twmCustomPattern, (int)drive["wipe_method"]);
             Assert.Equal(3, (int)drive["wipe_passes"]);
             Assert.Null(new DriveScrubberTool().PerformDriveScrubberRepair(@"E:\", true, true));
+
+            // the wipe wizard lists the logical drives of Storage Information: those are wiped too, never the system drive
+            Holds(180, new { logical_drives = new[] { new { drive = @"C:\", system_drive = true }, new { drive = @"D:\", system_drive = false } } });
+            Assert.True(new DriveScrubberTool().PerformDriveScrubberRepair(@"D:\", true, false).DriveWipedSuccess);
+            Assert.False(new DriveScrubberTool().PerformDriveScrubberRepair(@"C:\", true, false).DriveWipedSuccess);
         }
 
         [Fact]

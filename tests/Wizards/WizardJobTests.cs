@@ -56,10 +56,6 @@ namespace SystemMechanic.Tests.Wizards
         [Fact]
         public void ToolboxOpensThePCCleanupWizardWhichAnalyzesAndRepairsTheSelected()
         {
-            foreach (int subTool in new[] { 2, 3, 4, 5, 31, 32, 33, 34, 35, 36, 41, 42 })
-            {
-                ToolManagerClass.SetFoundData(subTool, null);
-            }
             Holds(1, new { items = new[] { new { file = @"C:\Temp\w1.tmp", size = 100 }, new { file = @"C:\Temp\w2.tmp", size = 200 } } });
             var events = new EventAggregator();
             var repaired = new List<int>();

@@ -301,15 +301,12 @@ namespace talnenia.SDK.Interop
                     candidates = requested;
                     change = item =>
                     {
-                        // DeleteStartups enables an item (delayed as it says), ChangeStartups disables it
+                        // DeleteStartups enables an item (delayed as it says), ChangeStartups disables it (not delayed then)
                         var match = Find(held, item);
                         if (match != null)
                         {
                             match["enabled"] = action == ActionEnum.DeleteStartups;
-                            if (action == ActionEnum.DeleteStartups && item["delayed"] != null)
-                            {
-                                match["delayed"] = item["delayed"].DeepClone();
-                            }
+                            match["delayed"] = action == ActionEnum.DeleteStartups && ((bool?)item["delayed"] ?? false);
                         }
                         return match;
                     };
