@@ -69,12 +69,7 @@ namespace talnenia.SDKModels
         /// </summary>
         public static string Folder
         {
-            get
-            {
-                return folder
-                    ?? Environment.GetEnvironmentVariable(FolderVariable)
-                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "talnenia", "PrivacyGuardian");
-            }
+            get { return vsecapi.VSEEngine.ChooseFolder(folder, FolderVariable, "PrivacyGuardian"); }
             set { folder = value; }
         }
 

@@ -50,12 +50,7 @@ namespace talnenia.Common
         /// </summary>
         public static string Folder
         {
-            get
-            {
-                return folder
-                    ?? Environment.GetEnvironmentVariable(FolderVariable)
-                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "talnenia", "SecurityCenter");
-            }
+            get { return vsecapi.VSEEngine.ChooseFolder(folder, FolderVariable, "SecurityCenter"); }
             set { folder = value; }
         }
 

@@ -29,12 +29,7 @@ namespace talnenia.SDK.Interop
         /// </summary>
         public static string Folder
         {
-            get
-            {
-                return folder
-                    ?? Environment.GetEnvironmentVariable(FolderVariable)
-                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "talnenia", "ToolEngine");
-            }
+            get { return vsecapi.VSEEngine.ChooseFolder(folder, FolderVariable, "ToolEngine"); }
             set { folder = value; }
         }
 

@@ -28,13 +28,19 @@ namespace vsecapi
         /// </summary>
         public static string Folder
         {
-            get
-            {
-                return folder
-                    ?? Environment.GetEnvironmentVariable(FolderVariable)
-                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "talnenia", "vsecapi");
-            }
+            get { return ChooseFolder(folder, FolderVariable, "vsecapi"); }
             set { folder = value; }
+        }
+
+        /// <summary>
+        /// An engine's folder, as every engine stand-in chooses it: the one set in code, else the environment variable's,
+        /// else ProgramData\talnenia\&lt;name&gt;
+        /// </summary>
+        internal static string ChooseFolder(string set, string variable, string name)
+        {
+            return set
+                ?? Environment.GetEnvironmentVariable(variable)
+                ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "talnenia", name);
         }
 
         internal static string DatFile
