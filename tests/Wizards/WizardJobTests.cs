@@ -5,6 +5,7 @@ using System.Threading;
 using Microsoft.Practices.Prism.Events;
 using Newtonsoft.Json;
 using SM.DriveScrubber.ViewModels;
+using SM.Reports.ViewModels;
 using SM.SearchNRecovery.ViewModels;
 using SM.Tools;
 using SM.Tools.Wizards.ViewModels;
@@ -84,6 +85,36 @@ namespace SystemMechanic.Tests.Wizards
             Assert.Equal(1, wizard.ToolResultModel.ItemsRemoved);
             var again = (ToolResultModelBase)new JunkCleanerTool("wizard").Analyze();
             Assert.Equal(new[] { @"C:\Temp\w1.tmp" }, again.Tools[(ToolEnum)1].Items.Select(i => i.DisplayName));
+        }
+
+        [Fact]
+        public void RegistryCleanupRepairsWhatItFindsAndSafetyNetUndoPutsItBack()
+        {
+            Settings.UserData.SaveUndoRegisrtyTool = true;
+            Holds(61, new { items = new[] { new { display_name = @"HKLM\...\App Paths\gone.exe", key = @"Software\App Paths\gone.exe", root = 0x80000002L, problem = "Missing file", problem_type = 0 } } });
+            var events = new EventAggregator();
+            var wizard = new WizardParentViewModel(events, null);
+            wizard.Initialize();
+            var toolbox = new ToolsViewModel(events, new AdvancedUninstallerViewModel(events, null));
+            Func<ToolResultModelBase> found = () => ((ToolResultModelBase)new RegistryCleanerTool("Default").Analyze()).Tools[(ToolEnum)61];
+
+            toolbox.ToolWizardCommand.Execute("60");
+            wizard.StartOverCommand.Execute(null);
+            wizard.AnalyzeCommand.Execute(null);
+            WaitFor(() => wizard.IsResultState && wizard.ToolResultModel != null);
+            Assert.Equal(ToolEnum.RegistryCleaner, wizard.ToolId);
+            Assert.Equal(@"HKLM\...\App Paths\gone.exe", Assert.Single(wizard.ToolResultModel.Tools[(ToolEnum)61].Items).DisplayName);
+            wizard.CleanSelectedCommand.Execute(null);
+            WaitFor(() => wizard.IsCleanCompleted);
+            Assert.Equal(1, wizard.ToolResultModel.ItemsRemoved);
+            Assert.Null(found());
+
+            var safetyNet = new SafetyNetViewModel(events);
+            events.GetEvent<SafetyNetSelectedEvent>().Publish(0);
+            safetyNet.SelectedResultModel = safetyNet.SafetyNetItems.Last(i => i.ToolID == (int)ToolEnum.RegistryCleaner);
+            safetyNet.PerformUndoRepair();
+
+            Assert.Single(found().Items);
         }
 
         [Fact]

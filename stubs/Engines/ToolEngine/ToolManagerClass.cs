@@ -104,6 +104,9 @@ namespace talnenia.SDK.Interop
             { 42, new[] { "Certificates", "Certificates" } },
             { 50, new[] { "Junk Cleaner", "Junk files" } },
             { 60, new[] { "Registry Cleaner", "Registry" } },
+            { 61, new[] { "Application paths", "App paths" } },
+            { 62, new[] { "File extensions", "Extensions" } },
+            { 63, new[] { "Shared DLLs", "Shared DLLs" } },
             { 90, new[] { "Startup Optimizer", "Startup" } },
             { 91, new[] { "Startup registry entries", "Registry" } },
             { 92, new[] { "Startup folders", "Folders" } },
@@ -113,6 +116,8 @@ namespace talnenia.SDK.Interop
             { 110, new[] { "PC Cleanup", "PC Cleanup" } },
             { 111, new[] { "Quick Cleanup", "Quick Cleanup" } },
             { 130, new[] { "Security Optimizer", "Security" } },
+            { 131, new[] { "Windows security settings", "Windows" } },
+            { 132, new[] { "Network security settings", "Network" } },
             { 140, new[] { "Memory Mechanic", "Memory" } },
             { 150, new[] { "Security Information", "Security" } },
             { 160, new[] { "Stored Passwords", "Passwords" } },
@@ -142,7 +147,9 @@ namespace talnenia.SDK.Interop
             { 111, new[] { 30, 40, 50 } },
             { 30, new[] { 31, 32, 33, 34, 35, 36 } },
             { 40, new[] { 41, 42 } },
+            { 60, new[] { 61, 62, 63 } },
             { 90, new[] { 91, 92, 93, 94 } },
+            { 130, new[] { 131, 132 } },
         };
 
         // the junk cleaner's patterns when the user has none of its own
