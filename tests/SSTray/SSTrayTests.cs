@@ -1,15 +1,19 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
 using BackEnd;
 using Program = talnenia.SSTray.Program;
 using SM.SystemShield;
+using SM.SystemShield.ViewModels;
 using SMCommon;
 using SystemMechanic.Tests.Common;
 using SystemMechanic.Tests.SystemShieldDefs;
 using talnenia.Common;
 using talnenia.Controller;
+using talnenia.EntitlementDefinitions.Entitlements;
+using talnenia.Infrastructure;
 using vsecapi;
 using Xunit;
 
@@ -77,16 +81,106 @@ namespace SystemMechanic.Tests.SSTray
             }
         }
 
-        private string RunFresh(CrossAppDomainDelegate run, params object[] data)
+        [Fact]
+        public void TheTraysSwitchShowsWhatItsSecondProcessSetInTheEngine()
         {
-            AppDomain domain = AppDomain.CreateDomain("SSTray", null, AppDomain.CurrentDomain.SetupInformation);
+            // the tray's menu runs "SSTray.exe /disable" as a second process; the tray learns the result from the engine
+            Assert.Equal("True False", RunBeside(StartTrayProtection, () => { UseFolders(); Program.HandleCommandLine(new[] { "/disable" }); },
+                () => Report(protection.RTPEnabled.ToString())));
+        }
+
+        [Fact]
+        public void TheTrayReadsTheSettingsSystemMechanicSaved()
+        {
+            Assert.Equal("True", RunBeside(() =>
+            {
+                UseFolders();
+                ((BaseSettings)Settings.UserData).Updated += (sender, saved) =>
+                {
+                    if (!Settings.UserData.SSDisplayMessageInfectionFoundIsChecked)
+                    {
+                        followed.Set();
+                    }
+                };
+            }, () =>
+            {
+                UseFolders();
+                // System Mechanic's SystemShield settings: "Display a message when an infection is found" unchecked
+                ((SSProSettingsViewModel)FormatterServices.GetUninitializedObject(typeof(SSProSettingsViewModel))).SSDisplayMessageInfectionFoundIsChecked = false;
+            }, () => Report()));
+        }
+
+        [Fact]
+        public void TheTrayHearsThatSystemMechanicRemovedTheEngine()
+        {
+            Assert.Equal("True", RunBeside(() => SystemShieldUtil.SystemShieldUninstalled += followed.Set, () =>
+            {
+                InstallEngine(true);
+                // no programs beside it: the tray and the defs program it would start are not run here
+                SMConstants.AppLocation = Path.Combine(Get<string>("folder"), "programs");
+                SystemShieldUtil.UnInstallAVEngine();
+            }, () => Report()));
+        }
+
+        private static readonly ManualResetEventSlim followed = new ManualResetEventSlim();
+        private static ActiveProtection protection;
+
+        private static void StartTrayProtection()
+        {
+            InstallEngine(true);
+            Product product = EntitlementControllerTests.MakeProduct(ApplicationConstants.SMUD_ApplicationId, EntitlementFeatureType.SS, (int)ComponentState.Full);
+            EntitlementController.Products = new Products { product };
+            EntitlementController.SystemShield = new Component(EntitlementFeatureType.SS);
+            // as the tray's InitUI: its SettingChange updates the menu and icon
+            protection = new ActiveProtection();
+            protection.Init(null, followed.Set);
+        }
+
+        /// <summary>
+        /// The tray's result: whether it followed the change (within 10 s), then what it shows
+        /// </summary>
+        private static void Report(string shown = null)
+        {
+            AppDomain.CurrentDomain.SetData("result", followed.Wait(10000) + (shown == null ? "" : " " + shown));
+        }
+
+        /// <summary>
+        /// The tray and another program at once, each in an application domain of its own
+        /// </summary>
+        private string RunBeside(CrossAppDomainDelegate startTray, CrossAppDomainDelegate other, CrossAppDomainDelegate trayResult)
+        {
+            AppDomain tray = CreateDomain();
+            AppDomain program = CreateDomain();
             try
             {
-                domain.SetData("folder", folder);
-                for (int i = 0; i < data.Length; i += 2)
-                {
-                    domain.SetData((string)data[i], data[i + 1]);
-                }
+                tray.DoCallBack(startTray);
+                program.DoCallBack(other);
+                tray.DoCallBack(trayResult);
+                return (string)tray.GetData("result");
+            }
+            finally
+            {
+                AppDomain.Unload(tray);
+                AppDomain.Unload(program);
+            }
+        }
+
+        private AppDomain CreateDomain(params object[] data)
+        {
+            AppDomain domain = AppDomain.CreateDomain("SSTray", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.SetData("folder", folder);
+            for (int i = 0; i < data.Length; i += 2)
+            {
+                domain.SetData((string)data[i], data[i + 1]);
+            }
+            return domain;
+        }
+
+        private string RunFresh(CrossAppDomainDelegate run, params object[] data)
+        {
+            AppDomain domain = CreateDomain(data);
+            try
+            {
                 domain.DoCallBack(run);
                 return (string)domain.GetData("result");
             }
@@ -101,11 +195,16 @@ namespace SystemMechanic.Tests.SSTray
             return (T)AppDomain.CurrentDomain.GetData(name);
         }
 
-        private static void InstallEngine(bool protectionOn)
+        private static void UseFolders()
         {
             TalneniaFolderPaths.AppDataFolder = Get<string>("folder");
             VSEEngine.Folder = Path.Combine(Get<string>("folder"), "vsecapi");
             WscDll.Folder = Path.Combine(Get<string>("folder"), "wsc");
+        }
+
+        private static void InstallEngine(bool protectionOn)
+        {
+            UseFolders();
             VSEEngine.Install("1.0");
             new CVSEActiveProtectionClass().ScanningMode = protectionOn ? tagActiveProtectionScanningMode.Enabled : tagActiveProtectionScanningMode.Disabled;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using Microsoft.Practices.Prism.Events;
@@ -14,6 +15,7 @@ using talnenia.Controller.SQLite;
 using talnenia.EntitlementDefinitions.Entitlements;
 using talnenia.Infrastructure;
 using talnenia.Resources.Resources;
+using talnenia.SDK.Interop;
 using vsecapi;
 using Xunit;
 
@@ -125,9 +127,13 @@ namespace SystemMechanic.Tests.SystemShield
             Settings.UserData.RestoreDontPromptAgainChecked = false;
         }
 
-        [Fact]
-        public void RealTimeDetectionReachesTheCallbackAndHistory()
+        [Theory]
+        [InlineData(0, "SS_Action_Disinfect_Quarantine")]
+        // the engine can't clean the test file
+        [InlineData(1, "SS_Action_Failed")]
+        public void RealTimeDetectionReachesTheCallbackAndHistory(int firstAction, string actionTaken)
         {
+            Settings.UserData.SSFirstActionComboBoxIdx = firstAction;
             string infected = Plant(Path.Combine(folder, "opened", "c.com"));
             SSModel detected = null;
             ActiveProtection protection = new ActiveProtection();
@@ -140,9 +146,9 @@ namespace SystemMechanic.Tests.SystemShield
 
             Assert.Equal(infected, detected.FileName);
             Assert.Equal("TestFile", detected.DetectionType);
-            Assert.Equal(Resources.SS_Action_Disinfect_Quarantine, detected.ActionTaken);
-            Assert.False(File.Exists(infected));
-            Assert.Single(NewHistory(new EventAggregator(), Resources.SS_RealTimeProtection));
+            Assert.Equal(Resources.ResourceManager.GetString(actionTaken), detected.ActionTaken);
+            Assert.Equal(firstAction == 1, File.Exists(infected));
+            Assert.Equal(detected.ActionTaken, Assert.Single(NewHistory(new EventAggregator(), Resources.SS_RealTimeProtection)).ToolName);
         }
 
         [Fact]
@@ -200,6 +206,32 @@ namespace SystemMechanic.Tests.SystemShield
             settings.SSDisplayMessageInfectionFoundIsChecked = true;
             settings.SSShowStatusIconInTrayIsChecked = true;
             settings.DeletePromptAgainChecked = true;
+        }
+
+        [Fact]
+        public void RealTimeProtectionSwitchesOffBesideAnotherAntivirusButNotOn()
+        {
+            CommonTestFolder.NewEngineFolder();
+            ToolManagerClass.SetFoundData((int)ToolEnum.SecurityInfo, "{\"antivirus\":[{\"display_name\":\"Other Antivirus\",\"state\":0}]}");
+            EventAggregator ea = new EventAggregator();
+            int conflicts = 0;
+            ea.GetEvent<SystemShieldAVConflictEvent>().Subscribe(id => conflicts++);
+            ActiveProtection protection = new ActiveProtection();
+            Assert.True(protection.Init(null, null));
+            protection.RTPEnabled = true;
+            // the settings screen as its Initialize command leaves it (the constructor lists the drives through the WPF dispatcher)
+            SSProSettingsViewModel settings = (SSProSettingsViewModel)FormatterServices.GetUninitializedObject(typeof(SSProSettingsViewModel));
+            typeof(SSProSettingsViewModel).GetField("m_EventAggregator", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, ea);
+            typeof(SSProSettingsViewModel).GetField("activeProt", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, protection);
+
+            settings.SSEnableRealTimeProtectionIsChecked = false;
+            Assert.False(protection.RTPEnabled);
+            Assert.Equal(0, conflicts);
+            settings.SSEnableRealTimeProtectionIsChecked = true;
+
+            Assert.False(protection.RTPEnabled);
+            Assert.Equal(1, conflicts);
+            protection.Dispose();
         }
 
         [Fact]

@@ -28,6 +28,8 @@ namespace talnenia.Common
         public static string GLOBAL_ActiveBridgeLicensingEvent = "Global\\ActiveBridgeLicensingEvent";
         public static string GLOBAL_ActivePanelRefreshEvent = "Global\\ActivePanelRefreshEvent";
         public static string GLOBAL_UpdateStartedEvent = "Global\\UpdateStartedEvent";
+        public static string GLOBAL_SystemShieldInstalledEvent = "Global\\SystemShieldInstalledEvent";
+        public static string GLOBAL_SystemShieldUninstalledEvent = "Global\\SystemShieldUninstalledEvent";
         public static string MessagingNamedPipe = "SystemMechanicMessagingPipe";
 
         public static string TaskRoot = "\\" + CompanyName + "\\";

@@ -5,9 +5,11 @@ using Microsoft.Practices.Prism.Logging;
 using SM.SystemShield;
 using SMCommon;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using vsecapi;
 
 namespace talnenia.Infrastructure
@@ -19,14 +21,57 @@ namespace talnenia.Infrastructure
 
         public static string ListOfConflictingAVs { get; set; }
 
+        private static Action systemShieldInstalled;
+        private static Action systemShieldUninstalled;
+        private static readonly HashSet<string> followedEvents = new HashSet<string>();
+
         /// <summary>
-        /// Raised when InstallAVEngine / UnInstallAVEngine have run the engine installer
+        /// Raised in a program that subscribes (the tray) when InstallAVEngine / UnInstallAVEngine, in any program, have run
+        /// the engine installer: they set a global event, which the first subscription starts waiting for
         /// </summary>
-        public static event Action SystemShieldInstalled;
-        public static event Action SystemShieldUninstalled;
+        public static event Action SystemShieldInstalled
+        {
+            add { FollowGlobalEvent(CommonConstants.GLOBAL_SystemShieldInstalledEvent, () => systemShieldInstalled?.Invoke()); systemShieldInstalled += value; }
+            remove { systemShieldInstalled -= value; }
+        }
+
+        public static event Action SystemShieldUninstalled
+        {
+            add { FollowGlobalEvent(CommonConstants.GLOBAL_SystemShieldUninstalledEvent, () => systemShieldUninstalled?.Invoke()); systemShieldUninstalled += value; }
+            remove { systemShieldUninstalled -= value; }
+        }
 
         static SystemShieldUtil()
         {
+        }
+
+        private static void NotifyGlobalEvent(string name)
+        {
+            new EventWaitHandle(false, EventResetMode.ManualReset, name).Set();
+        }
+
+        private static void FollowGlobalEvent(string name, Action raise)
+        {
+            lock (followedEvents)
+            {
+                if (!followedEvents.Add(name))
+                {
+                    return;
+                }
+            }
+            EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.ManualReset, name);
+            Thread thread = new Thread(() =>
+            {
+                while (true)
+                {
+                    waitHandle.WaitOne();
+                    // Reset for the next event
+                    waitHandle.Reset();
+                    raise();
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         /// <summary>
@@ -193,7 +238,7 @@ namespace talnenia.Infrastructure
                     StartSystemShieldTray();
                     if (IsAVInstalled())
                     {
-                        SystemShieldInstalled?.Invoke();
+                        NotifyGlobalEvent(CommonConstants.GLOBAL_SystemShieldInstalledEvent);
                     }
                 });
             }
@@ -211,7 +256,7 @@ namespace talnenia.Infrastructure
                 {
                     StopSystemShieldTray();
                     CommonUtil.ExecuteProcess(Path.Combine(SMConstants.AppLocation, SMConstants.SystemShieldDefsExecutableName), SMConstants.UnInstallAVEngine, false, 5);
-                    SystemShieldUninstalled?.Invoke();
+                    NotifyGlobalEvent(CommonConstants.GLOBAL_SystemShieldUninstalledEvent);
                 }
                 catch (Exception ex)
                 {

@@ -23,6 +23,8 @@ namespace talnenia.Common
         protected string FileName;
         protected Dictionary<string, object> Items = new Dictionary<string, object>();
         protected Mutex m_mutex;
+        private string m_text;
+        private FileSystemWatcher m_watcher;
 
         protected void CreateMutex(string name)
         {
@@ -38,8 +40,10 @@ namespace talnenia.Common
             try
             {
                 string json = File.Exists(FileName) ? File.ReadAllText(FileName) : null;
-                return (string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<Dictionary<string, object>>(json))
+                var items = (string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<Dictionary<string, object>>(json))
                     ?? new Dictionary<string, object>();
+                m_text = json;
+                return items;
             }
             catch (Exception)
             {
@@ -57,7 +61,9 @@ namespace talnenia.Common
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(FileName));
-                File.WriteAllText(FileName, JsonConvert.SerializeObject(items, Formatting.Indented));
+                string json = JsonConvert.SerializeObject(items, Formatting.Indented);
+                File.WriteAllText(FileName, json);
+                m_text = json;
             }
             catch (Exception ex)
             {
@@ -74,6 +80,28 @@ namespace talnenia.Common
         {
             Items = ReadData();
             Updated?.Invoke(this, false);
+        }
+
+        /// <summary>
+        /// Follows the file: when another program has saved it, it is read again (ReloadData).
+        /// </summary>
+        protected void WatchFile()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FileName));
+            m_watcher = new FileSystemWatcher(Path.GetDirectoryName(FileName), Path.GetFileName(FileName));
+            FileSystemEventHandler changed = (sender, e) =>
+            {
+                string known = m_text;
+                var items = ReadData();
+                if (m_text != known)
+                {
+                    Items = items;
+                    Updated?.Invoke(this, false);
+                }
+            };
+            m_watcher.Changed += changed;
+            m_watcher.Created += changed;
+            m_watcher.EnableRaisingEvents = true;
         }
 
         /// <summary>
@@ -175,6 +203,7 @@ namespace talnenia.Common
             CreateMutex("Global\\SM" + fileName);
             FileName = Path.Combine(AppProperties.Instance.AppDataFolder, fileName);
             Items = ReadData();
+            WatchFile();
         }
     }
 

@@ -40,6 +40,7 @@ namespace talnenia.Common
                 SaveData(Items);
             }
             Items = ReadData();
+            WatchFile();
         }
 
 

@@ -1,7 +1,7 @@
 // Stand-in for the vendor's antivirus engine (vsecapi): real-time (active) protection. The scanning mode and the settings
-// are the engine's own, kept in its folder; a change raises OnSettingsChange on every initialized client. The real engine's
-// file-system filter is stood for by FileAccessed: when protection is on, the file is scanned and each initialized client
-// gets OnDetect, after the action the mode names.
+// are the engine's own, kept in its folder; a change, made by this process or another, raises OnSettingsChange on every
+// initialized client. The real engine's file-system filter is stood for by FileAccessed: when protection is on, the file
+// is scanned and each initialized client gets OnDetect, after the action the mode names.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -41,6 +41,7 @@ namespace vsecapi
         public void Initialize()
         {
             VSEEngine.EnsureInstalled();
+            VSEEngine.WatchSettings(SettingsChanged);
             lock (initialized)
             {
                 if (!initialized.Contains(this))

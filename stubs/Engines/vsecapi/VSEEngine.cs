@@ -22,6 +22,8 @@ namespace vsecapi
 
         private static readonly object sync = new object();
         private static string folder;
+        private static string knownSettings;
+        private static FileSystemWatcher settingsWatcher;
 
         /// <summary>
         /// The engine folder: set here, else the FolderVariable environment variable, else ProgramData\talnenia\vsecapi
@@ -103,10 +105,16 @@ namespace vsecapi
 
         internal static JObject ReadSettings()
         {
+            string text = ReadSettingsText();
+            return text != null ? JObject.Parse(text) : new JObject();
+        }
+
+        private static string ReadSettingsText()
+        {
             lock (sync)
             {
                 string path = Path.Combine(Folder, "settings.json");
-                return File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
+                return File.Exists(path) ? File.ReadAllText(path) : null;
             }
         }
 
@@ -117,7 +125,42 @@ namespace vsecapi
                 var settings = ReadSettings();
                 settings[name] = value;
                 Directory.CreateDirectory(Folder);
-                File.WriteAllText(Path.Combine(Folder, "settings.json"), settings.ToString());
+                knownSettings = settings.ToString();
+                File.WriteAllText(Path.Combine(Folder, "settings.json"), knownSettings);
+            }
+        }
+
+        /// <summary>
+        /// Follows the settings file of the engine folder: changed is called when another process has changed it (this
+        /// process's own changes are known already)
+        /// </summary>
+        internal static void WatchSettings(Action changed)
+        {
+            lock (sync)
+            {
+                if (settingsWatcher != null && settingsWatcher.Path == Folder)
+                {
+                    return;
+                }
+                settingsWatcher?.Dispose();
+                knownSettings = ReadSettingsText();
+                settingsWatcher = new FileSystemWatcher(Folder, "settings.json");
+                FileSystemEventHandler handler = (sender, e) =>
+                {
+                    lock (sync)
+                    {
+                        string text = ReadSettingsText();
+                        if (text == knownSettings)
+                        {
+                            return;
+                        }
+                        knownSettings = text;
+                    }
+                    changed();
+                };
+                settingsWatcher.Changed += handler;
+                settingsWatcher.Created += handler;
+                settingsWatcher.EnableRaisingEvents = true;
             }
         }
 

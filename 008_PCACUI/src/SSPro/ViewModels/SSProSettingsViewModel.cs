@@ -367,7 +367,7 @@ namespace SM.SystemShield.ViewModels
             get { return activeProt?.RTPEnabled ?? false; }
             set
             {
-                if (!m_IsLoading && SystemShieldUtil.IsThirdPartRTPEnabled())
+                if (value && !m_IsLoading && SystemShieldUtil.IsThirdPartRTPEnabled())
                 {
                     m_EventAggregator.GetEvent<SystemShieldAVConflictEvent>().Publish(0);
                 }

@@ -39,6 +39,7 @@ namespace SM.SystemMechanic
         private bool _installingAVEngine;
         private bool _restartRequiredToInstallAVEngine;
         private string _listOfConficAVs;
+        private string _productState;
 
         [ImportingConstructor]
         public MainUserControlViewModel(IEventAggregator eventAggregator, [Import(typeof(IWindowFactory))]WindowFactory windowFactory)
@@ -58,7 +59,8 @@ namespace SM.SystemMechanic
             _eventAggregator.GetEvent<ABControllerActionEvent>().Subscribe(ABControllerActionHandler);
             _eventAggregator.GetEvent<InstallOnAnotherComputerSelectedEvent>().Subscribe(InstallOnAnotherComputerClick);
             _eventAggregator.GetEvent<AppCloseEvent>().Subscribe(OnAppCloseEvent);
-            _eventAggregator.GetEvent<EntitlementUpdatedEvent>().Subscribe(id => ProductChangedHandler(this, EventArgs.Empty));
+            _productState = ProductState();
+            _eventAggregator.GetEvent<EntitlementUpdatedEvent>().Subscribe(id => OnEntitlementUpdated());
             GlobalSDKEvents.WindowsUpdatedEvent += OnWindowsUpdatedEvent;
             _eventAggregator.GetEvent<ActiveCareSchedulerEvent>().Subscribe(ShowActiveCareWindow);
 
@@ -236,6 +238,27 @@ namespace SM.SystemMechanic
         }
 
         #endregion
+
+        /// <summary>
+        /// What ProductChangedHandler reads of the licence
+        /// </summary>
+        private static string ProductState()
+        {
+            return string.Join(",", EntitlementController.IsSystemShield, EntitlementController.IsFreeProduct, EntitlementController.IsServiceExpired);
+        }
+
+        /// <summary>
+        /// The product changed, not only re-validated: a re-validation leaves the user's protection choices alone
+        /// </summary>
+        private void OnEntitlementUpdated()
+        {
+            string state = ProductState();
+            if (state != _productState)
+            {
+                _productState = state;
+                ProductChangedHandler(this, EventArgs.Empty);
+            }
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ProductChangedHandler(object sender, EventArgs e)
