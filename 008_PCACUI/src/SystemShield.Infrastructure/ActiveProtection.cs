@@ -287,9 +287,7 @@ namespace SM.SystemShield
             try
             {
                 var Action = Convert.ToInt16(UserDBController.Instance.SelectValue(ControllerTables.UserSettingsTable, UserDataTableColumns.SSFirstActionComboBoxIdx));
-                // the outcome: the configured action, unless the engine failed to carry it out
-                var act = avObject.ScanResult == tagScanResult.eScanResultCleanFailed || avObject.ScanResult == tagScanResult.eScanResultFailed
-                    ? Resources.SS_Action_Failed : GetActionString(Action, true);
+                var act = ActionTaken(avObject, GetActionString(Action, true));
                 var model = OnDetect(avObject, iDetect, act);
                 VirusDetected?.Invoke(model);
                 var eventid = Utils.DateTimeNow.Ticks.ToString();

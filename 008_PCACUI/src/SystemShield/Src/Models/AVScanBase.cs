@@ -113,6 +113,15 @@ namespace SM.SystemShield
 			};
         }
 
+        /// <summary>
+        /// The outcome of a detection: the configured action, unless the engine failed to carry it out
+        /// </summary>
+        protected static string ActionTaken(CVSEObject avObject, string action)
+        {
+            return avObject.ScanResult == tagScanResult.eScanResultCleanFailed || avObject.ScanResult == tagScanResult.eScanResultFailed
+                ? Resources.SS_Action_Failed : action;
+        }
+
         protected string GetActionString(int action, bool isActiveProtection = false)
         {
 			string StringId = "";

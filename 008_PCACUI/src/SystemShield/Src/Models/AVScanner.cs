@@ -102,9 +102,7 @@ namespace SM.SystemShield
         {
             try
             {
-                // the outcome: the configured action, unless the engine failed to carry it out
-                string action = avObject.ScanResult == tagScanResult.eScanResultCleanFailed || avObject.ScanResult == tagScanResult.eScanResultFailed
-                    ? Resources.SS_Action_Failed : m_ActionTaken;
+                string action = ActionTaken(avObject, m_ActionTaken);
                 var model = OnDetect(avObject, iDetect, action);
                 m_Detected++;
                 if (avObject.ScanResult == tagScanResult.eScanResultQuarantined || avObject.ScanResult == tagScanResult.eScanResultDeleted)
