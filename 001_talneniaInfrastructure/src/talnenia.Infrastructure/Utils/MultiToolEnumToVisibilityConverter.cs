@@ -17,7 +17,7 @@ namespace talnenia.Infrastructure.Utils
             Visibility result = Visibility.Hidden;
             foreach (var eachValue in value)
             {
-                if (((ToolEnum)eachValue) == ((ToolEnum)parameter))
+                if (eachValue is ToolEnum && ((ToolEnum)eachValue) == ((ToolEnum)parameter))
                 {
                     result = Visibility.Visible;
                 }
