@@ -334,7 +334,7 @@ namespace talnenia.Common
                 {
                     if (key != null)
                     {
-                        object regVal = key.GetValue(null);
+                        object regVal = key.GetValue("Flags");
                         if (regVal != null)
                         {
                             val = regVal.ToString();
@@ -875,7 +875,14 @@ namespace talnenia.Common
                 {
                     if (!process.HasExited)
                     {
-                        process.WaitForInputIdle();
+                        try
+                        {
+                            process.WaitForInputIdle();
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            // The process has no message loop (console process) or has exited.
+                        }
                     }
                     processErrorCode = 0;
                 }
