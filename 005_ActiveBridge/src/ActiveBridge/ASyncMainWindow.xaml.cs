@@ -158,8 +158,8 @@ namespace MELBETIX.ActiveBridge
                 {
                     UpdateStatusInfo(updateMsg);
                     SetViewState(DisplayState.UpdateError);
+                    ErrorMessage.Text = ex.Message;
                 }));
-                ErrorMessage.Text = ex.Message;
                 UpdaterUtil.Log("SmartUpdater Failed: ", ex);
             }
         }
@@ -179,11 +179,15 @@ namespace MELBETIX.ActiveBridge
             try
             {
                 Relocator smRelocator = new Relocator(false);
-                smRelocator.InstallUpdates();
+                if (!smRelocator.InstallUpdates())
+                {
+                    throw new InvalidOperationException("Update Failed");
+                }
             }
             catch (Exception ex)
             {
                 UpdaterUtil.Log("ActiveSync InstallUpdates Exception: ", ex);
+                throw;
             }
 
             return true;
