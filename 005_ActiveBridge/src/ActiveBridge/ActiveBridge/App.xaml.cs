@@ -49,7 +49,7 @@ namespace MELBETIX.ActiveBridge
             base.OnStartup(e);
 
             Modes mode = Modes.ActiveBridge;
-            if (e.Args.Length > 1)
+            if (e.Args.Length > 0)
             {
                 if (e.Args[e.Args.Length - 1].Equals(CommonConstants.ActiveSyncMode, StringComparison.CurrentCultureIgnoreCase))
                 {
