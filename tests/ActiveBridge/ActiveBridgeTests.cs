@@ -133,6 +133,16 @@ namespace SystemMechanic.Tests.ActiveBridge
         }
 
         [Fact]
+        public void UpdateWithoutTheUpdaterProgramIsNotReportedInstalled()
+        {
+            string package = "sm/updater/" + SmartUpdaterConstants.talneniaUpdaterFile;
+            Serve(server, package, "updater package");
+            EntitlementController.ActiveProduct = new Product(JObject.FromObject(new { Id = "PID-1", BaseUpdateUrl = baseUrl + package }));
+
+            Assert.False(new Relocator(false).InstallUpdates());
+        }
+
+        [Fact]
         public void UninstallPostsTheEncryptedSerialAndMacRecord()
         {
             BackendConstants.Uninstall_Record_URL = baseUrl + "__svc/sbv/Uninstall.ashx";

@@ -83,11 +83,13 @@ namespace MELBETIX.ActiveBridge
                 else
                 {
                     UpdateStatusInfo("Updater file NOT found.");
+                    return false;
                 }
             }
             catch (System.Exception ex)
             {
                 UpdateStatusInfo("InstallUpdateFiles Exception: ", ex);
+                return false;
             }
             return true;
         }
