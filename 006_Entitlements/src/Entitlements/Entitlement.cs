@@ -57,7 +57,7 @@ namespace talnenia.EntitlementDefinitions.Entitlements
                 return false;
             }
             bool featureIDRet = this.FeatureID == other.FeatureID;
-            return featureIDRet && (bool)this.Value == (bool)other.Value;
+            return featureIDRet && object.Equals(this.Value, other.Value);
         }
 
         public bool Equals(Entitlement x, Entitlement y)
