@@ -36,6 +36,7 @@ namespace talnenia.SDKModels
 #if DEBUG
                         MessageBox.Show(ex.Message);
 #endif
+                        return new ObservableCollection<String>();
                     }
                 }
                 return excludedKeys;
