@@ -69,6 +69,7 @@ namespace talnenia.SDKModels
                 MessageBox.Show(sMessage
                     , sCaption
                     , MessageBoxButton.OK);
+                return;
             }
 
             SKDProcess = Process.Start(sToolManagerFilePath, SMConstants.TalneniaToolServiceArgs);
