@@ -32,6 +32,7 @@ namespace talnenia.SDKModels
                     }
                     catch (Exception ex)
                     {
+                        return new ObservableCollection<string>();
                     }
                 }
 
