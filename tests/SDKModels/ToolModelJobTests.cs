@@ -151,10 +151,19 @@ namespace SystemMechanic.Tests.SDKModels
             sync.KeepONRadioButton = true;
             tool.CategoryId = 3;
             var again = (StartupOptimizerToolResult)tool.Analyze(false);
+            // the radio group unchecks the button left after checking the one clicked: KEEP ON -> OFF, then OFF -> KEEP ON
+            sync.OFFRadioButton = true;
+            sync.KeepONRadioButton = false;
+            var off = (StartupOptimizerToolResult)tool.Analyze(false);
+            sync.KeepONRadioButton = true;
+            sync.OFFRadioButton = false;
+            var keptAgain = (StartupOptimizerToolResult)tool.Analyze(false);
             UserDBController.Instance.DeleteValue(ControllerTables.StartupOptimizerKeepOnTable, "Sync");
 
             Assert.Equal(new[] { "Helper" }, again.UserChoiceUnknown.Items.Select(i => i.DisplayName));
             Assert.DoesNotContain(again.Categories, c => c.Category == TUDCategory.SafeToRemove);
+            Assert.Contains("Sync", off.UserChoiceUnknown.Items.Select(i => i.DisplayName));
+            Assert.Equal(new[] { "Helper" }, keptAgain.UserChoiceUnknown.Items.Select(i => i.DisplayName));
         }
 
         [Fact]

@@ -246,7 +246,7 @@ namespace talnenia.SDKModels
 					}
 
 				}
-				if (OnItemSelection !=null)
+				if (OnItemSelection !=null && value)
 				DeleteAsKeepOn(DisplayName);
 			}
 		}
@@ -289,7 +289,7 @@ namespace talnenia.SDKModels
 					}
 
 				}
-				if (OnItemSelection != null)
+				if (OnItemSelection != null && value)
 					SaveAsKeepOn(DisplayName);
 			}
 		}
