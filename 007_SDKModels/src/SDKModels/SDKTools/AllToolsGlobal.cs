@@ -19,7 +19,7 @@ namespace talnenia.SDKModels
 
         public static bool GetToolsSelectedAllEvent()
         {
-            return (bool)ToolsSelectedAllEvent?.Invoke(null);
+            return ToolsSelectedAllEvent?.Invoke(null) ?? false;
 
         }
 
