@@ -166,7 +166,7 @@ namespace talnenia.SDKModels
             {
                 KeepOnList = new List<NameValueColumns>(UserDBController.Instance.UserData.StartupOptimizerKeepOnTable);
             }catch {
-           
+                KeepOnList = new List<NameValueColumns>();
             }
         }
 
