@@ -16,11 +16,17 @@ namespace talnenia.SDKModels
             }
 
             ManagementObjectSearcher searcher = new ManagementObjectSearcher("select * from Win32_Volume WHERE DriveLetter = '" + driveLetter + "'");
+            bool formatted = false;
             foreach (System.Management.ManagementObject oMO in searcher.Get())
             {
-                oMO.InvokeMethod("Format", new object[] { fileSystem, quickFormat, clusterSize, label, enableCompression });
+                object result = oMO.InvokeMethod("Format", new object[] { fileSystem, quickFormat, clusterSize, label, enableCompression });
+                if (System.Convert.ToUInt32(result) != 0)
+                {
+                    return false;
+                }
+                formatted = true;
             }
-            return true;
+            return formatted;
         }
 
         public DriveScrubberTool(string profileName = (string)("recommended"))
