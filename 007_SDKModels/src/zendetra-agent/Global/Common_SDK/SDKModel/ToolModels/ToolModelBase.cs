@@ -438,37 +438,48 @@ namespace talnenia.SDKModels
         {
             GlobalSDKEvents.FirePendingActionEvent(this.ToolID, action, true);
             ToolResultModelBase toolResult = null;
-            IConnectionPointContainer cpContainer;
-            var iidProgressSink = typeof(IToolProgressSink).GUID;
-            ITool tool = null;
-
-            if ((tool = SDKModel.ToolManager.GetTool((int)this.ToolID) as ITool) != null)
+            try
             {
-                cpContainer = (IConnectionPointContainer)tool;
-                IConnectionPoint cp;
-                cpContainer.FindConnectionPoint(ref iidProgressSink, out cp);
-                int cookie;
-                cp.Advise(this, out cookie);
-                if (tool.SetActiveProfile(profileName, Param) == 0)
+                IConnectionPointContainer cpContainer;
+                var iidProgressSink = typeof(IToolProgressSink).GUID;
+                ITool tool = null;
+
+                if ((tool = SDKModel.ToolManager.GetTool((int)this.ToolID) as ITool) != null)
                 {
-                    tool.PerformAction((int)action, "", null);
-                    // Get dynamic object
-                    dynamic result = JsonConvert.DeserializeObject<dynamic>(tool.Result);
-                    toolResult = GetResultModel(result);
-                    if (saveResult)
+                    cpContainer = (IConnectionPointContainer)tool;
+                    IConnectionPoint cp;
+                    cpContainer.FindConnectionPoint(ref iidProgressSink, out cp);
+                    int cookie;
+                    cp.Advise(this, out cookie);
+                    try
                     {
-                        toolResult.StoreToolResult(DBTable);
-                        toolResult.RecordHistory(historyType);
+                        if (tool.SetActiveProfile(profileName, Param) == 0)
+                        {
+                            tool.PerformAction((int)action, "", null);
+                            // Get dynamic object
+                            dynamic result = JsonConvert.DeserializeObject<dynamic>(tool.Result);
+                            toolResult = GetResultModel(result);
+                            if (saveResult)
+                            {
+                                toolResult.StoreToolResult(DBTable);
+                                toolResult.RecordHistory(historyType);
+                            }
+                        }
                     }
-                    cp.Unadvise(cookie);
-                    if (Marshal.IsComObject(tool))
+                    finally
                     {
-                        Marshal.ReleaseComObject(cp); Marshal.ReleaseComObject(cpContainer); Marshal.ReleaseComObject(tool);
+                        cp.Unadvise(cookie);
+                        if (Marshal.IsComObject(tool))
+                        {
+                            Marshal.ReleaseComObject(cp); Marshal.ReleaseComObject(cpContainer); Marshal.ReleaseComObject(tool);
+                        }
                     }
                 }
             }
-
-            GlobalSDKEvents.FirePendingActionEvent(this.ToolID, action, false);
+            finally
+            {
+                GlobalSDKEvents.FirePendingActionEvent(this.ToolID, action, false);
+            }
             return toolResult;
         }
         /// <summary>
