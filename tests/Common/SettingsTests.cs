@@ -24,6 +24,18 @@ namespace SystemMechanic.Tests.Common
         }
 
         [Fact]
+        public void SettingSavedOverADamagedFileKeepsTheOtherSettings()
+        {
+            UserData settings = new UserData();
+            settings.TUDsDownloadDate = new DateTime(2020, 1, 2);
+            File.WriteAllText(settingsFile, "{ damaged");
+
+            settings.ShowHintsAndTips = false;
+
+            Assert.Equal(new DateTime(2020, 1, 2), new UserData().TUDsDownloadDate);
+        }
+
+        [Fact]
         public void LegacyUserListIsMigratedAndDeleted()
         {
             DateTime downloaded = new DateTime(2019, 5, 1);

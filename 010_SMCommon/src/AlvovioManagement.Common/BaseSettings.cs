@@ -45,9 +45,10 @@ namespace talnenia.Common
                 m_text = json;
                 return items;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return new Dictionary<string, object>();
+                CommonUtil.Log(CommonUtil.GetCurrentMethodName(), ex);
+                return new Dictionary<string, object>(Items);
             }
             finally
             {
