@@ -50,5 +50,32 @@ namespace SystemMechanic.Tests.Common
                 }
             }
         }
+
+        [Fact]
+        public void HighPriorityExceptionSendsOneBugReport()
+        {
+            using (BackEndServer server = new BackEndServer(Path.Combine(CommonTestFolder.AppData, "backend-exception")))
+            {
+                BackendConstants.BugReport_URL = server.Start() + "__svc/sbv/ProductBugReport.ashx";
+                EntitlementController.ActiveProduct = EntitlementControllerTests.MakeProduct(ApplicationConstants.SMUD_ApplicationId,
+                    EntitlementFeatureType.SendBugReport, true);
+                try
+                {
+                    throw new IOException("Disk full");
+                }
+                catch (IOException ex)
+                {
+                    Controller.Log("Repair failed", ex, LogCategory.Exception, LogPriority.High);
+                }
+                finally
+                {
+                    EntitlementController.ActiveProduct = null;
+                }
+
+                string reports = Path.Combine(server.UploadsPath, "ProductBugReport.ashx");
+                Assert.True(File.Exists(Path.Combine(reports, "0001.txt")));
+                Assert.False(File.Exists(Path.Combine(reports, "0002.txt")));
+            }
+        }
     }
 }

@@ -158,9 +158,9 @@ namespace talnenia.Controller
                     if (ex.Message.Contains("CPUInfo.mi_CpuInfo"))
                         return;
 
-                    Log(message, category, priority);
-                    Log(ex.Message, category, priority);
-                    Log(ex.StackTrace, category, priority);
+                    LogWithoutReport(message, category, priority);
+                    LogWithoutReport(ex.Message, category, priority);
+                    LogWithoutReport(ex.StackTrace, category, priority);
 
                     if (priority == LogPriority.High)
                     {
@@ -177,6 +177,14 @@ namespace talnenia.Controller
                 }
             }
             catch { }
+        }
+
+        private static void LogWithoutReport(string message, LogCategory category, LogPriority priority)
+        {
+            if ((priority == LogPriority.High || IsDebugLog || category == LogCategory.Exception) && !String.IsNullOrEmpty(message))
+            {
+                Logger.Log(message, category, priority);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
