@@ -138,7 +138,7 @@ namespace talnenia.Controller
             }
             else
             {
-                Utils.PostToURL($"{BackendConstants.Install_Record_URL}?vendorId=eSet&entitlementId={productId}&version={productVersion}&ecomId={eCommId}&installType={(int)installerType}&installResult={(int)installerResult}&description={description}&previousVersion={previousVersion}&chromeOffered={ChromeOffered}&chromeAccepted={ChromeAccepted}", "", "application/json");
+                Utils.PostToURL($"{BackendConstants.Install_Record_URL}?vendorId=eSet&entitlementId={Uri.EscapeDataString(productId ?? "")}&version={Uri.EscapeDataString(productVersion ?? "")}&ecomId={Uri.EscapeDataString(eCommId ?? "")}&installType={(int)installerType}&installResult={(int)installerResult}&description={Uri.EscapeDataString(description ?? "")}&previousVersion={Uri.EscapeDataString(previousVersion ?? "")}&chromeOffered={ChromeOffered}&chromeAccepted={ChromeAccepted}", "", "application/json");
             }
         }
         #region FlushData
