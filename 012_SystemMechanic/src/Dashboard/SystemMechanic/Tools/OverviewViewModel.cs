@@ -42,6 +42,8 @@ namespace SystemMechanic.Dashboard
             catch (Exception ex)
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
+                IsProgressVisible = false;
+                _eventAggregator.GetEvent<MenuLockUnlockEvent>().Publish(false);
             }
         }
 
@@ -75,6 +77,8 @@ namespace SystemMechanic.Dashboard
             catch (Exception ex)
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
+                IsProgressVisible = false;
+                _eventAggregator?.GetEvent<MenuLockUnlockEvent>().Publish(false);
             }
         }
 
