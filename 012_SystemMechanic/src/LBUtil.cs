@@ -25,11 +25,11 @@ namespace SM.LiveBoost
             this.ramCounter = new PerformanceCounter(StringProtection.StringTable.Get(36422), StringProtection.StringTable.Get(36474), true);
             cachedMem = this.ramCounter.NextValue();
             this.ramCounter = new PerformanceCounter(StringProtection.StringTable.Get(36422), StringProtection.StringTable.Get(36510), true);
-            cachedMem = this.ramCounter.NextValue();
+            cachedMem += this.ramCounter.NextValue();
             this.ramCounter = new PerformanceCounter(StringProtection.StringTable.Get(36422), StringProtection.StringTable.Get(36536), true);
-            cachedMem = this.ramCounter.NextValue();
+            cachedMem += this.ramCounter.NextValue();
             this.ramCounter = new PerformanceCounter(StringProtection.StringTable.Get(36422), StringProtection.StringTable.Get(36570), true);
-            cachedMem = this.ramCounter.NextValue();
+            cachedMem += this.ramCounter.NextValue();
             this.ramCounter = new PerformanceCounter(StringProtection.StringTable.Get(36422), StringProtection.StringTable.Get(36620), true);
             usedMem = this.ramCounter.NextValue();
         }
