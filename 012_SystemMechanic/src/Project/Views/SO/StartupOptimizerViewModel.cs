@@ -449,7 +449,7 @@ namespace SM.Tools.Wizards.ViewModels
 
                 _toolCurrentResult = (StartupOptimizerToolResult)ToolModel.Analyze(false);
                 string store = Settings.ToolData.SOSnapshot;
-                if (string.IsNullOrEmpty(store))
+                if (string.IsNullOrEmpty(store) && _toolCurrentResult != null)
                 {
                     Settings.ToolData.SOSnapshot = _toolCurrentResult.ToString();
                 }
@@ -507,6 +507,7 @@ namespace SM.Tools.Wizards.ViewModels
             }
             catch (Exception ex)
             {
+                Grid_AnalysisInProgressVisibility = false;
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
             }
         }
