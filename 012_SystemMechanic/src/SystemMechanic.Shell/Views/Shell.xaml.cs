@@ -244,8 +244,10 @@ namespace SystemMechanic.Views
 
 				NativeMethods.GetCursorPos(ref pt);
 
-				Left = pt.X - targetHorizontal;
-				Top = pt.Y - targetVertical;
+				Point cursor = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(new Point(pt.X, pt.Y));
+
+				Left = cursor.X - targetHorizontal;
+				Top = cursor.Y - targetVertical;
 
 				DragMove();
 			}
