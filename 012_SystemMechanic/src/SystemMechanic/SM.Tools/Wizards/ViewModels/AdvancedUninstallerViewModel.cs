@@ -209,6 +209,10 @@ namespace SM.Tools.Wizards.ViewModels
             {
                 Logging.Log(CommonUtil.GetCurrentMethodName(), ex, Category.Exception, Priority.Low, true);
             }
+            finally
+            {
+                IsProgressState = false;
+            }
         }
 
         // a handler for item selection event
