@@ -494,7 +494,7 @@ namespace SM.Tools.Wizards.ViewModels
                         foreach (var childItem in child.Tools)
                         {
                             //Items-->'abc.exe'
-                            if (childItem?.Items?.Count(i => !i.IsExcluded) > 0)
+                            if (childItem?.Items?.Count() > 0)
                             {
                                 if (childItem.Items.Contains(problem))
                                 {
