@@ -396,7 +396,11 @@ namespace SM.Tools.Wizards.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SystemEvents_PowerModeChanged(object sender, Microsoft.Win32.PowerModeChangedEventArgs e)
         {
-            ((ToolModelBase)ToolModel)?.CancelAction();
+            if (e.Mode == Microsoft.Win32.PowerModes.Suspend && (IsAnalyzingDriveState || IsOptimizingState))
+            {
+                cancelRequested = true;
+                ((ToolModelBase)ToolModel)?.CancelAction();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -545,8 +549,10 @@ namespace SM.Tools.Wizards.ViewModels
                     {
                         if (DrivesEx.Count > itmcount)
                         {
-                            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() => { DrivesEx[itmcount] = itm; itmcount += 1; }));
+                            int idx = itmcount;
+                            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() => { DrivesEx[idx] = itm; }));
                         }
+                        itmcount += 1;
                     }
 
                     if (true == cancelRequested)
