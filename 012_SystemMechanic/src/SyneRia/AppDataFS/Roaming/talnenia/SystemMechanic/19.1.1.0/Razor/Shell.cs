@@ -221,9 +221,10 @@ namespace SystemMechanic.Dashboard
 
                 NATIVE_POINT lMousePosition;
                 NativeMethods.GetCursorPos(out lMousePosition);
+                Point cursor = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(new Point(lMousePosition.X, lMousePosition.Y));
 
-                this.Left = lMousePosition.X - targetHorz;
-                this.Top = lMousePosition.Y - targetVert;
+                this.Left = cursor.X - targetHorz;
+                this.Top = cursor.Y - targetVert;
                 DragMove();
             }
             catch
