@@ -69,9 +69,9 @@ namespace talnenia.SDKModels
                 return 2;
             }
 
-            Log(message, category, priority);
-            Log(ex.Message, category, priority);
-            Log(ex.StackTrace, category, priority);
+            LogWithoutReport(message, category, priority);
+            LogWithoutReport(ex.Message, category, priority);
+            LogWithoutReport(ex.StackTrace, category, priority);
 
             if (priority == Priority.High)
             {
@@ -88,6 +88,14 @@ namespace talnenia.SDKModels
             }
 
             return 0;
+        }
+
+        private static void LogWithoutReport(string message, Category category, Priority priority)
+        {
+            if ((priority == Priority.High || Controller.Controller.IsDebugLog || category == Category.Exception) && !string.IsNullOrEmpty(message))
+            {
+                Logger.Log(message, category, priority);
+            }
         }
     }
 }
