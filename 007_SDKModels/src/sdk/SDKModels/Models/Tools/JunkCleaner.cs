@@ -40,6 +40,7 @@ namespace talnenia.SDKModels
 					catch (Exception ex)
 					{
 						Debug.WriteLine(ex);
+						return new ObservableCollection<JunkFilePattern>();
 					}
 				}
 				return searchPatterns;
