@@ -214,11 +214,13 @@ namespace MELBETIX.ActiveBridge
                 else
                 {
                     UpdaterUtil.Log("Product Installer file NOT found.", 0, 0);
+                    return false;
                 }
             }
             catch (Exception ex)
             {
                 UpdaterUtil.Log("InstallProduct Exception: ", ex, 0, 0);
+                return false;
             }
             return true;
         }
