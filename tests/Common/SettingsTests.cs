@@ -28,7 +28,8 @@ namespace SystemMechanic.Tests.Common
         {
             UserData settings = new UserData();
             settings.TUDsDownloadDate = new DateTime(2020, 1, 2);
-            File.WriteAllText(settingsFile, "{ damaged");
+            File.WriteAllText(settingsFile + ".new", "{ damaged");
+            File.Replace(settingsFile + ".new", settingsFile, null);
 
             settings.ShowHintsAndTips = false;
 
