@@ -92,11 +92,24 @@ namespace talnenia.Common
             m_watcher = new FileSystemWatcher(Path.GetDirectoryName(FileName), Path.GetFileName(FileName));
             FileSystemEventHandler changed = (sender, e) =>
             {
-                string known = m_text;
-                var items = ReadData();
-                if (m_text != known)
+                bool reread;
+                Lock();
+                try
                 {
-                    Items = items;
+                    string known = m_text;
+                    var items = ReadData();
+                    reread = m_text != known;
+                    if (reread)
+                    {
+                        Items = items;
+                    }
+                }
+                finally
+                {
+                    m_mutex?.ReleaseMutex();
+                }
+                if (reread)
+                {
                     Updated?.Invoke(this, false);
                 }
             };
