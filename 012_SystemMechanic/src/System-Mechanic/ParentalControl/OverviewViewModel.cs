@@ -25,7 +25,7 @@ namespace SystemMechanic.Dashboard
 				if (value == 0)
 				{
 					this.IsHideDialogVisible = true;
-					RegisterToolsEnum = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
 
 				_tuneUpProductInstallIndex = -1;
@@ -42,7 +42,7 @@ namespace SystemMechanic.Dashboard
 				if (value == 0)
 				{
 					this.IsHideDialogVisible = true;
-					RegisterToolsEnum = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
 
 				_tuneUpFreeProductInstallIndex = -1;
@@ -59,7 +59,7 @@ namespace SystemMechanic.Dashboard
 				if (value == 0)
 				{
 					this.IsHideDialogVisible = true;
-					RegisterToolsEnum = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
 
 				_systemShieldInstallIndex = -1;
@@ -76,7 +76,7 @@ namespace SystemMechanic.Dashboard
 				if (value == 0)
 				{
 					this.IsHideDialogVisible = true;
-					RegisterToolsEnum = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
 
 				_missingAVSelectedIndex = -1;
@@ -93,7 +93,7 @@ namespace SystemMechanic.Dashboard
 				if (value == 0)
 				{
 					this.IsHideDialogVisible = true;
-					RegisterToolsEnum = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
 
 				_aVDefsOutOfDateSelectedIndex = -1;
@@ -110,7 +110,7 @@ namespace SystemMechanic.Dashboard
 				if (value == 0)
 				{
 					this.IsHideDialogVisible = true;
-					RegisterToolsEnum = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
 
 				_uninstallAVSelectedIndex = -1;
@@ -192,7 +192,7 @@ namespace SystemMechanic.Dashboard
 				if (value == 0)
 				{
 					this.IsHideDialogVisible = true;
-					RegisterToolsEnum = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
 
 				_privacyGuardianInstallIndex = -1;
@@ -209,7 +209,7 @@ namespace SystemMechanic.Dashboard
 				if (value == 0)
 				{
 					this.IsHideDialogVisible = true;
-					RegisterToolsEnum = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
 
 				_privacyGuardianFreeInstallIndex = -1;

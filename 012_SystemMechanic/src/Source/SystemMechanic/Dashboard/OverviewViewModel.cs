@@ -17,20 +17,20 @@ namespace SystemMechanic.Dashboard
 		{
 			Settings.UserData.DisplaySummaryAfterRepair = !IsDisplaySummaryOption;
 			DisplayRepairSummary = false;
-			GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<OverviewSelectedEvent>().Publish(0);
+			EventAggregator.GetEvent<OverviewSelectedEvent>().Publish(0);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void HistoryCommandClick()
 		{
 			AppContext.DisplayView(new ViewContext("HistoryView", "", null, 0), true);
-			GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<HistorySelectedEvent>().Publish(0);
+			EventAggregator.GetEvent<HistorySelectedEvent>().Publish(0);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void PCStatusCommandClick()
 		{
-			GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<IntelliStatusSelectedEvent>().Publish(0);
+			EventAggregator.GetEvent<IntelliStatusSelectedEvent>().Publish(0);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,7 +55,7 @@ namespace SystemMechanic.Dashboard
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void NavToAVScreenClick()
 		{
-			AppContext.DisplayView(new ViewContext(SMConstants.NavToViewName, "", GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<AntiMalwareProSelectedEvent>(), 0), true);
+			AppContext.DisplayView(new ViewContext(SMConstants.NavToViewName, "", EventAggregator.GetEvent<AntiMalwareProSelectedEvent>(), 0), true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -76,7 +76,7 @@ namespace SystemMechanic.Dashboard
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InstallSSClick()
 		{
-			GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<InstallSystemShieldEvent>().Publish(0);
+			EventAggregator.GetEvent<InstallSystemShieldEvent>().Publish(0);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -98,12 +98,12 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return ONNODGHMKLPFJLLHKBOFJIFBJKIAEMGKNMHA;
+				return _hideSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetProperty(ref ONNODGHMKLPFJLLHKBOFJIFBJKIAEMGKNMHA, value, nameof(HideSelectedIndex));
+				SetProperty(ref _hideSelectedIndex, value, nameof(HideSelectedIndex));
 			}
 		}
 
@@ -112,7 +112,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return JHIELHNBEPGFELBENLEMKMMEAAMNJAMJIJDM;
+				return _internetCleanerSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -120,14 +120,14 @@ namespace SystemMechanic.Dashboard
 				ToolEnum tool = ToolEnum.InternetCleaner;
 				if (value == 0)
 				{
-					GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int)tool);
+					EventAggregator.GetEvent<WizardSelectedEvent>().Publish((int)tool);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				JHIELHNBEPGFELBENLEMKMMEAAMNJAMJIJDM = -1;
+				_internetCleanerSelectedIndex = -1;
 				OnPropertyChanged(() => InternetCleanerSelectedIndex);
 			}
 		}
@@ -137,7 +137,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return JLLHFJHMDCJCLHKCJKDDGLPJMDAGGMHNEMGL;
+				return _windowsCleanerSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -145,14 +145,14 @@ namespace SystemMechanic.Dashboard
 				ToolEnum tool = ToolEnum.WindowsCleaner;
 				if (value == 0)
 				{
-					GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int)tool);
+					EventAggregator.GetEvent<WizardSelectedEvent>().Publish((int)tool);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				JLLHFJHMDCJCLHKCJKDDGLPJMDAGGMHNEMGL = -1;
+				_windowsCleanerSelectedIndex = -1;
 				OnPropertyChanged(() => WindowsCleanerSelectedIndex);
 			}
 		}
@@ -162,7 +162,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return ACAFMELBFBNPLMOPLODDOLCBHICJHAMJPDNI;
+				return _registryCleanerSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -170,14 +170,14 @@ namespace SystemMechanic.Dashboard
 				ToolEnum tool = ToolEnum.RegistryCleaner;
 				if (value == 0)
 				{
-					GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int)tool);
+					EventAggregator.GetEvent<WizardSelectedEvent>().Publish((int)tool);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				ACAFMELBFBNPLMOPLODDOLCBHICJHAMJPDNI = -1;
+				_registryCleanerSelectedIndex = -1;
 				OnPropertyChanged(() => RegistryCleanerSelectedIndex);
 			}
 		}
@@ -187,7 +187,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return PCFBNNFJBGAIEIFEAOLEGHKDINEBPFDLKCNO;
+				return _memoryDefragSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -195,14 +195,14 @@ namespace SystemMechanic.Dashboard
 				ToolEnum tool = ToolEnum.MemoryDefrag;
 				if (value == 0)
 				{
-					AppContext.DisplayView(new ViewContext(SMConstants.MemoryMechanicViewName, "", GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<MemoryMechanicSelectedEvent>(), 1), true);
+					AppContext.DisplayView(new ViewContext(SMConstants.MemoryMechanicViewName, "", EventAggregator.GetEvent<MemoryMechanicSelectedEvent>(), 1), true);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				PCFBNNFJBGAIEIFEAOLEGHKDINEBPFDLKCNO = -1;
+				_memoryDefragSelectedIndex = -1;
 				OnPropertyChanged(() => MemoryDefragSelectedIndex);
 			}
 		}
@@ -212,7 +212,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return EAPNHMPBCDBBMLMMIOLDMMIAAPAOBALCELAF;
+				return _privacyShieldSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -220,14 +220,14 @@ namespace SystemMechanic.Dashboard
 				ToolEnum tool = ToolEnum.PrivacyShield;
 				if (value == 0)
 				{
-					AppContext.DisplayView(new ViewContext(SMConstants.PrivacyShieldViewName, "", GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<PrivacyShieldSelectedEvent>(), 1), true);
+					AppContext.DisplayView(new ViewContext(SMConstants.PrivacyShieldViewName, "", EventAggregator.GetEvent<PrivacyShieldSelectedEvent>(), 1), true);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				EAPNHMPBCDBBMLMMIOLDMMIAAPAOBALCELAF = -1;
+				_privacyShieldSelectedIndex = -1;
 				OnPropertyChanged(() => PrivacyShieldSelectedIndex);
 			}
 		}
@@ -237,7 +237,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return HCCAPADJHPDHLNKLEKPCJHFOMBBLOIODICAE;
+				return _diskDefragSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -245,14 +245,14 @@ namespace SystemMechanic.Dashboard
 				ToolEnum tool = ToolEnum.DiskDefrag;
 				if (value == 0)
 				{
-					AppContext.DisplayFullView(new ViewContext(SMConstants.ProgramAcceleratorViewName, "", GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<ProgramAcceleratorSelectedEvent>(), 0), true);
+					AppContext.DisplayFullView(new ViewContext(SMConstants.ProgramAcceleratorViewName, "", EventAggregator.GetEvent<ProgramAcceleratorSelectedEvent>(), 0), true);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				HCCAPADJHPDHLNKLEKPCJHFOMBBLOIODICAE = -1;
+				_diskDefragSelectedIndex = -1;
 				OnPropertyChanged(() => DiskDefragSelectedIndex);
 			}
 		}
@@ -262,7 +262,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return AHFKGHJDONPCGNOGAEKNBDEFDCMNDMNFAHCJ;
+				return _repairBrokenInternetIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -275,9 +275,9 @@ namespace SystemMechanic.Dashboard
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				AHFKGHJDONPCGNOGAEKNBDEFDCMNDMNFAHCJ = -1;
+				_repairBrokenInternetIndex = -1;
 				OnPropertyChanged(() => RepairBrokenInternetIndex);
 			}
 		}
@@ -287,7 +287,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return FAPMAIFNMGAAIJOANKNOAHCCFDKDPLPGMLEM;
+				return _netBoosterSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -295,14 +295,14 @@ namespace SystemMechanic.Dashboard
 				ToolEnum tool = ToolEnum.NetBooster;
 				if (value == 0)
 				{
-					GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int)tool);
+					EventAggregator.GetEvent<WizardSelectedEvent>().Publish((int)tool);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				FAPMAIFNMGAAIJOANKNOAHCCFDKDPLPGMLEM = -1;
+				_netBoosterSelectedIndex = -1;
 				OnPropertyChanged(() => NetBoosterSelectedIndex);
 			}
 		}
@@ -312,7 +312,7 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return ODNOJOINJMNABFPIKAEJBCHAGOLPFCLLPEAP;
+				return _securityOptimizerSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -320,14 +320,14 @@ namespace SystemMechanic.Dashboard
 				ToolEnum tool = ToolEnum.SecurityOptimizer;
 				if (value == 0)
 				{
-					GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<WizardSelectedEvent>().Publish((int)tool);
+					EventAggregator.GetEvent<WizardSelectedEvent>().Publish((int)tool);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = (int)tool;
+					HideHomePageToolId = (int)tool;
 				}
-				ODNOJOINJMNABFPIKAEJBCHAGOLPFCLLPEAP = -1;
+				_securityOptimizerSelectedIndex = -1;
 				OnPropertyChanged(() => SecurityOptimizerSelectedIndex);
 			}
 		}
@@ -337,21 +337,21 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return ECPMPCIPGMKIPOLAFHIPMGGDBMGJGMCPAFAK;
+				return _startupOptimizerSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				if (value == 0)
 				{
-					AppContext.DisplayView(new ViewContext(SMConstants.StartupOptimizerViewName, "", GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<StartupOptimizerSelectedEvent>(), 2), true);
+					AppContext.DisplayView(new ViewContext(SMConstants.StartupOptimizerViewName, "", EventAggregator.GetEvent<StartupOptimizerSelectedEvent>(), 2), true);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = 90;
+					HideHomePageToolId = 90;
 				}
-				ECPMPCIPGMKIPOLAFHIPMGGDBMGJGMCPAFAK = -1;
+				_startupOptimizerSelectedIndex = -1;
 				OnPropertyChanged(() => StartupOptimizerSelectedIndex);
 			}
 		}
@@ -361,21 +361,21 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return KLJPOHECFAPMHKKMDEHKGDHEBPHCNMEPOAMD;
+				return _startupOptimizerRecommendationSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				if (value == 0)
 				{
-					AppContext.DisplayView(new ViewContext(SMConstants.StartupOptimizerViewName, "", GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<StartupOptimizerSelectedEvent>(), 1), true);
+					AppContext.DisplayView(new ViewContext(SMConstants.StartupOptimizerViewName, "", EventAggregator.GetEvent<StartupOptimizerSelectedEvent>(), 1), true);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = 8050;
+					HideHomePageToolId = 8050;
 				}
-				KLJPOHECFAPMHKKMDEHKGDHEBPHCNMEPOAMD = -1;
+				_startupOptimizerRecommendationSelectedIndex = -1;
 				OnPropertyChanged(() => StartupOptimizerRecommendationSelectedIndex);
 			}
 		}
@@ -385,21 +385,21 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return GOOLDKPKDJLEPJEKCEAEEGJPFHNDHJALHGLF;
+				return _activeCareSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				if (value == 0)
 				{
-					AppContext.DisplayView(new ViewContext(SMConstants.ActiveCareViewName, "", GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<ActiveCareSelectedEvent>(), 4), true);
+					AppContext.DisplayView(new ViewContext(SMConstants.ActiveCareViewName, "", EventAggregator.GetEvent<ActiveCareSelectedEvent>(), 4), true);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = 1;
+					HideHomePageToolId = 1;
 				}
-				GOOLDKPKDJLEPJEKCEAEEGJPFHNDHJALHGLF = -1;
+				_activeCareSelectedIndex = -1;
 				OnPropertyChanged(() => ActiveCareSelectedIndex);
 			}
 		}
@@ -409,21 +409,21 @@ namespace SystemMechanic.Dashboard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return BAGBIJIOOMELGLDGNEJBEPNPFKMDOFBBNPEK;
+				return _optiCoreSelectedIndex;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				if (value == 0)
 				{
-					AppContext.DisplayView(new ViewContext(SMConstants.LBRealTimeViewName, "", GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA.GetEvent<LBRealTimeSelectedEvent>(), 11), true);
+					AppContext.DisplayView(new ViewContext(SMConstants.LBRealTimeViewName, "", EventAggregator.GetEvent<LBRealTimeSelectedEvent>(), 11), true);
 				}
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD = 470;
+					HideHomePageToolId = 470;
 				}
-				BAGBIJIOOMELGLDGNEJBEPNPFKMDOFBBNPEK = -1;
+				_optiCoreSelectedIndex = -1;
 				OnPropertyChanged(() => OptiCoreSelectedIndex);
 			}
 		}

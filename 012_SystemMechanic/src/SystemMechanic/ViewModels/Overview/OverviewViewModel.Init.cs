@@ -186,20 +186,20 @@ namespace SystemMechanic.Dashboard
         private int _privacyGuardianInstallIndex = -1;
         private int _privacyGuardianFreeInstallIndex = -1;
 
-        private int ONNODGHMKLPFJLLHKBOFJIFBJKIAEMGKNMHA;
-        private int JHIELHNBEPGFELBENLEMKMMEAAMNJAMJIJDM = -1;
-        private int JLLHFJHMDCJCLHKCJKDDGLPJMDAGGMHNEMGL = -1;
-        private int ACAFMELBFBNPLMOPLODDOLCBHICJHAMJPDNI = -1;
-        private int PCFBNNFJBGAIEIFEAOLEGHKDINEBPFDLKCNO = -1;
-        private int EAPNHMPBCDBBMLMMIOLDMMIAAPAOBALCELAF = -1;
-        private int HCCAPADJHPDHLNKLEKPCJHFOMBBLOIODICAE = -1;
-        private int AHFKGHJDONPCGNOGAEKNBDEFDCMNDMNFAHCJ = -1;
-        private int FAPMAIFNMGAAIJOANKNOAHCCFDKDPLPGMLEM = -1;
-        private int ODNOJOINJMNABFPIKAEJBCHAGOLPFCLLPEAP = -1;
-        private int ECPMPCIPGMKIPOLAFHIPMGGDBMGJGMCPAFAK = -1;
-        private int KLJPOHECFAPMHKKMDEHKGDHEBPHCNMEPOAMD = -1;
-        private int GOOLDKPKDJLEPJEKCEAEEGJPFHNDHJALHGLF = -1;
-        private int BAGBIJIOOMELGLDGNEJBEPNPFKMDOFBBNPEK = -1;
+        private int _hideSelectedIndex;
+        private int _internetCleanerSelectedIndex = -1;
+        private int _windowsCleanerSelectedIndex = -1;
+        private int _registryCleanerSelectedIndex = -1;
+        private int _memoryDefragSelectedIndex = -1;
+        private int _privacyShieldSelectedIndex = -1;
+        private int _diskDefragSelectedIndex = -1;
+        private int _repairBrokenInternetIndex = -1;
+        private int _netBoosterSelectedIndex = -1;
+        private int _securityOptimizerSelectedIndex = -1;
+        private int _startupOptimizerSelectedIndex = -1;
+        private int _startupOptimizerRecommendationSelectedIndex = -1;
+        private int _activeCareSelectedIndex = -1;
+        private int _optiCoreSelectedIndex = -1;
 
         private int _totalRecommendations;
         private string _stringTemplateHPTunnecessaryDangerousStartup;
@@ -246,29 +246,6 @@ namespace SystemMechanic.Dashboard
         {
             get { return _eventAggregator; }
             set { _eventAggregator = value; }
-        }
-
-        // the parts name the event aggregator, the analysis shown and the tool to hide under other names too
-        private IEventAggregator GHCLIANMNJIEDDJAKKAMCBKKNHLEJPAHFHLA
-        {
-            get { return _eventAggregator; }
-        }
-
-        private HomePageToolResult c_MyMainCore
-        {
-            get { return _currentToolResult; }
-        }
-
-        private int RegisterToolsEnum
-        {
-            get { return _hideHomePageToolId; }
-            set { _hideHomePageToolId = value; }
-        }
-
-        private int FDIMKEHHGOALCHALNFENNHBKGKIFABNOMOCD
-        {
-            get { return _hideHomePageToolId; }
-            set { _hideHomePageToolId = value; }
         }
 
         /// <summary>

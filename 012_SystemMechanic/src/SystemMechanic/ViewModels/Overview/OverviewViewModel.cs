@@ -325,7 +325,7 @@ namespace SystemMechanic.Dashboard
             this.isUpgradeVisible = false;
             this.isRenewVisible = false;
             this.isMessageVisible = false;
-            this.ONNODGHMKLPFJLLHKBOFJIFBJKIAEMGKNMHA = 0;
+            this._hideSelectedIndex = 0;
             this.isCreditsVisible = false;
             this.isToolRunning = false;
             this.isRepairCompleted = false;

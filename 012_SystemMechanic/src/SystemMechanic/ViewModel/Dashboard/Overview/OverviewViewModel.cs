@@ -24,7 +24,7 @@ namespace SystemMechanic.Dashboard
         private void DisplayResult()
         {
             if (c_DisplayResultBusy) return;
-            if (c_MyMainCore == null || c_MyMainCore.Tools == null) return;
+            if (CurrentToolResult == null || CurrentToolResult.Tools == null) return;
 
             c_DisplayResultBusy = true;
             IsHintsVisible = false;
@@ -41,7 +41,7 @@ namespace SystemMechanic.Dashboard
             IsUnknownState = true;
             TotalRecommendations = 0;
 
-            foreach (var tool in c_MyMainCore.Tools)
+            foreach (var tool in CurrentToolResult.Tools)
             {
                 if (tool == null) continue;
                 if (tool != null)
@@ -188,9 +188,9 @@ namespace SystemMechanic.Dashboard
             {
                 ToolSelected(ToolEnum.Services, false);
 
-               if (c_MyMainCore.Tools[ToolEnum.InternetCleaner] != null)
+               if (CurrentToolResult.Tools[ToolEnum.InternetCleaner] != null)
                 {
-                    InternetCleaner = (InternetCleanerToolResult)c_MyMainCore.Tools[ToolEnum.InternetCleaner];
+                    InternetCleaner = (InternetCleanerToolResult)CurrentToolResult.Tools[ToolEnum.InternetCleaner];
                     InternetCleaner.IsSelected = IsRepairAllowed;
                     if (InternetCleaner.Action != ActionEnum.Warning
                      && InternetCleaner.SpaceOccupied >= internetSpace
@@ -274,9 +274,9 @@ namespace SystemMechanic.Dashboard
                     IsInternetCleaner = false;
                 }
 
-                if (c_MyMainCore.Tools[ToolEnum.WindowsCleaner] != null)
+                if (CurrentToolResult.Tools[ToolEnum.WindowsCleaner] != null)
                 {
-                    WindowsCleaner = c_MyMainCore.Tools[ToolEnum.WindowsCleaner];
+                    WindowsCleaner = CurrentToolResult.Tools[ToolEnum.WindowsCleaner];
                     WindowsCleaner.IsSelected = IsRepairAllowed;
                     if (WindowsCleaner.Action == ActionEnum.Warning
                      || WindowsCleaner.SpaceOccupied < internetSpace
@@ -316,10 +316,10 @@ namespace SystemMechanic.Dashboard
                     totalHealthScore += repairSMUD;
                 }
 
-                if (c_MyMainCore.Tools[ToolEnum.RegCleaner] != null && 
+                if (CurrentToolResult.Tools[ToolEnum.RegCleaner] != null && 
                     EntitlementController.IsRegistryCleanup)
                 {
-                    RegCleaner = c_MyMainCore.Tools[ToolEnum.RegCleaner];
+                    RegCleaner = CurrentToolResult.Tools[ToolEnum.RegCleaner];
                     RegCleaner.IsSelected = IsRepairAllowed;
                     if (RegCleaner.Action == ActionEnum.Warning
                         || RegCleaner.ItemsFound == 0)
@@ -349,9 +349,9 @@ namespace SystemMechanic.Dashboard
                     IsRegistryTuner = false;
                 }
 
-                if (c_MyMainCore.Tools[ToolEnum.StartupOptimizer] != null)
+                if (CurrentToolResult.Tools[ToolEnum.StartupOptimizer] != null)
                 {
-                    this.StartupOptimizer = (StartupOptimizerToolResult)c_MyMainCore.Tools[ToolEnum.StartupOptimizer];
+                    this.StartupOptimizer = (StartupOptimizerToolResult)CurrentToolResult.Tools[ToolEnum.StartupOptimizer];
                     if (StartupOptimizer?.ItemsFound > 0 &&
                       (IsStartupOptimizer || IsStartupOptimizerRecommendation))
                     {
@@ -447,9 +447,9 @@ namespace SystemMechanic.Dashboard
                     IsStartupOptimizerRecommendation = false;
                 }
 
-                if (c_MyMainCore.Tools[ToolEnum.SecurityOptimizer] != null)
+                if (CurrentToolResult.Tools[ToolEnum.SecurityOptimizer] != null)
                 {
-                    SecurityOptimizer = (SecurityOptimizerToolResult)c_MyMainCore.Tools[ToolEnum.SecurityOptimizer];
+                    SecurityOptimizer = (SecurityOptimizerToolResult)CurrentToolResult.Tools[ToolEnum.SecurityOptimizer];
                     if (SecurityOptimizer.Action == ActionEnum.Warning ||
                         SecurityOptimizer?.ItemsFound == 0)
                     {
@@ -476,10 +476,10 @@ namespace SystemMechanic.Dashboard
                     IsSecurityOptimizer = false;
                 }
 
-                if (c_MyMainCore.Tools[ToolEnum.StoredPasswords] != null && 
+                if (CurrentToolResult.Tools[ToolEnum.StoredPasswords] != null && 
                     !(EntitlementController.ByePass.State == ComponentState.Licensed))
                 {
-                    this.StoredPasswords = (StoredPasswordsToolResult)c_MyMainCore.Tools[ToolEnum.StoredPasswords];
+                    this.StoredPasswords = (StoredPasswordsToolResult)CurrentToolResult.Tools[ToolEnum.StoredPasswords];
                     if (this.StoredPasswords != null)
                     {
                         StoredPasswords.IsSelected = false;
@@ -494,9 +494,9 @@ namespace SystemMechanic.Dashboard
                         StoredPasswords.IsSelected = false;
                 }
 
-                if (c_MyMainCore.Tools[ToolEnum.PrivacyShield] != null)
+                if (CurrentToolResult.Tools[ToolEnum.PrivacyShield] != null)
                 {
-                    PrivacyShield = (PrivacyShieldToolResult)c_MyMainCore.Tools[ToolEnum.PrivacyShield];
+                    PrivacyShield = (PrivacyShieldToolResult)CurrentToolResult.Tools[ToolEnum.PrivacyShield];
                     bool win10 = CommonUtil.IsWindows10();
                     if (win10)
                     {
@@ -532,9 +532,9 @@ namespace SystemMechanic.Dashboard
                     IsPrivacyShield = false;
                 }
 
-                if (c_MyMainCore.Tools[ToolEnum.MemoryDefrag] != null)
+                if (CurrentToolResult.Tools[ToolEnum.MemoryDefrag] != null)
                 {
-                    MemoryDefrag = (MemoryDefragToolResult)c_MyMainCore.Tools[ToolEnum.MemoryDefrag];
+                    MemoryDefrag = (MemoryDefragToolResult)CurrentToolResult.Tools[ToolEnum.MemoryDefrag];
                     MemoryDefrag.IsSelected = IsRepairAllowed;
                     if (MemoryDefrag.MemoryLoad > 50  && 
                         string.IsNullOrEmpty(MemoryDefrag.RecoveredMemoryFmt) &&
@@ -565,9 +565,9 @@ namespace SystemMechanic.Dashboard
                     IsMemoryDefrag = false;
                 }
 
-                if (c_MyMainCore.Tools[ToolEnum.DiskDefrag] != null)
+                if (CurrentToolResult.Tools[ToolEnum.DiskDefrag] != null)
                 {
-                    DiskDefrag = (DiskDefragToolResult)c_MyMainCore.Tools[ToolEnum.DiskDefrag];
+                    DiskDefrag = (DiskDefragToolResult)CurrentToolResult.Tools[ToolEnum.DiskDefrag];
                     if (DiskDefrag != null)
                     {
                         DiskDefrag.IsSelected = IsRepairAllowed;
@@ -607,9 +607,9 @@ namespace SystemMechanic.Dashboard
                 }
 
                 IsNetBooster = false;
-                if (c_MyMainCore.Tools[ToolEnum.ConnectionRepair] != null)
+                if (CurrentToolResult.Tools[ToolEnum.ConnectionRepair] != null)
                 {
-                    this.RepairConnection = (ConnectionRepairToolResult)c_MyMainCore.Tools[ToolEnum.ConnectionRepair];
+                    this.RepairConnection = (ConnectionRepairToolResult)CurrentToolResult.Tools[ToolEnum.ConnectionRepair];
                     if (this.RepairConnection != null && IsRepairBrokenInternet)
                     {
                         this.RepairConnection.IsSelected = IsRepairAllowed;
