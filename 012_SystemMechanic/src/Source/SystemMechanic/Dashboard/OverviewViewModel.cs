@@ -349,7 +349,7 @@ namespace SystemMechanic.Dashboard
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					HideHomePageToolId = 90;
+					HideHomePageToolId = (int)ToolEnum.StartupOptimizer;
 				}
 				_startupOptimizerSelectedIndex = -1;
 				OnPropertyChanged(() => StartupOptimizerSelectedIndex);
@@ -373,7 +373,7 @@ namespace SystemMechanic.Dashboard
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					HideHomePageToolId = 8050;
+					HideHomePageToolId = (int)ToolEnum.StartupOptimizerRecommendation;
 				}
 				_startupOptimizerRecommendationSelectedIndex = -1;
 				OnPropertyChanged(() => StartupOptimizerRecommendationSelectedIndex);
@@ -397,7 +397,7 @@ namespace SystemMechanic.Dashboard
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					HideHomePageToolId = 1;
+					HideHomePageToolId = (int)ToolEnum.ActiveCare;
 				}
 				_activeCareSelectedIndex = -1;
 				OnPropertyChanged(() => ActiveCareSelectedIndex);
@@ -421,7 +421,7 @@ namespace SystemMechanic.Dashboard
 				else if (value == 1)
 				{
 					IsHideDialogVisible = true;
-					HideHomePageToolId = 470;
+					HideHomePageToolId = (int)ToolEnum.OptiCore;
 				}
 				_optiCoreSelectedIndex = -1;
 				OnPropertyChanged(() => OptiCoreSelectedIndex);
