@@ -109,7 +109,7 @@ namespace SMCommon
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetProperty(ref storedValue, value, MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1314));
+				SetProperty(ref storedValue, value, SMCommon.StringTable.Get(1314));
 			}
 		}
 
@@ -161,21 +161,21 @@ namespace SMCommon
 		{
 			if (propertyExpression == null)
 			{
-				throw new ArgumentNullException(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1328));
+				throw new ArgumentNullException(SMCommon.StringTable.Get(1328));
 			}
 			MemberExpression memberExpression = propertyExpression.Body as MemberExpression;
 			if (memberExpression == null)
 			{
-				throw new ArgumentException(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1368), MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1328));
+				throw new ArgumentException(SMCommon.StringTable.Get(1368), SMCommon.StringTable.Get(1328));
 			}
 			PropertyInfo propertyInfo = memberExpression.Member as PropertyInfo;
 			if (propertyInfo == null)
 			{
-				throw new ArgumentException(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1470), MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1328));
+				throw new ArgumentException(SMCommon.StringTable.Get(1470), SMCommon.StringTable.Get(1328));
 			}
 			if (propertyInfo.GetMethod.IsStatic)
 			{
-				throw new ArgumentException(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1586), MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1328));
+				throw new ArgumentException(SMCommon.StringTable.Get(1586), SMCommon.StringTable.Get(1328));
 			}
 			return memberExpression.Member.Name;
 		}

@@ -54,7 +54,7 @@ namespace SMCommon.Properties
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return (byte[])ResourceManager.GetObject(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(1680), resourceCulture);
+				return (byte[])ResourceManager.GetObject(SMCommon.StringTable.Get(1680), resourceCulture);
 			}
 		}
 	}

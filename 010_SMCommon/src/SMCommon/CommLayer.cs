@@ -21,7 +21,7 @@ namespace talnenia.Controller
             }
             catch (Exception ex)
             {
-                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14192) + url, ex, LogCategory.Exception, LogPriority.Low, true);
+                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + SMCommon.StringTable.Get(14192) + url, ex, LogCategory.Exception, LogPriority.Low, true);
             }
 
             return result;
@@ -66,7 +66,7 @@ namespace talnenia.Controller
 
                 if (!String.IsNullOrEmpty(data))
                 {
-                    request.Method = MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14244);
+                    request.Method = SMCommon.StringTable.Get(14244);
                     writeToUrl = WriteToURL(request, data);
                 }
                 else
@@ -82,8 +82,8 @@ namespace talnenia.Controller
             }
             catch (Exception exc)
             {
-                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14256) + exc.ToString(), LogCategory.Exception, LogPriority.Low);
-                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14256) + (request != null ? request.RequestUri.AbsoluteUri : url), LogCategory.Exception, LogPriority.Low);
+                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + SMCommon.StringTable.Get(14256) + exc.ToString(), LogCategory.Exception, LogPriority.Low);
+                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + SMCommon.StringTable.Get(14256) + (request != null ? request.RequestUri.AbsoluteUri : url), LogCategory.Exception, LogPriority.Low);
             }
             finally
             {
@@ -113,8 +113,8 @@ namespace talnenia.Controller
             {
                 ExecuteNetSocketFix();
 
-                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14256) + ex.ToString(), LogCategory.Exception, LogPriority.Low);
-                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14256) + request.RequestUri.AbsoluteUri, LogCategory.Exception, LogPriority.Low);
+                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + SMCommon.StringTable.Get(14256) + ex.ToString(), LogCategory.Exception, LogPriority.Low);
+                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + SMCommon.StringTable.Get(14256) + request.RequestUri.AbsoluteUri, LogCategory.Exception, LogPriority.Low);
             }
             finally
             {
@@ -142,8 +142,8 @@ namespace talnenia.Controller
             }
             catch (Exception exc)
             {
-                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14256) + exc.ToString(), LogCategory.Exception, LogPriority.Low);
-                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14256) + request.RequestUri.AbsoluteUri, LogCategory.Exception, LogPriority.Low);
+                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + SMCommon.StringTable.Get(14256) + exc.ToString(), LogCategory.Exception, LogPriority.Low);
+                Controller.Log(Common.CommonUtil.GetCurrentMethodName() + SMCommon.StringTable.Get(14256) + request.RequestUri.AbsoluteUri, LogCategory.Exception, LogPriority.Low);
             }
             finally
             {

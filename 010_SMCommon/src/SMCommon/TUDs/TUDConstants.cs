@@ -6,12 +6,12 @@ namespace talnenia.Controller.TUDs
 {
     public class TUDConstants
     {
-        public static string TUDsFolderPath = Path.Combine(TalneniaFolderPaths.SDKFolderPath, MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(9626));
+        public static string TUDsFolderPath = Path.Combine(TalneniaFolderPaths.SDKFolderPath, SMCommon.StringTable.Get(9626));
 
         public const string _TUDCACHFILE = "TDSSMX.dat";
-        public static string _TUDINI = MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14292);
-        public static string _TUDCAB = MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14310);
-        public static string _TUDSIZip = MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(14328);
+        public static string _TUDINI = SMCommon.StringTable.Get(14292);
+        public static string _TUDCAB = SMCommon.StringTable.Get(14310);
+        public static string _TUDSIZip = SMCommon.StringTable.Get(14328);
         public const string _TUDBAKCACHEFILE = "TDSSMX.dat.bak";
         public const string _TUDREQUESTFILE = "TDSREQSMX.dat";
         public const string _INFO_KEY = "<INFO_KEY>";

@@ -30,7 +30,7 @@ namespace talnenia.Controller
                         {
                             hashableString = hashableString.Substring(0, 510);
                         }
-                        exceptionClass = exceptionClass + MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x3106) + ex.Source;
+                        exceptionClass = exceptionClass + SMCommon.StringTable.Get(0x3106) + ex.Source;
                         if (!string.IsNullOrEmpty(exceptionClass) && (exceptionClass.Length > 0x1fe))
                         {
                             exceptionClass = exceptionClass.Substring(0, 510);
@@ -62,7 +62,7 @@ namespace talnenia.Controller
                     model.HeaderInfo = str5;
                     model.BugInfo = callStack;
                     string str6 = JsonConvert.SerializeObject(model);
-                    Utils.PostToURL(BackendConstants.BugReport_URL, str6, MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x2846));
+                    Utils.PostToURL(BackendConstants.BugReport_URL, str6, SMCommon.StringTable.Get(0x2846));
                 }
                 catch
                 {
@@ -75,9 +75,9 @@ namespace talnenia.Controller
             string str = string.Empty;
             try
             {
-                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x3110)))
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(SMCommon.StringTable.Get(0x3110)))
                 {
-                    object obj2 = searcher.Get().OfType<ManagementObject>().Select<ManagementObject, object>(managementObject => managementObject.GetPropertyValue(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x3830))).FirstOrDefault<object>();
+                    object obj2 = searcher.Get().OfType<ManagementObject>().Select<ManagementObject, object>(managementObject => managementObject.GetPropertyValue(SMCommon.StringTable.Get(0x3830))).FirstOrDefault<object>();
                     if (obj2 != null)
                     {
                         str = obj2.ToString();
@@ -113,11 +113,11 @@ namespace talnenia.Controller
 
         private static string GetOSNameFromRegistry()
         {
-            string str = HKLM_GetString(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x315a), MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x303c));
-            string str2 = HKLM_GetString(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x315a), MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x31b6));
+            string str = HKLM_GetString(SMCommon.StringTable.Get(0x315a), SMCommon.StringTable.Get(0x303c));
+            string str2 = HKLM_GetString(SMCommon.StringTable.Get(0x315a), SMCommon.StringTable.Get(0x31b6));
             if (str != "")
             {
-                return ((str.StartsWith(MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x31ce)) ? "" : MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x31e4)) + str + ((str2 != "") ? (MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP.PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB.jaF3pdf1Vb(0x230c) + str2) : ""));
+                return ((str.StartsWith(SMCommon.StringTable.Get(0x31ce)) ? "" : SMCommon.StringTable.Get(0x31e4)) + str + ((str2 != "") ? (SMCommon.StringTable.Get(0x230c) + str2) : ""));
             }
             return "";
         }

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 
-namespace MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP
+namespace SMCommon
 {
     /// <summary>
     /// String table of SMCommon: the literals its code reads by offset.
     /// </summary>
-    internal static class PMGHKJMFFJJOGAGDICELDLBMPBALANDDKCGB
+    internal static class StringTable
     {
         private static readonly Dictionary<int, string> m_strings = new Dictionary<int, string>
         {
@@ -34,7 +34,7 @@ namespace MGKBCNCGJBMBMCNDCPFDAIBGIANPOKNBJNPP
             { 14384, "Caption" },
         };
 
-        public static string jaF3pdf1Vb(int offset)
+        public static string Get(int offset)
         {
             return m_strings[offset];
         }
