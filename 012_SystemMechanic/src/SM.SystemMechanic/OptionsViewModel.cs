@@ -17,7 +17,6 @@ namespace SM.SystemMechanic
     using talnenia.SDK.Interop;
     using talnenia.SDKModels;
     using AppContext = talnenia.Infrastructure.AppContext;
-    using ToolEnumExtension = talnenia.SDK.Interop.ToolEnum;
     [Export(typeof(OptionsViewModel)), PartCreationPolicy(CreationPolicy.Shared)]
     public class OptionsViewModel : NotificationObject
     {
@@ -45,7 +44,7 @@ namespace SM.SystemMechanic
             Delete_Junk_File_PatternsButtonCommand = new DelegateCommand(Delete_Junk_File_PatternsButtonClick);
             Default_Junk_File_PatternsButtonCommand = new DelegateCommand(Default_Junk_File_PatternsButtonClick);
             ChangeCommand = new DelegateCommand<string>(ChangeClick);
-            IntChangeCommand = new DelegateCommand<ToolEnumExtension?>(IntChangeClick);
+            IntChangeCommand = new DelegateCommand<ToolEnum?>(IntChangeClick);
             HideOKCommand = new DelegateCommand(HideOKClick);
             HideCancelCommand = new DelegateCommand(HideCancelClick);
 
@@ -657,7 +656,7 @@ namespace SM.SystemMechanic
 
         public ICommand IntChangeCommand { get; set; }
 
-        private void IntChangeClick(ToolEnumExtension? toolId)
+        private void IntChangeClick(ToolEnum? toolId)
         {
             ProcessChangeClick((int)toolId.Value);
         } 
