@@ -48,7 +48,7 @@ namespace talnenia.Controller
                     ProductBugModel model = new ProductBugModel();
                     ProductInfo info = new ProductInfo();
                     string json = Utils.EncryptString(JsonConvert.SerializeObject(info));
-                    string str5 = JsonConvert.SerializeObject(new HeaderInfo {
+                    string headerInfo = JsonConvert.SerializeObject(new HeaderInfo {
                         Build = Utils.GetCurrentProductVersion(), 
                         CallstackCRC = hashableString, 
                         ExceptionMessage = message, 
@@ -59,10 +59,10 @@ namespace talnenia.Controller
                         UserName = Environment.UserName
                     });
                     model.ProductInfo = json;
-                    model.HeaderInfo = str5;
+                    model.HeaderInfo = headerInfo;
                     model.BugInfo = callStack;
-                    string str6 = JsonConvert.SerializeObject(model);
-                    Utils.PostToURL(BackendConstants.BugReport_URL, str6, SMCommon.StringTable.Get(0x2846));
+                    string report = JsonConvert.SerializeObject(model);
+                    Utils.PostToURL(BackendConstants.BugReport_URL, report, SMCommon.StringTable.Get(0x2846));
                 }
                 catch
                 {
@@ -72,38 +72,38 @@ namespace talnenia.Controller
 
         private static string GetOSName()
         {
-            string str = string.Empty;
+            string osName = string.Empty;
             try
             {
                 using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(SMCommon.StringTable.Get(0x3110)))
                 {
-                    object obj2 = searcher.Get().OfType<ManagementObject>().Select<ManagementObject, object>(managementObject => managementObject.GetPropertyValue(SMCommon.StringTable.Get(0x3830))).FirstOrDefault<object>();
-                    if (obj2 != null)
+                    object caption = searcher.Get().OfType<ManagementObject>().Select<ManagementObject, object>(managementObject => managementObject.GetPropertyValue(SMCommon.StringTable.Get(0x3830))).FirstOrDefault<object>();
+                    if (caption != null)
                     {
-                        str = obj2.ToString();
+                        osName = caption.ToString();
                     }
                 }
             }
             catch
             {
             }
-            if (string.IsNullOrEmpty(str))
+            if (string.IsNullOrEmpty(osName))
             {
-                str = GetOSNameFromRegistry();
+                osName = GetOSNameFromRegistry();
             }
-            return str;
+            return osName;
         }
 
         private static string HKLM_GetString(string path, string key)
         {
             try
             {
-                RegistryKey key2 = Registry.LocalMachine.OpenSubKey(path);
-                if (key2 == null)
+                RegistryKey subKey = Registry.LocalMachine.OpenSubKey(path);
+                if (subKey == null)
                 {
                     return "";
                 }
-                return (string) key2.GetValue(key);
+                return (string) subKey.GetValue(key);
             }
             catch
             {
@@ -113,11 +113,11 @@ namespace talnenia.Controller
 
         private static string GetOSNameFromRegistry()
         {
-            string str = HKLM_GetString(SMCommon.StringTable.Get(0x315a), SMCommon.StringTable.Get(0x303c));
-            string str2 = HKLM_GetString(SMCommon.StringTable.Get(0x315a), SMCommon.StringTable.Get(0x31b6));
-            if (str != "")
+            string productName = HKLM_GetString(SMCommon.StringTable.Get(0x315a), SMCommon.StringTable.Get(0x303c));
+            string servicePack = HKLM_GetString(SMCommon.StringTable.Get(0x315a), SMCommon.StringTable.Get(0x31b6));
+            if (productName != "")
             {
-                return ((str.StartsWith(SMCommon.StringTable.Get(0x31ce)) ? "" : SMCommon.StringTable.Get(0x31e4)) + str + ((str2 != "") ? (SMCommon.StringTable.Get(0x230c) + str2) : ""));
+                return ((productName.StartsWith(SMCommon.StringTable.Get(0x31ce)) ? "" : SMCommon.StringTable.Get(0x31e4)) + productName + ((servicePack != "") ? (SMCommon.StringTable.Get(0x230c) + servicePack) : ""));
             }
             return "";
         }
