@@ -74,8 +74,7 @@ namespace talnenia.Common
                                     && !setting.Name.Equals(LC.Instance[ 956] ))//last Analyze Run
                                 {                                    
                                     long val;
-                                    var temp = long.TryParse(setting.Value, out val);
-                                    if (temp)
+                                    if (long.TryParse(setting.Value, out val))
                                     {
                                         DateTime time = new DateTime(val);
                                         if (time.Year > 2000 )                                         

@@ -229,7 +229,7 @@ namespace talnenia.SDKModels {
 
 		public override string ToString() {
 			if (RawData is JObject) {
-				return (string)RawData.ToString();
+				return RawData.ToString();
 			} else
 				return string.Empty;
 		}

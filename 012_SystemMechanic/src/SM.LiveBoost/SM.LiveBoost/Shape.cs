@@ -22,8 +22,7 @@ namespace SM.LiveBoost
             }
             set
             {
-                bool flag = this.percent != value;
-                if (flag)
+                if (this.percent != value)
                 {
                     this.percent = value;
                     base.RaisePropertyChanged<uint>(() => this.Percent);

@@ -501,10 +501,10 @@ namespace SystemMechanic.Dashboard
                 tool.ProgressText = "";
                 tool.CurrentProgress = 0;
 
-                var temp = CurrentToolResult.Tools[tool.ToolID];
-                if (temp != null)
+                var analyzedTool = CurrentToolResult.Tools[tool.ToolID];
+                if (analyzedTool != null)
                 {
-                    tool.ShowProgress = temp.IsSelected ?? true;
+                    tool.ShowProgress = analyzedTool.IsSelected ?? true;
                 }
                 else
                 {
